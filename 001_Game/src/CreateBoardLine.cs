@@ -1,0 +1,47 @@
+using UnityEngine;
+
+public class CreateBoardLine : MonoBehaviour
+{
+    public GameObject m_linePrefab;
+
+    public float m_gridWidth;
+
+    public int m_gridCnt;
+
+    public Color m_lineColor;
+
+    public Vector3 m_lineScale = new Vector3(65.0f, 0.2f, 1);
+
+    public float m_lineZorder = -0.1f;
+
+    void Awake()
+    {
+        if (m_linePrefab != null)
+        {
+            // Lines are centred on this object: with 4 cells of width 1.5, beginT is -3 and lines
+            // sit at -3, -1.5, 0, 1.5, 3.
+            float beginT = -m_gridCnt * m_gridWidth * 0.5f;
+            // Inclusive bound: gridCnt cells need gridCnt + 1 lines per axis, so 2 * (gridCnt + 1)
+            // objects are created.
+            for (int idx = 0; idx <= m_gridCnt; ++idx)
+            {
+                GameObject tmpObj1 = GameObject.Instantiate(m_linePrefab);
+                tmpObj1.transform.SetParent(this.transform, false);
+                Vector3 pos = new Vector3(beginT + idx * m_gridWidth, 0, m_lineZorder);
+                tmpObj1.transform.localPosition = pos;
+                // Rotated 90 degrees so the long side of m_lineScale runs vertically; the
+                // horizontal lines keep the prefab's rotation.
+                tmpObj1.transform.localRotation = Quaternion.Euler(0, 0, 90);
+                tmpObj1.transform.localScale = m_lineScale;
+                tmpObj1.GetComponent<SpriteRenderer>().color = m_lineColor;
+
+                GameObject tmpObj2 = GameObject.Instantiate(m_linePrefab);
+                tmpObj2.transform.SetParent(this.transform, false);
+                Vector3 pos2 = new Vector3(0, beginT + idx * m_gridWidth, m_lineZorder);
+                tmpObj2.transform.localPosition = pos2;
+                tmpObj2.transform.localScale = m_lineScale;
+                tmpObj2.GetComponent<SpriteRenderer>().color = m_lineColor;
+            }
+        }
+    }
+}

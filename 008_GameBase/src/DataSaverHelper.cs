@@ -1,0 +1,166 @@
+using UnityEngine;
+using System.Xml.Serialization;
+using System.Xml;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.IO;
+using System;
+
+namespace Game.Base
+{
+    public class DataSaverHelper
+    {
+        /// <summary>  
+        /// 序列化到txt文件  
+        /// </summary>
+        public static bool ObjectSaveToTxt(object obj, string filePath)
+        {
+            bool isSuccess = true;
+            BinaryFormatter bf = new BinaryFormatter();
+            //创建文件  
+            FileStream fs = File.Create(filePath);
+            bf.Serialize(fs, obj);
+            fs.Close();
+            return isSuccess;
+        }
+
+        /// <summary>  
+        /// 反序列化  推荐方式   文本文件  
+        /// </summary>
+        /// <returns>返回对象</returns>  
+        public static object TxtReadToObject(string filePath)
+        {
+            object t = null;
+            if (File.Exists(filePath))
+            {
+                BinaryFormatter bf = new BinaryFormatter();
+                FileStream fs = File.Open(filePath, FileMode.Open);
+                t = bf.Deserialize(fs);
+                fs.Close();
+            }
+            return t;
+        }
+
+        /// <summary>
+        /// 将对象转换为XML格式
+        /// </summary>
+        /// <param name="type">需要转换对象的类型</param>
+        /// <param name="target">要转换的对象</param>
+        /// <param name="filename">文件路径</param>
+        public static void ObjectSaveToXml(System.Type type, object target, string filename)
+        {
+            XmlTextWriter writer = new XmlTextWriter(filename, null);
+            XmlSerializer serializer = new XmlSerializer(type);
+            serializer.Serialize(writer, target);
+            writer.Close();
+        }
+
+        /// <summary>
+        /// 从XML文件中读取实体对象
+        /// </summary>
+        /// <param name="type">要读取对象的类型</param>
+        /// <param name="filename">文件路径</param>
+        public static object XmlReadToObject(System.Type type, string filename)
+        {
+            XmlTextReader reader = new XmlTextReader(filename);
+            reader.DtdProcessing = DtdProcessing.Ignore;
+            reader.XmlResolver = null;
+            XmlSerializer serializer = new XmlSerializer(type);
+            object obj = serializer.Deserialize(reader);
+            reader.Close();
+            return obj;
+        }
+
+        public static string getSavePath()
+        {
+            return UnityEngine.Application.persistentDataPath;
+        }
+
+        public static string getSaveFileToString(string fileName)
+        {
+            return readFileToString2(getSavePath() + fileName);
+        }
+
+        public static string readFileToString2(string filePath)
+        {
+            string result = "";
+            try
+            {
+                if (File.Exists(filePath))
+                {
+                    Debug.Log("File.Exists......filePath:" + filePath);
+                    using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read))
+                    {
+                        StreamReader reader = new StreamReader(fs, System.Text.Encoding.UTF8);
+                        reader.BaseStream.Seek(0, SeekOrigin.Begin);
+
+                        result = reader.ReadToEnd();
+                        reader.Close();
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                Debug.Log("DataSaveHelper getSaveFileToString exception:" + e.ToString());
+            }
+            return result;
+        }
+
+        public static string readFileToString(string filePath)
+        {
+            string result = "";
+            try
+            {
+                if (File.Exists(filePath))
+                {
+                    Debug.Log("File.Exists......filePath:" + filePath);
+                    StreamReader reader = new StreamReader(new FileStream(filePath, FileMode.Open, FileAccess.Read), System.Text.Encoding.UTF8);
+                    reader.BaseStream.Seek(0, SeekOrigin.Begin);
+                    string line = "";
+                    int lineNum = 0;
+                    while ((line = reader.ReadLine()) != null)
+                    {
+                        if (lineNum > 0)
+                        {
+                            result += "\n";
+                        }
+                        result += line.ToString();
+                        lineNum++;
+                    }
+                    reader.Close();
+                }
+            }
+            catch (Exception e)
+            {
+                Debug.Log("DataSaveHelper getSaveFileToString exception:" + e.ToString());
+            }
+            return result;
+        }
+
+        public static void setStringToSaveFile(string fileName, string info)
+        {
+            writeStringToFile(getSavePath() + fileName, info);
+        }
+
+        public static void writeStringToFile(string filePath, string info)
+        {
+            try
+            {
+                if (File.Exists(filePath))
+                {
+                    FileStream clearFs = new FileStream(filePath, FileMode.Truncate, FileAccess.ReadWrite);
+                    clearFs.Close();
+                }
+
+                FileStream fs = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.Write);
+                StreamWriter writer = new StreamWriter(fs, System.Text.Encoding.UTF8);
+                writer.Write(info);
+                writer.Flush();
+                writer.Close();
+            }
+            catch (Exception e)
+            {
+                Debug.Log("DataSaverHelper setStringToSaveFile exception:" + e.ToString());
+            }
+        }
+    }
+}
