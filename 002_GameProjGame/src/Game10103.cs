@@ -43,7 +43,7 @@ namespace Game.Proj.Game
             base.Awake();
             if(DataManager.GetInstance().currentGameInfomation.gameId==10103)
             {
-                m_mathGridPrefab = ResManager.GetInstance().LoadRes<GameObject>("G10103/Prefabs/MathGridText.prefab","Assets/C_Game/G10103/Res/",AssetsType.assetbundle);
+                m_mathGridPrefab = ResManager.GetInstance().LoadRes<GameObject>("G10103/Prefabs/MathGridText.prefab","Assets/C_Game/G10103/Res/",(int)AssetsType.assetbundle);
             }
             if (m_backSubject ==null)
             {
@@ -81,7 +81,7 @@ namespace Game.Proj.Game
             else if(index==104)
             {
                 //撤销
-                if (GameTranLayerState.OperLayer == m_gameState)
+                if (GameTranLayerState.eTranWaiteAnswer == m_gameState)
                 {
                     MergNums_recoverSubject();
                 }
@@ -89,7 +89,7 @@ namespace Game.Proj.Game
             else
             {
                 //做题
-                if (GameTranLayerState.OperLayer == m_gameState)
+                if (GameTranLayerState.eTranWaiteAnswer == m_gameState)
                 {
                     AnswerByIndex(index,false);
                 }
@@ -128,7 +128,7 @@ namespace Game.Proj.Game
         }
         protected override void ShowOperLayerEnter(GameTranLayerState gameTranLayerState)
         {
-            if (gameTranLayerState == GameTranLayerState.PVLayer)
+            if (gameTranLayerState == GameTranLayerState.eTranEnter)
             {
                 m_gameState = gameTranLayerState;
                 if (m_backBoardNum)
@@ -253,8 +253,8 @@ namespace Game.Proj.Game
             m_answer.ShowAnswer("");
             Singleton<SoundManager>.instance.PlaySound("Grid");
             // Input is accepted only after this state is set, since AnswerByIndex returns outside
-            // OperLayer.
-            m_gameState = GameTranLayerState.OperLayer;
+            // eTranWaiteAnswer.
+            m_gameState = GameTranLayerState.eTranWaiteAnswer;
         }
 
         //通过index找到对应的点击点，
@@ -264,7 +264,7 @@ namespace Game.Proj.Game
         //做题完，看输赢
         private void AnswerByIndex(int index, bool autoAnswer)
         {
-            if (m_gameState != GameTranLayerState.OperLayer)
+            if (m_gameState != GameTranLayerState.eTranWaiteAnswer)
             {
                 return;
             }
@@ -415,7 +415,7 @@ namespace Game.Proj.Game
         protected override bool CheckLevelWin()
         {
             // Switches state first so further clicks are ignored while DelayEnd runs.
-            gameState = GameTranLayerState.WinLayer;
+            gameState = GameTranLayerState.eTranGameWaitChange;
             GameSaveDataManager.DetailData saveGameData = new GameSaveDataManager.DetailData();
             saveGameData.levelId = DataManager.GetInstance().currentLevelIndex;
             GameSaveDataManager.GetInstance().doLevelPassDetail(DataManager.GetInstance().currentGameChapter, saveGameData, true);

@@ -68,7 +68,7 @@ namespace Game.Proj.Game
             m_showAnswer = false;
             m_answer.ShowAnswer("");
             Singleton<SoundManager>.instance.PlaySound("Grid");
-            m_gameState = GameTranLayerState.OperLayer;
+            m_gameState = GameTranLayerState.eTranWaiteAnswer;
         }
 
         protected override void MergNums_clearfuhao(int selIndex)

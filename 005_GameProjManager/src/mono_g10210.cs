@@ -32,15 +32,15 @@ namespace Game.Proj.Manager
             // Dot types are written as the single digits 1 to 9. These are the type characters
             // UpZipMap parses back with int.Parse.
             m_typeToSimpleMapId = new System.Collections.Generic.Dictionary<global::Game.Proj.Game.GridType10210, string>();
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.Dot1, "1");
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.Dot2, "2");
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.Dot3, "3");
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.Dot4, "4");
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.Dot5, "5");
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.Dot6, "6");
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.Dot7, "7");
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.Dot8, "8");
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.Dot9, "9");
+            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader1, "1");
+            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader2, "2");
+            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader3, "3");
+            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader4, "4");
+            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader5, "5");
+            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader6, "6");
+            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader7, "7");
+            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader8, "8");
+            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader9, "9");
         }
         public override void LoadMap()
         {
@@ -49,7 +49,7 @@ namespace Game.Proj.Manager
             UnityEngine.GameObject boardObject = null;
             // The board object is read right after loading, so LoadBoard must set it, or
             // GetComponent fails on null.
-            LoadBoard("BoardDotLines", ref boardObject);
+            LoadBoard("BoardDotLines", out boardObject);
             System.Xml.XmlElement levelInfo = MapManager.GetInstance().GetLevelMapInfo();
             global::Game.Proj.Game.DotPtoPBoard board = boardObject.GetComponent<global::Game.Proj.Game.DotPtoPBoard>();
             if (levelInfo != null && board != null)
@@ -120,8 +120,8 @@ namespace Game.Proj.Manager
             while (rest.Length > 0)
             {
                 typeId = int.Parse(rest.Substring(0, 1));
-                MapManager.GetInstance().GetStrToPos(rest.Substring(1, 1), ref gridIndexX);
-                MapManager.GetInstance().GetStrToPos(rest.Substring(2, 1), ref gridIndexY);
+                MapManager.GetInstance().GetStrToPos(rest.Substring(1, 1), out gridIndexX);
+                MapManager.GetInstance().GetStrToPos(rest.Substring(2, 1), out gridIndexY);
                 // Dots loaded from the map are placed without being connected to the board. Only
                 // dots placed in the editor pass true.
                 boardObj.CreateDotLine(typeId, gridIndexX, gridIndexY, false);
@@ -181,13 +181,13 @@ namespace Game.Proj.Game
         public void CreateDotLine(int typeId, int gridIndexX, int gridIndexY, bool doConnect)
         {
             UnityEngine.GameObject prefab = null;
-            global::Game.Proj.Manager.MapBoard.instanceMe().GetGridPrefabe(typeId, ref prefab);
+            global::Game.Proj.Manager.MapBoard.instanceMe().GetGridPrefabe(typeId, out prefab);
             UnityEngine.Vector3 position = UnityEngine.Vector3.zero;
             if (prefab)
             {
                 UnityEngine.GameObject dot = UnityEngine.Object.Instantiate(prefab);
                 dot.transform.SetParent(transform, false);
-                m_board.GridIndexToBoardPosition(gridIndexX, gridIndexY, ref position);
+                m_board.GridIndexToBoardPosition(gridIndexX, gridIndexY, out position);
                 // Placed dots sit at z -2.
                 position.z = -2f;
                 dot.transform.localPosition = position;
@@ -214,7 +214,7 @@ namespace Game.Proj.Game
             UnityEngine.Vector2 gridPosition = UnityEngine.Vector2.zero;
             if (EditItem.Editinstance().IsEditeModel())
             {
-                bool isOnBoard = m_board.TouchBoard(pointerActionInfo, ref touchPosition, ref worldPosition, ref gridIndexX, ref gridIndexY, ref gridPosition);
+                bool isOnBoard = m_board.TouchBoard(pointerActionInfo, out touchPosition, out worldPosition, out gridIndexX, out gridIndexY, out gridPosition);
                 UnityEngine.Debug.Log("PipeBoard PressedEdite [" + gridIndexX + "," + gridIndexY + "]......res:" + isOnBoard);
                 // Touch positions come in board space and are shifted by this board's local offset
                 // so they match the dots' local positions. The same shift is applied in the drag
@@ -227,7 +227,7 @@ namespace Game.Proj.Game
                 m_isEditMove = false;
                 if (isOnBoard)
                 {
-                    m_board.SelectGrid(touchPosition, ref m_editeSelectGrid);
+                    m_board.SelectGrid(touchPosition, out m_editeSelectGrid);
                     if (m_editeSelectGrid != null)
                     {
                         m_selectGridOrignIndex.x = gridIndexX;
@@ -253,7 +253,7 @@ namespace Game.Proj.Game
             UnityEngine.Vector2 gridPosition = UnityEngine.Vector2.zero;
             if (EditItem.Editinstance().IsEditeModel())
             {
-                bool isOnBoard = m_board.TouchBoard(pointerActionInfo, ref touchPosition, ref worldPosition, ref gridIndexX, ref gridIndexY, ref gridPosition);
+                bool isOnBoard = m_board.TouchBoard(pointerActionInfo, out touchPosition, out worldPosition, out gridIndexX, out gridIndexY, out gridPosition);
                 UnityEngine.Debug.Log("PipeBoard DraggedEdite [" + gridIndexX + "," + gridIndexY + "]......res:" + isOnBoard);
                 touchPosition.x -= transform.localPosition.x;
                 touchPosition.y -= transform.localPosition.y;
@@ -287,7 +287,7 @@ namespace Game.Proj.Game
             UnityEngine.Vector3 originPosition = UnityEngine.Vector3.zero;
             if (EditItem.Editinstance().IsEditeModel())
             {
-                bool isOnBoard = m_board.TouchBoard(pointerActionInfo, ref touchPosition, ref worldPosition, ref gridIndexX, ref gridIndexY, ref gridPosition);
+                bool isOnBoard = m_board.TouchBoard(pointerActionInfo, out touchPosition, out worldPosition, out gridIndexX, out gridIndexY, out gridPosition);
                 touchPosition.x -= transform.localPosition.x;
                 touchPosition.y -= transform.localPosition.y;
                 UnityEngine.Debug.Log("PipeBoard ReleasedEdite [" + gridIndexX + "," + gridIndexY + "]......res:" + isOnBoard);
@@ -307,7 +307,7 @@ namespace Game.Proj.Game
                     {
                         isRightClick = true;
                     }
-                    m_board.SelectGrid(touchPosition, ref selectedGrid);
+                    m_board.SelectGrid(touchPosition, out selectedGrid);
                     // Edit tool id 114 deletes the dot under the pointer. Any other id is used as
                     // the dot type to create at the touched cell.
                     if (EditItem.Editinstance().PrefabeId == 114 || isRightClick)
@@ -328,7 +328,7 @@ namespace Game.Proj.Game
                     // press time.
                     if (m_isEditMove)
                     {
-                        m_board.GridIndexToBoardPosition((int)m_selectGridOrignIndex.x, (int)m_selectGridOrignIndex.y, ref originPosition);
+                        m_board.GridIndexToBoardPosition((int)m_selectGridOrignIndex.x, (int)m_selectGridOrignIndex.y, out originPosition);
                         m_editeSelectGrid.transform.localPosition = originPosition;
                     }
                     m_editeSelectGrid = null;
@@ -357,9 +357,9 @@ namespace Game.Proj.Game
                     GridInfo gridInfo = child.GetComponent<GridInfo>();
                     if (gridInfo)
                     {
-                        global::Game.Proj.Manager.MapManager.GetInstance().GetPosToStr((int)gridInfo.gridIndex.x, ref posText);
+                        global::Game.Proj.Manager.MapManager.GetInstance().GetPosToStr((int)gridInfo.gridIndex.x, out posText);
                         result += posText;
-                        global::Game.Proj.Manager.MapManager.GetInstance().GetPosToStr((int)gridInfo.gridIndex.y, ref posText);
+                        global::Game.Proj.Manager.MapManager.GetInstance().GetPosToStr((int)gridInfo.gridIndex.y, out posText);
                         result += posText;
                     }
                 }
@@ -398,7 +398,7 @@ namespace Game.Proj.Game
                 return;
             }
             m_isOnHint = true;
-            if (global::Game.Proj.Manager.MapBoard.instanceMe().m_gameState != GameTranLayerState.Playing)
+            if (global::Game.Proj.Manager.MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
             {
                 return;
             }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using SmartLibrary;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 

@@ -16,13 +16,13 @@ namespace Game.Proj
     {
         private void Awake()
         {
-            EventCenter.AddListener<int>(EventDefine.MenuClick, MenuClick);
+            EventCenter.AddListener<int>((int)EventDefine.EventStartGameMenu, MenuClick);
         }
 
         void OnDestroy()
         {
             Debug.Log("Level_Math24 OnDestroy......");
-            EventCenter.RemoveListener<int>(EventDefine.MenuClick, MenuClick);
+            EventCenter.RemoveListener<int>((int)EventDefine.EventStartGameMenu, MenuClick);
         }
 
         private void MenuClick(int clickIndex)

@@ -17,14 +17,14 @@ namespace Game.Proj
         protected override void Awake()
         {
             base.Awake();
-            EventCenter.AddListener<int>(EventDefine.MenuClick, MenuClick);
+            EventCenter.AddListener<int>((int)EventDefine.EventStartGameMenu, MenuClick);
         }
 
         protected override void OnDestroy()
         {
             base.OnDestroy();
             Debug.Log("Menu_GameList OnDestroy......");
-            EventCenter.RemoveListener<int>(EventDefine.MenuClick, MenuClick);
+            EventCenter.RemoveListener<int>((int)EventDefine.EventStartGameMenu, MenuClick);
         }
 
         public override void LeftMenuEvent(int eventId)
@@ -43,7 +43,7 @@ namespace Game.Proj
             if (m_topBack)
             {
                 Color col1 = new Color();
-                CommonHelper.GetTeamOrderColor(2, eventId % 100, ref col1);
+                CommonHelper.GetTeamOrderColor(2, eventId % 100, out col1);
                 m_topBack.color = col1;
             }
         }

@@ -22,21 +22,21 @@ namespace Game.Proj
 
         private void Awake()
         {
-            EventCenter.AddListener<GameObject, int>(EventDefine.ItemRefresh, MenuGridRefresh);
-            EventCenter.AddListener<int>(EventDefine.MenuClick, LevelGridClick);
+            EventCenter.AddListener<GameObject, int>((int)EventDefine.EventLevelGridRefresh, MenuGridRefresh);
+            EventCenter.AddListener<int>((int)EventDefine.EventStartGameMenu, LevelGridClick);
         }
 
         void OnDestroy()
         {
-            EventCenter.RemoveListener<GameObject, int>(EventDefine.ItemRefresh, MenuGridRefresh);
-            EventCenter.RemoveListener<int>(EventDefine.MenuClick, LevelGridClick);
+            EventCenter.RemoveListener<GameObject, int>((int)EventDefine.EventLevelGridRefresh, MenuGridRefresh);
+            EventCenter.RemoveListener<int>((int)EventDefine.EventStartGameMenu, LevelGridClick);
         }
 
         void Start()
         {
             InitHeader();
             InitGrid();
-            EventCenter.Broadcast(EventDefine.MenuAnimationEvent, AnimationGroup.Show);
+            EventCenter.Broadcast((int)EventDefine.EventAnimationGroup, AnimationGroup.StartEnter);
         }
 
         private void InitHeader()
@@ -86,7 +86,7 @@ namespace Game.Proj
                 int iMaxPassLevel = GameSaveDataManager.GetInstance().getMaxPassLevel(chapter);
                 // An endless chapter treats every level as passed, so the whole grid is unlocked
                 // and the scroll goes to the end.
-                if (chapter.chapterLevelType == LevelType.EndLess)
+                if (chapter.chapterLevelType == LevelType.Endless)
                 {
                     iMaxPassLevel = chapter.chapterLevelCnt;
                 }
@@ -98,7 +98,7 @@ namespace Game.Proj
                 // This must be set before prepareToShow, because the refresh callbacks it triggers
                 // read m_maxPassLevel.
                 m_maxPassLevel = iMaxPassLevel;
-                m_contentScrollHelper.prepareToShow(maxGridCnt, iMaxPassGridIndex, EventDefine.ItemRefresh);
+                m_contentScrollHelper.prepareToShow(maxGridCnt, iMaxPassGridIndex, (int)EventDefine.EventLevelGridRefresh);
                 m_contentScrollHelper.RollScrollviewAnimation(-80, 0.5f, true);
             }
         }
@@ -122,7 +122,7 @@ namespace Game.Proj
                     cellIndex,
                     gameChapter.chapterLevelCnt,
                     m_maxPassLevel,
-                    EventDefine.MenuClick,
+                    EventDefine.EventStartGameMenu,
                     (int levelIndex) =>
                     {
                         return GameSaveDataManager.GetInstance().isLevelPass(gameChapter, levelIndex);

@@ -1,6 +1,7 @@
 using Game.Base;
 using Game.Proj.Manager;
 using Game.Proj.Data;
+using Game.Proj.UI;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -20,18 +21,18 @@ namespace Game.Proj
 
         private void Awake()
         {
-            EventCenter.AddListener<int>(EventDefine.MenuClick, MenuClick);
+            EventCenter.AddListener<int>((int)EventDefine.EventStartGameMenu, MenuClick);
         }
 
         void OnDestroy()
         {
             Debug.Log("Menu_Brain_Math24 OnDestroy......");
-            EventCenter.RemoveListener<int>(EventDefine.MenuClick, MenuClick);
+            EventCenter.RemoveListener<int>((int)EventDefine.EventStartGameMenu, MenuClick);
         }
 
         private void Start()
         {
-            EventCenter.Broadcast(EventDefine.MenuAnimationEvent, AnimationGroup.Show);
+            EventCenter.Broadcast((int)EventDefine.EventAnimationGroup, AnimationGroup.StartEnter);
 
             if (m_text10208 != null)
             {

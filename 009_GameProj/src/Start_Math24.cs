@@ -32,21 +32,21 @@ namespace Game.Proj
 
         private void Awake()
         {
-            EventCenter.AddListener<CommonEventEnum>(EventDefine.CommonEvent, CommonEvent);
-            EventCenter.AddListener<int>(EventDefine.MenuClick, MenuClick);
+            EventCenter.AddListener<CommonEventEnum>((int)EventDefine.EventCommon, CommonEvent);
+            EventCenter.AddListener<int>((int)EventDefine.EventStartGameMenu, MenuClick);
         }
 
         void Start()
         {
             Init();
-            EventCenter.Broadcast(EventDefine.MenuAnimationEvent, AnimationGroup.Show);
+            EventCenter.Broadcast((int)EventDefine.EventAnimationGroup, AnimationGroup.StartEnter);
         }
 
         void OnDestroy()
         {
             Debug.Log("Start_Math24 OnDestroy......");
-            EventCenter.RemoveListener<CommonEventEnum>(EventDefine.CommonEvent, CommonEvent);
-            EventCenter.RemoveListener<int>(EventDefine.MenuClick, MenuClick);
+            EventCenter.RemoveListener<CommonEventEnum>((int)EventDefine.EventCommon, CommonEvent);
+            EventCenter.RemoveListener<int>((int)EventDefine.EventStartGameMenu, MenuClick);
         }
 
         private void Init()
@@ -159,21 +159,21 @@ namespace Game.Proj
                     }
 
                     break;
-                case CommonEventEnum.CloseSound:
+                case CommonEventEnum.SoundOff:
                     PlantformHelper.SetInt(Sound_Key, 0);
                     InitSound();
                     break;
-                case CommonEventEnum.OpenSound:
+                case CommonEventEnum.SoundOn:
                     PlantformHelper.SetInt(Sound_Key, 1);
                     InitSound();
                     break;
-                case CommonEventEnum.PassAd:
+                case CommonEventEnum.Buy:
                     Singleton<BuyHelper>.instance.BuyIap("skipall", "2");
                     break;
                 case CommonEventEnum.Restore:
                     PlantformHelper.CallPlantform("user", "RestoreBuy", "");
                     break;
-                case CommonEventEnum.Leaderboard:
+                case CommonEventEnum.GameCenter:
                     PlantformHelper.CallPlantform("user", "leaderboard", "");
                     break;
             }

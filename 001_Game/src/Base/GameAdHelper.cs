@@ -6,13 +6,6 @@ using Game.Proj.Manager;
 
 namespace Game.Base
 {
-    public enum AdParam
-    {
-        eGameAdFail = 0,
-        eGameAdWin = 1,
-        eGameAdShowVideo = 2,
-        eGameAdPause = 3,
-    }
     /// <summary>
     /// Counts game progress and shows interstitials when the counter passes thresholds in
     /// m_adParamVec.

@@ -370,7 +370,7 @@ namespace Game.Base
         {
             m_isNoAd = true;
             PlantformHelper.SetInt("noad", 1);
-            EventCenter.Broadcast(EventDefine.eRefreshAdInfo);
+            EventCenter.Broadcast((int)EventDefine.EventRewardVideoOn);
             StartCoroutine(HideBannerAd());
         }
         /// <summary>
@@ -388,7 +388,7 @@ namespace Game.Base
             m_isRewardVideoOn = true;
             if (!IsNoAd())
             {
-                EventCenter.Broadcast(EventDefine.eRefreshAdInfo);
+                EventCenter.Broadcast((int)EventDefine.EventRewardVideoOn);
             }
         }
         /// <summary>
@@ -399,7 +399,7 @@ namespace Game.Base
             Debug.Log("GameAdHelper Play Video Success , RewardToUser......");
             AdParamUpdate(AdParam.eGameAdShowVideo);
             Game.Proj.Manager.DataManager.GetInstance().addCoin(10);
-            EventCenter.Broadcast(EventDefine.eRefreshGlodenInfo);
+            EventCenter.Broadcast((int)EventDefine.EventRefreshCoin);
         }
     }
 }

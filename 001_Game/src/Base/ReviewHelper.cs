@@ -30,7 +30,7 @@ namespace Game.Base
         /// </summary>
         public bool DoReview(bool check = false)
         {
-            if (!Game.Proj.BuySystem.BuyHelper.instance.IsBuyAll())
+            if (!BuyHelper.instance.IsBuyAll())
             {
                 bool hasValidReview = CheckReviewLevel();
                 bool isLevelNeedReview = IsLevelNeedReview();

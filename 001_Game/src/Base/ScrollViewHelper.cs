@@ -129,7 +129,7 @@ namespace Game.Base
         {
             Vector3 contentPos = this.m_contentTran.localPosition;
 
-            if (this.scrollDirect == ScrollDirect.Vertical)
+            if (this.scrollDirect == ScrollDirect.VerticalScroll)
             {
                 contentPos.y = contentOffset;
 
@@ -147,7 +147,7 @@ namespace Game.Base
                 }
 
             }
-            else if (this.scrollDirect == ScrollDirect.Horizontal)
+            else if (this.scrollDirect == ScrollDirect.HorizontalScroll)
             {
                 contentPos.x = contentOffset;
 
@@ -179,7 +179,7 @@ namespace Game.Base
 
             Vector3 contentPos = this.m_contentTran.localPosition;
 
-            if (this.scrollDirect == ScrollDirect.Vertical)
+            if (this.scrollDirect == ScrollDirect.VerticalScroll)
             {
                 // The current position is the end point, so the roll finishes where it started.
                 this.rollEnd = contentPos.y;
@@ -202,7 +202,7 @@ namespace Game.Base
                     }
                 }
             }
-            else if (this.scrollDirect == ScrollDirect.Horizontal)
+            else if (this.scrollDirect == ScrollDirect.HorizontalScroll)
             {
                 this.rollEnd = contentPos.x;
                 contentPos.x += offset;

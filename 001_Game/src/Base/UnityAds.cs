@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.Advertisements;
 using Game.Proj;
-using Game.Proj.Logic;
-using Game.Proj.Utils;
 
 namespace Game.Base
 {

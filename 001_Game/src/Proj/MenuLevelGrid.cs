@@ -97,10 +97,10 @@ namespace Game.Proj
             {
                 // The first argument picks which team colour table to read: 2 for the background
                 // style, 1 for the title style.
-                CommonHelper.GetTeamOrderColor(2, colorIndex, ref bgColor);
+                CommonHelper.GetTeamOrderColor(2, colorIndex, out bgColor);
             }else if(m_style == MenuLevelGridStyle.TitleColor)
             {
-                CommonHelper.GetTeamOrderColor(1, colorIndex, ref bgColor);
+                CommonHelper.GetTeamOrderColor(1, colorIndex, out bgColor);
             }
             
             int pageCnt = m_cellCount;

@@ -131,16 +131,16 @@ namespace Game.Proj
         public void RefreshGridColor(int cellIndex, int colorIndex)
         {
             // 根据风格设置各种属性的颜色
-            if(m_timeStarStyle == TimeStarStyle.None)
+            if(m_timeStarStyle == TimeStarStyle.BackColor)
             {
                 Color backColor = new Color();
-                CommonHelper.GetTeamOrderColor(3, colorIndex, ref backColor);
+                CommonHelper.GetTeamOrderColor(3, colorIndex, out backColor);
                 if (m_backImage)
                 {
                     m_backImage.color = backColor;
                 }
                 Color lockColor = new Color();
-                CommonHelper.GetTeamOrderColor(4, colorIndex, ref lockColor);
+                CommonHelper.GetTeamOrderColor(4, colorIndex, out lockColor);
                 if (m_lockImage)
                 {
                     m_lockImage.color = lockColor;
@@ -152,7 +152,7 @@ namespace Game.Proj
                 if (m_timeStarStyle == TimeStarStyle.TitleColor)
                 {
                     Color color = new Color();
-                    CommonHelper.GetTeamOrderColor(3, colorIndex, ref color);
+                    CommonHelper.GetTeamOrderColor(3, colorIndex, out color);
                     if(m_levelIndex)
                         m_levelIndex.color = color;
                     if(m_ms)
@@ -162,7 +162,7 @@ namespace Game.Proj
                     m_starColor = color;
 
                     Color lockColor = new Color();
-                    CommonHelper.GetTeamOrderColor(4, colorIndex, ref lockColor);
+                    CommonHelper.GetTeamOrderColor(4, colorIndex, out lockColor);
                     if (m_lockImage)
                     {
                         m_lockImage.color = lockColor;
@@ -171,7 +171,7 @@ namespace Game.Proj
                 else if(m_timeStarStyle == TimeStarStyle.BackTitleColor)
                 {
                     Color color = new Color();
-                    CommonHelper.GetTeamOrderColor(1, colorIndex, ref color);
+                    CommonHelper.GetTeamOrderColor(1, colorIndex, out color);
                     if (m_levelIndex)
                         m_levelIndex.color = color;
                     if (m_ms)
@@ -185,7 +185,7 @@ namespace Game.Proj
                     Color lockColor = new Color();
                     // BackTitleColor uses table 1 for back, text and lock alike, unlike
                     // TitleColor, which uses table 4 for the lock.
-                    CommonHelper.GetTeamOrderColor(1, colorIndex, ref lockColor);
+                    CommonHelper.GetTeamOrderColor(1, colorIndex, out lockColor);
                     if (m_lockImage)
                     {
                         m_lockImage.color = lockColor;

@@ -265,7 +265,7 @@ namespace Game.Proj.Game
         /// </summary>
         public void Highlight(bool state)
         {
-            if(m_gridType == GridType10208.Grid_Two_Blend)
+            if(m_gridType == GridType10208.TBend)
             {
                 HightTwoBlend(state);
                 return;
@@ -417,7 +417,7 @@ namespace Game.Proj.Game
         protected virtual bool IsHeader()
         {
             // Only water tiles act as chain starts, and subclasses may widen this.
-            return m_gridType == GridType10208.Grid_Water;
+            return m_gridType == GridType10208.Heard;
         }
     }
 

@@ -77,11 +77,11 @@ namespace Game.Proj.Game
 		}
 
 		/// <summary>
-		/// The game state is held at NONE while the pipes re-register, so taps are ignored until
+		/// The game state is held at eTranEnter while the pipes re-register, so taps are ignored until
 		/// the board is consistent again.
 		/// </summary>
 		public void ResetMe(){
-			MapBoard.instanceMe().m_gameState = GameTranLayerState.NONE;
+			MapBoard.instanceMe().m_gameState = GameTranLayerState.eTranEnter;
 			m_isOnHint = false;
 			m_findAnswer = false;
 			m_isEditMove = false;
@@ -89,7 +89,7 @@ namespace Game.Proj.Game
 
 			ConnectAllChildPipeToMe ();
 			CheckBoardState ();
-			MapBoard.instanceMe().m_gameState = GameTranLayerState.GAME;
+			MapBoard.instanceMe().m_gameState = GameTranLayerState.eTranWaiteAnswer;
 		}
 
 		protected virtual void AddTouch () {
@@ -174,7 +174,7 @@ namespace Game.Proj.Game
 
 						// During edit moves addToHead is false, which keeps a start pipe from
 						// being listed twice.
-						if (pipe.m_gridType == GridType10208.PIPE_HEADER && addToHead)
+						if (pipe.m_gridType == GridType10208.Heard && addToHead)
 							m_gridHeader.Add ((int)((gridInfo.gridIndex.x) * 10 + gridInfo.gridIndex.y));
 					}
 				}
@@ -211,12 +211,12 @@ namespace Game.Proj.Game
 			m_gridInnerInfo [widthIndex] [heightIndex].CheckInfo(3 , fromPort);
 			m_gridInnerInfo [widthIndex] [heightIndex].m_curTmpHeader = m_tmpCurCheckHeader;
 			// An output of 0 means the pipe has no further outlets, so the branch stops here; only
-			// a PIPE_END sets m_exitEnd.
+			// an End sets m_exitEnd.
 			if (outPut == 0) {
-				if (m_gridInnerInfo [widthIndex] [heightIndex].m_gridType == GridType10208.PIPE_HEADER) {
+				if (m_gridInnerInfo [widthIndex] [heightIndex].m_gridType == GridType10208.Heard) {
 					return true;
 				} else {
-					if (m_gridInnerInfo [widthIndex] [heightIndex].m_gridType == GridType10208.PIPE_END) {
+					if (m_gridInnerInfo [widthIndex] [heightIndex].m_gridType == GridType10208.End) {
 						m_exitEnd = true;
 						return true;
 					} else
@@ -427,14 +427,14 @@ namespace Game.Proj.Game
 			GameObject objectItem = null;
 			// The prefab is looked up by type id; an unknown id leaves objectItem null and nothing
 			// is created.
-			MapBoard.instanceMe().GetGridPrefabe (typeId, ref objectItem);
+			MapBoard.instanceMe().GetGridPrefabe (typeId, out objectItem);
 
 			if (objectItem) {
 				GameObject newObject = Instantiate (objectItem) as GameObject;
 				newObject.transform.SetParent (transform , false);
 
 				Vector3 vec3Position = Vector3.zero;
-				m_board.GridIndexToBoardPosition (gridIndexX, gridIndexY, ref vec3Position);
+				m_board.GridIndexToBoardPosition (gridIndexX, gridIndexY, out vec3Position);
 				newObject.transform.localPosition = vec3Position;
 				//设置方向
 				Pipe pipe = newObject.GetComponent <Pipe> ();
@@ -463,7 +463,7 @@ namespace Game.Proj.Game
 			Vector2 vec2Offset = Vector2.zero;
 
 			if (EditItem.Editinstance ().IsEditeModel ()) {
-				bool isTouchBoard = m_board.TouchBoard (pointerActionInfo, ref vec2State, ref vec23Position, ref widthIndex, ref heightIndex, ref vec2Offset);
+				bool isTouchBoard = m_board.TouchBoard (pointerActionInfo, out vec2State, out vec23Position, out widthIndex, out heightIndex, out vec2Offset);
 				Debug.Log ("PipeBoard PressedEdite [" + widthIndex + "," + heightIndex + "]......res:" + isTouchBoard);
 
 				// The touch position is moved into board-local space so a dragged tile follows the
@@ -495,7 +495,7 @@ namespace Game.Proj.Game
 			Vector2 vec2Offset = Vector2.zero;
 
 			if (EditItem.Editinstance ().IsEditeModel ()) {
-				bool isTouchBoard = m_board.TouchBoard (pointerActionInfo, ref vec2State, ref vec23Position, ref widthIndex, ref heightIndex, ref vec2Offset);
+				bool isTouchBoard = m_board.TouchBoard (pointerActionInfo, out vec2State, out vec23Position, out widthIndex, out heightIndex, out vec2Offset);
 				Debug.Log ("PipeBoard DraggedEdite [" + widthIndex + "," + heightIndex + "]......res:" + isTouchBoard);
 
 				vec2State.x -= transform.localPosition.x;
@@ -525,7 +525,7 @@ namespace Game.Proj.Game
 			Vector2 vec2Offset = Vector2.zero;
 
 			if (EditItem.Editinstance ().IsEditeModel ()) {
-				bool isTouchBoard = m_board.TouchBoard (pointerActionInfo, ref vec2State, ref vec23Position, ref widthIndex, ref heightIndex, ref vec2Offset);
+				bool isTouchBoard = m_board.TouchBoard (pointerActionInfo, out vec2State, out vec23Position, out widthIndex, out heightIndex, out vec2Offset);
 				vec2State.x -= transform.localPosition.x;
 				vec2State.y -= transform.localPosition.y;
 
@@ -540,12 +540,12 @@ namespace Game.Proj.Game
 							DoConnectGridToBoard (m_editeSelectGrid.transform, false);
 						} else {
 							Vector3 tmpBoardPos = Vector3.zero;
-							m_board.GridIndexToBoardPosition((int)m_selectGridOrignIndex.x, (int)m_selectGridOrignIndex.y, ref tmpBoardPos);
+							m_board.GridIndexToBoardPosition((int)m_selectGridOrignIndex.x, (int)m_selectGridOrignIndex.y, out tmpBoardPos);
 							m_editeSelectGrid.transform.localPosition = tmpBoardPos;
 						}
 					} else {
 						bool isRight = false;
-						if (Input.mousePresent && pointerActionInfo.mouseButtonId == 1)
+						if (Input.mousePresent && ((MouseButtonInfo)pointerActionInfo).mouseButtonId == 1)
 							isRight = true;
 
 						//擦除
@@ -566,7 +566,7 @@ namespace Game.Proj.Game
 					//设置回去
 					if (m_isEditMove) {						
 						Vector3 tmpBoardPos = Vector3.zero;
-						m_board.GridIndexToBoardPosition((int)m_selectGridOrignIndex.x, (int)m_selectGridOrignIndex.y, ref tmpBoardPos);
+						m_board.GridIndexToBoardPosition((int)m_selectGridOrignIndex.x, (int)m_selectGridOrignIndex.y, out tmpBoardPos);
 						m_editeSelectGrid.transform.localPosition = tmpBoardPos;
 					}
 					m_editeSelectGrid = null;
@@ -577,7 +577,7 @@ namespace Game.Proj.Game
 
 		public void Pressed(PointerActionInfo pointerActionInfo){
 			//关卡状态不是游戏行
-			if (MapBoard.instanceMe ().m_gameState != GameTranLayerState.GAME)
+			if (MapBoard.instanceMe ().m_gameState != GameTranLayerState.eTranWaiteAnswer)
 				return;
 			//编辑器模式下不用再进行相应的判断了
 			if (EditItem.Editinstance () != null && EditItem.Editinstance ().IsEditeModel ())
@@ -592,7 +592,7 @@ namespace Game.Proj.Game
 			int widthIndex = 0;
 			int heightIndex = 0;
 			Vector2 vec2Offset = Vector2.zero;
-			m_board.TouchBoard (pointerActionInfo, ref vec2TouchPos, ref vec3Position, ref widthIndex, ref heightIndex, ref vec2Offset);
+			m_board.TouchBoard (pointerActionInfo, out vec2TouchPos, out vec3Position, out widthIndex, out heightIndex, out vec2Offset);
 			Debug.Log ("PipeBoard press:[" + widthIndex + "," + heightIndex + "]......");
 
 			// Touches outside the grid report indices outside the bounds checked here, so those
@@ -620,10 +620,10 @@ namespace Game.Proj.Game
 
 						GridInfo gridInfo = pipeTmp.GetComponent<GridInfo>();
 						if(gridInfo){
-							MapManager.GetInstance().GetPosToStr((int)gridInfo.gridIndex.x , ref temp);
+							MapManager.GetInstance().GetPosToStr((int)gridInfo.gridIndex.x , out temp);
 							retMapInfo += temp;
 
-							MapManager.GetInstance().GetPosToStr((int)gridInfo.gridIndex.y , ref temp);
+							MapManager.GetInstance().GetPosToStr((int)gridInfo.gridIndex.y , out temp);
 							retMapInfo += temp;
 						}
 
@@ -657,7 +657,7 @@ namespace Game.Proj.Game
 			if (m_isOnHint)
 				return;
 			m_isOnHint = true;
-			if (MapBoard.instanceMe().m_gameState == GameTranLayerState.GAME){
+			if (MapBoard.instanceMe().m_gameState == GameTranLayerState.eTranWaiteAnswer){
 				string mapInfo = answerInfo;
 				int paramLen = 0;
 				int wIndex;

@@ -24,7 +24,7 @@ namespace Game.Proj.Manager
 			prefabHeaderPath = "G10208/Prefabs/";
 			m_prefabeDic = new Dictionary<string, GameObject> ();
 
-			DataManager.GameInformationMin curGameInfo = DataManager.GetInstance ().currentGameInfomation;
+			Data.GameInfomation curGameInfo = DataManager.GetInstance ().currentGameInfomation;
 
 			LoadPrefab ("10208_1", "G10208/Prefabs/PipeSight.prefab");
 			LoadPrefab ("10208_2", "G10208/Prefabs/PipeBend.prefab");
@@ -38,13 +38,13 @@ namespace Game.Proj.Manager
 			LoadPrefab ("7_7", "G10208/Prefabs/BoardPipe7_7.prefab");
 
 			m_typeToSimpleMapId = new Dictionary<GridType10208 ,string> ();
-			m_typeToSimpleMapId.Add (GridType10208.PIPE_SINGLE, "1");
-			m_typeToSimpleMapId.Add (GridType10208.PIPE_CORNER, "2");
-			m_typeToSimpleMapId.Add (GridType10208.PIPE_HEADER, "3");
-			m_typeToSimpleMapId.Add (GridType10208.PIPE_END, "4");
-			m_typeToSimpleMapId.Add (GridType10208.PIPE_THREE, "5");
-			m_typeToSimpleMapId.Add (GridType10208.PIPE_CROSS, "6");
-			m_typeToSimpleMapId.Add (GridType10208.PIPE_TBEND, "7");
+			m_typeToSimpleMapId.Add (GridType10208.Sight, "1");
+			m_typeToSimpleMapId.Add (GridType10208.Bend, "2");
+			m_typeToSimpleMapId.Add (GridType10208.Heard, "3");
+			m_typeToSimpleMapId.Add (GridType10208.End, "4");
+			m_typeToSimpleMapId.Add (GridType10208.Three, "5");
+			m_typeToSimpleMapId.Add (GridType10208.Cross, "6");
+			m_typeToSimpleMapId.Add (GridType10208.TBend, "7");
 		}
 
 		public override void LoadMap(){
@@ -54,7 +54,7 @@ namespace Game.Proj.Manager
 			base.LoadEdit((MapHelper)Mapinstance(), "");
 
 			GameObject boardObj = null;
-			base.LoadBoard ("BoardPipe" , ref boardObj);
+			base.LoadBoard ("BoardPipe" , out boardObj);
 			Debug.Log ("Map10208 loadMap board success......");
 
 			//解档地图信息
@@ -120,13 +120,13 @@ namespace Game.Proj.Manager
 
 			while (param.Length > 0) {
 				type = int.Parse (param.Substring (0, 1)) ;
-				// Type code 8 is read as a PIPE_END.
+				// Type code 8 is read as an End.
 				if (type == 8) 
-					type = (int)GridType10208.PIPE_END;
+					type = (int)GridType10208.End;
 
-				MapManager.GetInstance().GetStrToPos(param.Substring (1, 1) , ref posX);
-				MapManager.GetInstance().GetStrToPos(param.Substring (2, 1) , ref posY);
-				MapManager.GetInstance().GetStrToPos(param.Substring (3, 1) , ref rotateFactor);
+				MapManager.GetInstance().GetStrToPos(param.Substring (1, 1) , out posX);
+				MapManager.GetInstance().GetStrToPos(param.Substring (2, 1) , out posY);
+				MapManager.GetInstance().GetStrToPos(param.Substring (3, 1) , out rotateFactor);
 
 				boardObj.CreatePipe(type , posX , posY , rotateFactor , false);
 				Debug.Log ("dfdafdsafdasfsda");

@@ -48,14 +48,14 @@ namespace Game.Proj.Manager
             LoadPrefab("6_6", "G10209/Prefabs/BoardHRunGo6_6.prefab");
 
             m_typeToSimpleMapId = new Dictionary<GridType10209, string>();
-            m_typeToSimpleMapId.Add(GridType10209.TwoRow, "1");
-            m_typeToSimpleMapId.Add(GridType10209.ThreeRow, "2");
-            m_typeToSimpleMapId.Add(GridType10209.TwoCol, "3");
-            m_typeToSimpleMapId.Add(GridType10209.ThreeCol, "4");
-            m_typeToSimpleMapId.Add(GridType10209.RunRow, "5");
-            m_typeToSimpleMapId.Add(GridType10209.RunCol, "6");
-            m_typeToSimpleMapId.Add(GridType10209.FourRow, "7");
-            m_typeToSimpleMapId.Add(GridType10209.FourCol, "8");
+            m_typeToSimpleMapId.Add(GridType10209.HRTwoRow, "1");
+            m_typeToSimpleMapId.Add(GridType10209.HRThreeRow, "2");
+            m_typeToSimpleMapId.Add(GridType10209.HRTwoCol, "3");
+            m_typeToSimpleMapId.Add(GridType10209.HRThreeCol, "4");
+            m_typeToSimpleMapId.Add(GridType10209.HRRunRow, "5");
+            m_typeToSimpleMapId.Add(GridType10209.HRRunCol, "6");
+            m_typeToSimpleMapId.Add(GridType10209.HRFourRow, "7");
+            m_typeToSimpleMapId.Add(GridType10209.HRFourCol, "8");
         }
 
         protected override void OnDestroy()

@@ -419,9 +419,9 @@ namespace Game.Proj.Game {
         {
             int onePort = -1;
             var tmpFactor = m_tmpRotateFactor - 1;
-            // A START piece given -1 exits through the first open port, rotated by the current
+            // A PMHeard piece given -1 exits through the first open port, rotated by the current
             // factor.
-            if (fromPort == -1 && m_gridType == GridType10211.START)
+            if (fromPort == -1 && m_gridType == GridType10211.PMHeard)
             {
                 for (var i = 1; i < m_ports.Count; i++)
                 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Game.Base;
 using Game.Proj.Manager;
-using Game.Proj.SpriteHelp;
-using Base;
 
 namespace Game.Proj.Game
 {
@@ -130,9 +128,9 @@ namespace Game.Proj.Game
 
         public void ResetMe()
         {
-            // The state is held at Playing during the reset, so touches are ignored until the
-            // board is rebuilt. It switches to CanTouch at the end.
-            Manager.MapBoard.instanceMe().m_gameState = GameTranLayerState.kState_Playing;
+            // The state is held at eTranEnter during the reset, so touches are ignored until the
+            // board is rebuilt. It switches to eTranWaiteAnswer at the end.
+            Manager.MapBoard.instanceMe().m_gameState = GameTranLayerState.eTranEnter;
 
             this.m_isOnHint = false;
 
@@ -153,7 +151,7 @@ namespace Game.Proj.Game
 
             ShowAnswer(false);
 
-            Manager.MapBoard.instanceMe().m_gameState = GameTranLayerState.kState_CanTouch;
+            Manager.MapBoard.instanceMe().m_gameState = GameTranLayerState.eTranWaiteAnswer;
         }
         /// <summary>
         /// Builds the table once as gridCnt.x columns by gridCnt.y rows; later calls only null the
@@ -230,7 +228,7 @@ namespace Game.Proj.Game
 
                             mp.ResetMe();
 
-                            if(mp.m_gridType == GridType10211.kGridType_Header && addToHead)
+                            if(mp.m_gridType == GridType10211.PMHeard && addToHead)
                             {
                                 // Packs the cell as x*10+y; e.g. cell (3,4) becomes 34. This only
                                 // round-trips while y stays below 10, since the check pass
@@ -266,7 +264,7 @@ namespace Game.Proj.Game
 
         public void Pressed(PointerActionInfo pointerActionInfo)
         {
-            if(Manager.MapBoard.instanceMe().m_gameState != GameTranLayerState.kState_CanTouch)
+            if(Manager.MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
             {
                 return;
             }
@@ -274,7 +272,7 @@ namespace Game.Proj.Game
         }
         public void Dragged(PointerActionInfo pointerActionInfo)
         {
-            if (Manager.MapBoard.instanceMe().m_gameState != GameTranLayerState.kState_CanTouch)
+            if (Manager.MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
             {
                 return;
             }
@@ -282,7 +280,7 @@ namespace Game.Proj.Game
         }
         public void Released(PointerActionInfo pointerActionInfo)
         {
-            if (Manager.MapBoard.instanceMe().m_gameState != GameTranLayerState.kState_CanTouch)
+            if (Manager.MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
             {
                 return;
             }
@@ -570,7 +568,7 @@ namespace Game.Proj.Game
 
             if(MovePipeCheckBoardState())
             {
-                Manager.MapBoard.instanceMe().gameState = GameTranLayerState.kState_WinGame;
+                Manager.MapBoard.instanceMe().gameState = GameTranLayerState.eTranGameWaitChange;
                 // Starts the roll along the path just built. Later steps are expected to come back
                 // through RollBallAction as each tile finishes.
                 RollBallAction(-1);
@@ -606,7 +604,7 @@ namespace Game.Proj.Game
             }
             this.m_isOnHint = true;
 
-            if (Manager.MapBoard.instanceMe().m_gameState != GameTranLayerState.kState_CanTouch)
+            if (Manager.MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
             {
                 return;
             }
@@ -788,11 +786,11 @@ namespace Game.Proj.Game
 
 
             // An out port of 0 means the route stops here. It is an exit only when the tile is of
-            // the EnterLoad type; any other stop returns true but leaves m_exitEnd false, so the
+            // the PMEnd type; any other stop returns true but leaves m_exitEnd false, so the
             // header still fails.
             if (outPort == 0)
             {
-                if(this.m_gridInnerInfo[widthIndex][heightIndex].m_gridType == GridType10211.kGridType_EnterLoad)
+                if(this.m_gridInnerInfo[widthIndex][heightIndex].m_gridType == GridType10211.PMEnd)
                 {
                     m_exitEnd = true;
                     return true;
@@ -1211,7 +1209,7 @@ namespace Game.Proj.Game
                         {
                             Debug.LogError("PipeBoard pointerActionInfo is Null...");
                         }
-                        if(pointerActionInfo.mouseButtonId == 1)
+                        if(((MouseButtonInfo)pointerActionInfo).mouseButtonId == 1)
                         {
                             bDeleteState = true;
                         }
@@ -1289,7 +1287,7 @@ namespace Game.Proj.Game
             string levelInfoConnect = "";
             for (int i = 0; i < base.transform.childCount; ++i)
             {
-                GridType10211 gridType = GridType10211.kNull;
+                GridType10211 gridType = GridType10211.NoType;
                 int rotateFactor = 1;
 
                 Transform grid = base.transform.GetChild(i);

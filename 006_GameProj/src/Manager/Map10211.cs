@@ -56,18 +56,18 @@ namespace Game.Proj.Manager {
             // Each piece type gets a single-character code, so a map string spends one character
             // per type.
             this.m_typeToSimpleMapId = new Dictionary<GridType10211, string>();
-            this.m_typeToSimpleMapId.Add(GridType10211.HorSight, "1");
-            this.m_typeToSimpleMapId.Add(GridType10211.HorTurnDown, "2");
-            this.m_typeToSimpleMapId.Add(GridType10211.HorRight, "3");
-            this.m_typeToSimpleMapId.Add(GridType10211.HorTop, "4");
-            this.m_typeToSimpleMapId.Add(GridType10211.HorBottom, "5");
+            this.m_typeToSimpleMapId.Add(GridType10211.PMSight, "1");
+            this.m_typeToSimpleMapId.Add(GridType10211.PMBend, "2");
+            this.m_typeToSimpleMapId.Add(GridType10211.PMHeard, "3");
+            this.m_typeToSimpleMapId.Add(GridType10211.PMBlock, "4");
+            this.m_typeToSimpleMapId.Add(GridType10211.PMEnd, "5");
 
-            this.m_typeToSimpleMapId.Add(GridType10211.SigTurnDown, "6");
-            this.m_typeToSimpleMapId.Add(GridType10211.SigVertical, "7");
-            this.m_typeToSimpleMapId.Add(GridType10211.SigSight, "8");
-            this.m_typeToSimpleMapId.Add(GridType10211.SigFork, "9");
-            this.m_typeToSimpleMapId.Add(GridType10211.SigTurnUp, "A");
-            this.m_typeToSimpleMapId.Add(GridType10211.SigWTurnDown, "B");
+            this.m_typeToSimpleMapId.Add(GridType10211.PSSight, "6");
+            this.m_typeToSimpleMapId.Add(GridType10211.PSBend, "7");
+            this.m_typeToSimpleMapId.Add(GridType10211.RollBall, "8");
+            this.m_typeToSimpleMapId.Add(GridType10211.AnswerSight, "9");
+            this.m_typeToSimpleMapId.Add(GridType10211.AnswerBend, "A");
+            this.m_typeToSimpleMapId.Add(GridType10211.AnswerHeader, "B");
         }
 
         public override void LoadMap()
@@ -151,10 +151,10 @@ namespace Game.Proj.Manager {
 
             while (subInfo.Length > 0)
             {
-                MapManager.GetInstance().GetStrToPos(subInfo.Substring(0, 1), ref posX);
-                MapManager.GetInstance().GetStrToPos(subInfo.Substring(1, 1), ref posY);
-                MapManager.GetInstance().GetStrToPos(subInfo.Substring(2, 1), ref gridType);
-                MapManager.GetInstance().GetStrToPos(subInfo.Substring(3, 1), ref gridSubType);
+                MapManager.GetInstance().GetStrToPos(subInfo.Substring(0, 1), out posX);
+                MapManager.GetInstance().GetStrToPos(subInfo.Substring(1, 1), out posY);
+                MapManager.GetInstance().GetStrToPos(subInfo.Substring(2, 1), out gridType);
+                MapManager.GetInstance().GetStrToPos(subInfo.Substring(3, 1), out gridSubType);
                 // Passes false for every piece, the same for the whole string.
                 boardObj.CreateMovePipe(posX, posY, gridType, gridSubType, false);
 

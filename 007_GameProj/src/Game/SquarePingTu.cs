@@ -1,8 +1,6 @@
 using UnityEngine;
 using Game.Base;
-using Game.Proj.Core;
 using Game.Proj.Manager;
-using Game.Toolkit;
 
 namespace Game.Proj.Game {
 public class SquarePingTu : FKPingTu

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using Game.Base;
-using Game.Toolkit;
-using Game.Proj.Helper;
-using Game.Proj.Core;
 using UnityEngine;
 using Game.Proj.Game;
 
@@ -38,7 +35,7 @@ public class Map10212 : MapBoard
         GameObject boardObj = null;
         // The board prefab is registered under "PingTuBoard" in Awake, and the layout is applied
         // only when both the board and stored level data exist.
-        LoadBoard("BoardPintTu", ref boardObj);
+        LoadBoard("BoardPintTu", out boardObj);
         XmlElement levelInfo = MapManager.GetInstance().GetLevelMapInfo();
         if(levelInfo != null && boardObj != null) {
             boardObj.GetComponent<FKPingTuBoard>().LoadMap(levelInfo);
@@ -65,12 +62,12 @@ public class Map10212 : MapBoard
         FKPingTuBoard boardObj = GetComponentInChildren<FKPingTuBoard>();
         if (boardObj)
         {
-            boardObj.GetMapInfo(ref info);
+            boardObj.GetMapInfo(out info);
             if (info.Length > 0)
             {
                 XmlDocument xmlDocument = null;
                 XmlElement xmlElement;
-                MapManager.GetInstance().GetXmlDocument(ref xmlDocument);
+                MapManager.GetInstance().GetXmlDocument(out xmlDocument);
                 GetSimpleMapInfo(xmlDocument, info, out xmlElement);
                 MapManager.GetInstance().SaveMap(xmlElement);
                 // Reloads so the board shows the layout just saved.
@@ -87,12 +84,12 @@ public class Map10212 : MapBoard
         FKPingTuBoard boardObj = GetComponentInChildren<FKPingTuBoard>();
         if (boardObj)
         {
-            boardObj.GetMapInfo(ref info);
+            boardObj.GetMapInfo(out info);
             if (info.Length > 0)
             {
                 XmlDocument xmlDocument = null;
                 XmlElement xmlElement;
-                AnswerManager.GetInstance().GetXmlDocument(ref xmlDocument);
+                AnswerManager.GetInstance().GetXmlDocument(out xmlDocument);
                 GetSimpleMapInfo(xmlDocument, info, out xmlElement);
                 AnswerManager.GetInstance().SaveMap(xmlElement);
             }
@@ -153,7 +150,7 @@ public class Map10212 : MapBoard
         }
         m_fkSprites.Clear();
 
-        SimpleGameInfomation currentInfo = DataManager.GetInstance().currentGameInfomation;
+        Data.GameInfomation currentInfo = DataManager.GetInstance().currentGameInfomation;
         string path = "g10212";
         // Asset bundles use the bundle name, otherwise the editor asset folder path is used.
         if(!ApplicationManager.instance.loadFromAb) {

@@ -195,10 +195,10 @@ namespace Game.Proj.Game
             float maxX = transform.localPosition.x + m_gridSize.x * m_gridCnt.x * 0.5f + m_gridSize.x * 0.5f;
             float maxY = transform.localPosition.y + m_gridSize.y * m_gridCnt.y * 0.5f + m_gridSize.y * 0.5f;
 
-            if (CommonHelper.CompareValue(CompareType.LessThan, localPosition.x, minX)
-                || CommonHelper.CompareValue(CompareType.GreaterThan, localPosition.x, maxX)
-                || CommonHelper.CompareValue(CompareType.LessThan, localPosition.y, minY)
-                || CommonHelper.CompareValue(CompareType.GreaterThan, localPosition.y, maxY))
+            if (CommonHelper.CompareValue(CompareType.less, localPosition.x, minX)
+                || CommonHelper.CompareValue(CompareType.big, localPosition.x, maxX)
+                || CommonHelper.CompareValue(CompareType.less, localPosition.y, minY)
+                || CommonHelper.CompareValue(CompareType.big, localPosition.y, maxY))
             {
                 return true;
             }

@@ -353,7 +353,7 @@ namespace Game.Proj.Game
 
                 float zValue = 90;
                 float dis = 1;
-                CommonHelper.SetLineParam(grid1Pos, grid2Pos, 0.1f, ref zValue, ref dis);
+                CommonHelper.SetLineParam(grid1Pos, grid2Pos, 0.1f, out zValue, out dis);
                 curLineTrans.transform.localRotation = Quaternion.Euler(0, 0, zValue);
                 Vector3 scale = curLineTrans.transform.localScale;
                 scale.x = dis;

@@ -342,7 +342,7 @@ namespace Game.Proj.Game
 						}
 
 						SoundManager.instance.PlaySound ("Grid");
-						m_gridVector [m_gridHeader [i]].DrawLine ((int)m_gridXRange.x, (int)m_gridXRange.y, (int)m_gridYRange.x, (int)m_gridYRange.y, -1);
+						m_gridVector [m_gridHeader [i]].DrawLine (-1);
 
 						m_userActionPathInfo.Add (m_lastMoveStep);
 
@@ -389,7 +389,7 @@ namespace Game.Proj.Game
 					Vector3 t_a;
 					m_board.GridIndexToBoardPosition ((int)m_touchGridPos.x, (int)m_touchGridPos.y, out t_a);
 
-					CommonHelper.SetLineParam ((Vector2)t_a, point, 0.1f, ref r, ref d);
+					CommonHelper.SetLineParam ((Vector2)t_a, point, 0.1f, out r, out d);
 					if (m_boardLine) {
 
 						t_a.x = (t_a.x + point.x) * 0.5f;

@@ -54,8 +54,8 @@ namespace Game.Proj.Game
         public  bool IsTouchHeader()
         {
             // This accepts Header, NumHeader, NumTenHeader and any type whose enum value lies
-            // between RotateP2 and NumTenHeader, so the order of the enum values matters.
-            if ((m_gridType >= GridType10210.RotateP2 && m_gridType <= GridType10210.NumTenHeader) || m_gridType == GridType10210.NumHeader || m_gridType == GridType10210.NumTenHeader || m_gridType == GridType10210.Header)
+            // between DotHeader1 and NumTenHeader, so the order of the enum values matters.
+            if ((m_gridType >= GridType10210.DotHeader1 && m_gridType <= GridType10210.NumTenHeader) || m_gridType == GridType10210.NumHeader || m_gridType == GridType10210.NumTenHeader || m_gridType == GridType10210.Header)
             {
                 return true;
             }
@@ -112,7 +112,7 @@ namespace Game.Proj.Game
         //是否能够连接
         public bool CanConnect()
         {
-            if (m_gridType == GridType10210.Header || (m_gridType >= GridType10210.RotateP2 && m_gridType <= GridType10210.NumTenHeader) || m_gridType == GridType10210.NumHeader || m_gridType == GridType10210.NumTenHeader)
+            if (m_gridType == GridType10210.Header || (m_gridType >= GridType10210.DotHeader1 && m_gridType <= GridType10210.NumTenHeader) || m_gridType == GridType10210.NumHeader || m_gridType == GridType10210.NumTenHeader)
             {
                 return true;
             }

@@ -17,10 +17,10 @@ namespace Game.Proj.Game
     public class DotLineBoard : MonoBehaviour
     {
         /// <summary>
-        /// Chooses the win check: BoardConntPoint uses DotLineDots_checkBoardState, any other value
+        /// Chooses the win check: BoardDotLine uses DotLineDots_checkBoardState, any other value
         /// uses Ext_checkBoardState.
         /// </summary>
-        public BoardType10210 m_boardType10210 = BoardType10210.BoardConntPoint;//游戏类型
+        public BoardType10210 m_boardType10210 = BoardType10210.BoardDotLine;//游戏类型
 
 
         public GameObject m_linePrefabe;
@@ -576,7 +576,7 @@ namespace Game.Proj.Game
 
             Debug.Log("DotLineBoard Pressed currentPosition: " + pointerActionInfo.currentPosition);
             Vector2 worldPostion = default(Vector2);
-            World2DScaler.ScreenTouchToWorld2D(pointerActionInfo.currentPosition, ref worldPostion);
+            World2DScaler.ScreenTouchToWorld2D(pointerActionInfo.currentPosition, out worldPostion);
             // This converts to board-local coordinates. It assumes the board is not scaled or
             // rotated in its parent.
             worldPostion.x -= this.transform.localPosition.x;
@@ -752,7 +752,7 @@ namespace Game.Proj.Game
         protected void ActionDragAndReleased(PointerActionInfo pointerActionInfo, int type)
         {
             Vector2 worldPostion = default(Vector2);
-            World2DScaler.ScreenTouchToWorld2D(pointerActionInfo.currentPosition, ref worldPostion);
+            World2DScaler.ScreenTouchToWorld2D(pointerActionInfo.currentPosition, out worldPostion);
             worldPostion.x -= this.transform.localPosition.x;
             worldPostion.y -= this.transform.localPosition.y;
             Vector3 LDPostion;
@@ -841,7 +841,7 @@ namespace Game.Proj.Game
                 if (m_needCheckPath)
                 {
                     m_needCheckPath = false;
-                    if (m_boardType10210 == BoardType10210.BoardConntPoint)
+                    if (m_boardType10210 == BoardType10210.BoardDotLine)
                     {
                         DotLineDots_checkBoardState();
                     }
@@ -1414,12 +1414,12 @@ namespace Game.Proj.Game
 
 
         /// <summary>
-        /// True for every board type from BoardNumLines to BoardAreaLines, inclusive. These board
-        /// types rely on the enum declaration order.
+        /// True for every board type from BoardNumLines to BoardNumLines, inclusive, that is for
+        /// BoardNumLines only.
         /// </summary>
         protected bool IsBoardLineExt()
         {
-            return (m_boardType10210 >= BoardType10210.BoardNumLines && m_boardType10210 <= BoardType10210.BoardAreaLines);
+            return (m_boardType10210 >= BoardType10210.BoardNumLines && m_boardType10210 <= BoardType10210.BoardNumLines);
         }
 
         /*

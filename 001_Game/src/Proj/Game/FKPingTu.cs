@@ -3,8 +3,6 @@ namespace Game.Proj.Game {
 
 	using global::Game.Base;
 
-	using PMC = PolyGridHelperCross;
-
 	[RequireComponent(typeof(GridInfo))]
 	public class FKPingTu : MonoBehaviour {
 		public GridType10212 m_gridType;

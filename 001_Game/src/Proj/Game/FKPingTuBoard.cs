@@ -1,6 +1,6 @@
 using Game.Base;
 using Game.Proj.Data;
-using Game.Proj.Event;
+using Game.Proj.UI;
 using Game.Proj.Manager;
 using System;
 using System.Collections.Generic;
@@ -625,7 +625,7 @@ namespace Game.Proj.Game {
             // The following steps, started from Released, are free.
             if (!m_isOnHint) {
                 DataManager.GetInstance().doHint();
-                EventCenter.Broadcast((int)GameEvent.UI_USEHINT);
+                EventCenter.Broadcast((int)EventDefine.EventRefreshCoin);
             }
             m_isOnHint = true;
             Vector3 newBoardPos = Vector3.zero;

@@ -117,7 +117,7 @@ namespace Game.Proj.Game
             switch(tag)
             {
             // Wait and Enter both lead into preparing the subject and starting the memorize phase.
-            case (int)GameTranLayerState.eTranWait :
+            case (int)GameTranLayerState.eTranTimeWait :
             case (int)GameTranLayerState.eTranEnter :
                 this.PrepareSubject();
                 this.ReadyRemenber();

@@ -132,7 +132,7 @@ namespace Game.Proj.Game
         /// </summary>
         void loadGame()
         {
-            if (DataManager.GetInstance().loadModel == MapLoadType.None)
+            if (DataManager.GetInstance().loadModel == MapLoadType.NoLoad)
             {
                 return;
             }

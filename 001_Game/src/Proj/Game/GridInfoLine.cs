@@ -3,8 +3,6 @@ namespace Game.Proj.Game {
 
 	using global::Game.Base;
 
-	using PMC = PolyGridHelperCross;
-
 	/// <summary>
 	/// Adds the second grid cell, so a line spans gridIndex (head) and gridIndex2 (end).
 	/// </summary>
@@ -96,7 +94,7 @@ namespace Game.Proj.Game {
 		public virtual void SetLine(Vector2 fromPos, Vector2 toPos) {
 			float angle = 90;
 			float length = 1.0f;
-			CommonHelper.SetLineParam (fromPos, toPos, 0.1f, ref angle, ref length);
+			CommonHelper.SetLineParam (fromPos, toPos, 0.1f, out angle, out length);
 			Debug.Log ("Line SetLine angle:" + angle +" length:" + length);
 
 			Vector3 pos = transform.localPosition;
@@ -198,7 +196,7 @@ namespace Game.Proj.Game {
 				Transform sptLine = transform.Find ("Line");
 				if (sptLine) {
 					Color color = default(Color);
-					CommonHelper.GetTeamOrderColor (1, 1, ref color);
+					CommonHelper.GetTeamOrderColor (1, 1, out color);
 
 					sptLine.GetComponent<SpriteRenderer> ().color = color;
 				}

@@ -156,7 +156,7 @@ namespace Game.Proj.Game
                 m_areaVecPoint[m_curTmpHeader] = newPos;
                 if (m_polyMesh != null)
                 {
-                    m_polyMesh.InitWidthVertex(m_areaVecPoint);
+                    m_polyMesh.InitWidthVertex(m_areaVecPoint, 0);
                 }
                 m_boardArea.lineArea_showAreaLine(false);
                 m_curTmpHeader = -1;
@@ -366,7 +366,7 @@ namespace Game.Proj.Game
         {
             if (m_polyMesh)
             {
-                m_polyMesh.InitWidthVertex(m_areaVecPoint);
+                m_polyMesh.InitWidthVertex(m_areaVecPoint, 0);
                 // The mesh position is saved here so ResetMe can move the mesh back after drags.
                 m_polygonMeshOrignPos = m_polyMesh.transform.localPosition;
             }

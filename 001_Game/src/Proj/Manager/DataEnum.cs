@@ -62,6 +62,7 @@ namespace Game.Proj.Data
         Math24 = 1,
         think = 2,
 		TT =3,
+        App = 4,
     };
   /// <summary>
   /// How a chapter's levels unlock and what best value is stored: a score for Endless, a level
@@ -98,6 +99,7 @@ namespace Game.Proj.Game
 	{
 		BoardDotArea = 0,
 		BoardMaskArea =1,
+		LineMask_none =2,
 		
 	};
 
@@ -227,7 +229,8 @@ namespace Game.Proj.Game
 		}
 
 		/// <summary>
-		/// Steps of a level's play flow, numbered from 0 in declaration order.
+		/// Steps of a level's play flow, numbered from 0 in declaration order; eTranLevelPass is 106,
+		/// the tag Game10103 passes to DelayEnd.
 		/// </summary>
 		public enum GameTranLayerState
         {
@@ -250,5 +253,8 @@ namespace Game.Proj.Game
 
             eTranGameWaitChange,
 
+            eTranMap,
+            eTranGameLose,
+            eTranLevelPass = 106,
         }
 }

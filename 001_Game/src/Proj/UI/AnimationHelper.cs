@@ -28,7 +28,7 @@ namespace Game.Proj.UI
         {
             // Subscribed in Awake and removed in OnDestroy so a destroyed object is never called
             // back.
-            EventCenter.AddListener<AnimationGroup>((int)EventDefine.EventAnimation, EventAnimationGroup);
+            EventCenter.AddListener<AnimationGroup>((int)EventDefine.EventAnimationGroup, EventAnimationGroup);
         }
 
         private void Start()
@@ -37,7 +37,7 @@ namespace Game.Proj.UI
 
         private void OnDestroy()
         {
-            EventCenter.RemoveListener<AnimationGroup>((int)EventDefine.EventAnimation, EventAnimationGroup);
+            EventCenter.RemoveListener<AnimationGroup>((int)EventDefine.EventAnimationGroup, EventAnimationGroup);
         }
 
         public void EventAnimationGroup(AnimationGroup eventType)

@@ -15,7 +15,7 @@ namespace Game.Proj.UI
 
         private void Awake()
         {
-            EventCenter.AddListener<int>((int)EventDefine.GridClick, GridClick);
+            EventCenter.AddListener<int>((int)EventDefine.EventGridClick, GridClick);
         }
         private void Start()
         {
@@ -25,7 +25,7 @@ namespace Game.Proj.UI
         private void OnDestroy()
         {
             Debug.Log("MainUI OnDestroy......");
-            EventCenter.RemoveListener<int>((int)EventDefine.GridClick, GridClick);
+            EventCenter.RemoveListener<int>((int)EventDefine.EventGridClick, GridClick);
         }
 
         private void GridClick(int clickIndex)

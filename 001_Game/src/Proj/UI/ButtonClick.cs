@@ -11,9 +11,9 @@ namespace Game.Proj.UI
     [RequireComponent(typeof(CanvasGroup))]
     public class ButtonClick : ButtonEffect
     {
-        public EventDefine eventType = EventDefine.NoDefine; // 具体事件类型
+        public EventDefine eventType = EventDefine.NoEvent; // 具体事件类型
 
-        public CommonEventEnum eventEnum = CommonEventEnum.Null; // 具体消息ID
+        public CommonEventEnum eventEnum = CommonEventEnum.NoDefine; // 具体消息ID
         
         public int eventIdExt = 0; // 具体消息的扩散info
         public GameObject touchObject = null; // 使用哪个模型的点击
@@ -28,9 +28,9 @@ namespace Game.Proj.UI
             base.OnPointerClick(eventData);
 
             // The base effect still runs for NoDefine; only the event and sound are skipped.
-            if (eventType == EventDefine.NoDefine) // 没有定义的
+            if (eventType == EventDefine.NoEvent) // 没有定义的
                 return;
-            if (eventEnum != CommonEventEnum.Null)
+            if (eventEnum != CommonEventEnum.NoDefine)
             {
                 // An empty soundName sends the event silently; a null soundName would throw.
                 if (soundName.Length > 0)

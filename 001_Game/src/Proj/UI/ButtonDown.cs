@@ -13,9 +13,9 @@ namespace Game.Proj.UI
     // 按下触发事件
     public class ButtonDown : ButtonEffect
     {
-        public EventDefine eventType = EventDefine.NoDefine; // 具体事件类型
+        public EventDefine eventType = EventDefine.NoEvent; // 具体事件类型
 
-        public CommonEventEnum eventEnum = CommonEventEnum.Null; // 具体消息ID
+        public CommonEventEnum eventEnum = CommonEventEnum.NoDefine; // 具体消息ID
 
         public int eventIdExt = 0; // 具体消息的扩散info
         public GameObject touchObject = null; // 使用哪个模型的点击
@@ -25,10 +25,10 @@ namespace Game.Proj.UI
         {
             if (!m_canTouch) return;
             base.OnPointerDown(eventData);
-            if (eventType == EventDefine.NoDefine) // 没有定义的
+            if (eventType == EventDefine.NoEvent) // 没有定义的
                 return;
 
-            if (eventEnum != CommonEventEnum.Null)
+            if (eventEnum != CommonEventEnum.NoDefine)
             {
                 // Unlike ButtonClick, the sound plays even when soundName is empty.
                 SoundManager.instance.PlaySound(soundName);

@@ -332,7 +332,7 @@ namespace Game.Proj.UI
                     int chapterLevelRow = Mathf.CeilToInt(gameChapter.chapterLevelCnt / 4.0f);
                     m_maxPassLevel = maxLevel;
                     helper.prepareToShow(chapterLevelRow, maxRowIndex, 501);
-                    helper.RollScrollviewAnimation();
+                    helper.RollScrollviewAnimation(-80, 0.5f, true);
                 }
             } // 正常关卡双列
             else if (gameChapter.chapterUIUseType == UIUseType.UILevelTwo && m_rightMenuTwoGrid != null)
@@ -348,7 +348,7 @@ namespace Game.Proj.UI
                     int chapterLevelRow = Mathf.CeilToInt(gameChapter.chapterLevelCnt / 2.0f);
                     m_maxPassLevel = maxLevel;
                     helper.prepareToShow(chapterLevelRow, maxRowIndex, 501);
-                    helper.RollScrollviewAnimation();
+                    helper.RollScrollviewAnimation(-80, 0.5f, true);
                 }
             } // 次数星星关卡
             else if (gameChapter.chapterUIUseType == UIUseType.UITimesAndStar && m_rightMenuStar != null)
@@ -362,7 +362,7 @@ namespace Game.Proj.UI
                     // In this layout each cell is one level, so the counts are passed as they are,
                     // not as rows.
                     helper.prepareToShow(gameChapter.chapterLevelCnt, maxLevel, 502);
-                    helper.RollScrollviewAnimation();
+                    helper.RollScrollviewAnimation(-80, 0.5f, true);
                 }
             }
         }
@@ -386,7 +386,7 @@ namespace Game.Proj.UI
             // gameChapterSelected is null until a chapter has been selected, so this needs a prior
             // LeftMenuEvent.
             sceneName = gameChapterSelected.gameScene;
-            Singleton<SceneController>.instance.DirectLoadScene(sceneName);
+            Singleton<SceneController>.instance.DirectLoadScene(sceneName, true);
         }
 
         /// <summary>

@@ -61,7 +61,7 @@ namespace Game.Proj.UI
             {
                 string sceneName;
                 sceneName = DataManager.GetInstance().currentGameChapter.gameScene;
-                Singleton<SceneController>.instance.DirectLoadScene(sceneName);
+                Singleton<SceneController>.instance.DirectLoadScene(sceneName, true);
             }
         }
 
@@ -71,10 +71,10 @@ namespace Game.Proj.UI
         /// </summary>
         public virtual void SetStyle(int chapterIndex)
         {
-            if (m_endlessStype == EndlessStyle.MainTeamColor)
+            if (m_endlessStype == EndlessStyle.BackColor)
             {
                 Color mainColor = default(Color);
-                CommonHelper.GetTeamOrderColor(2, chapterIndex, ref mainColor);
+                CommonHelper.GetTeamOrderColor(2, chapterIndex, out mainColor);
                 if (m_bestText)
                 {
                     m_bestText.color = mainColor;
@@ -91,7 +91,7 @@ namespace Game.Proj.UI
             else if (m_endlessStype == EndlessStyle.TitleColor)
             {
                 Color buttonColor = default(Color);
-                CommonHelper.GetTeamOrderColor(1, chapterIndex, ref buttonColor);
+                CommonHelper.GetTeamOrderColor(1, chapterIndex, out buttonColor);
                 if (m_bestText)
                 {
                     m_bestText.color = buttonColor;
