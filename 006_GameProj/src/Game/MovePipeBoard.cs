@@ -187,8 +187,8 @@ namespace Game.Proj.Game
         }
 
         /// <summary>
-        /// Rebuilds the cell table, header list and hint list from the current children. Each child
-        /// is re-registered through the board, and headers are collected.
+        /// Rebuilds the cell table, header list and hint list from the children. Each child is
+        /// re-registered through the board at its original cell, and headers are collected.
         /// </summary>
         private void ConnectAllChildPipeToMe()
         {
@@ -201,7 +201,7 @@ namespace Game.Proj.Game
             {
                 Transform tran = base.transform.GetChild(i);
 
-                DoConnectGridToBoard(tran, true);
+                DoConnectGridToBoard(tran, true, true);
             }
         }
 
@@ -209,13 +209,13 @@ namespace Game.Proj.Game
         /// addToHead false is used by the editor when re-placing a moved tile, so it is not listed
         /// as a header a second time.
         /// </summary>
-        protected void DoConnectGridToBoard(Transform tran, bool addToHead = true)
+        protected void DoConnectGridToBoard(Transform tran, bool addToHead = true, bool useOrign = false)
         {
             if (tran && tran.GetComponent<GridInfo>())
             {
                 GridInfo gridInfo = tran.GetComponent<GridInfo>();
 
-                if (this.m_board.ConnectGridToBoard(gridInfo))
+                if (this.m_board.ConnectGridToBoard(gridInfo, useOrign))
                 {
                     if(gridInfo != null)
                     {
