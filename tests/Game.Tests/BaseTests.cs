@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using Game.Base;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class BaseTests
+    {
+        [Fact]
+        public void EventCenterAddsBroadcastsAndRemovesByCode()
+        {
+            List<string> heard = new List<string>();
+            CallBack<int, string> two = (n, s) => heard.Add(n + s);
+            CallBack none = () => heard.Add("none");
+            EventCenter.AddListener(70001, two);
+            EventCenter.AddListener(70002, none);
+            EventCenter.Broadcast(70001, 5, "x");
+            EventCenter.Broadcast(70002);
+            EventCenter.Broadcast(70003);
+            EventCenter.RemoveListener(70001, two);
+            EventCenter.Broadcast(70001, 6, "y");
+            Assert.Equal(new[] { "5x", "none" }, heard);
+        }
+
+        [Fact]
+        public void EventCenterRefusesAnotherDelegateTypeOnOneCode()
+        {
+            CallBack<int> one = n => { };
+            EventCenter.AddListener(70010, one);
+            Assert.ThrowsAny<Exception>(() => EventCenter.AddListener<string>(70010, s => { }));
+            Assert.ThrowsAny<Exception>(() => EventCenter.Broadcast(70010, "wrong"));
+            EventCenter.RemoveListener(70010, one);
+            Assert.ThrowsAny<Exception>(() => EventCenter.RemoveListener(70010, one));
+        }
+
+        [Fact]
+        public void InputControllerTurnsTheMouseIntoPressDragAndRelease()
+        {
+            InputController input = new GameObject("Input").AddComponent<InputController>();
+            List<string> seen = new List<string>();
+            input.pressed += p => seen.Add("press " + p.currentPosition + " hold " + p.isHold);
+            input.dragged += p => seen.Add("drag " + p.delta + " total " + p.totalMovement + " drag " + p.isDrag + " from " + p.startPosition);
+            input.released += p => seen.Add("release " + p.currentPosition + " hold " + p.isHold + " button " + ((MouseButtonInfo)p).mouseButtonId);
+            EngineHost.SetMouse(true, new Vector2(100, 200)); EngineHost.Step();
+            EngineHost.Step();
+            EngineHost.SetMouse(true, new Vector2(102, 200)); EngineHost.Step();
+            EngineHost.SetMouse(true, new Vector2(112, 200)); EngineHost.Step();
+            EngineHost.SetMouse(false, new Vector2(112, 210)); EngineHost.Step();
+            Assert.Equal(new[]
+            {
+                "press (100.0, 200.0) hold True",
+                "drag (2.0, 0.0) total 2 drag False from (100.0, 200.0)",
+                "drag (10.0, 0.0) total 12 drag True from (100.0, 200.0)",
+                "release (112.0, 210.0) hold False button 0",
+            }, seen);
+        }
+    }
+}
