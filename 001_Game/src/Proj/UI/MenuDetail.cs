@@ -166,7 +166,7 @@ namespace Game.Proj.UI
                 bool hasTimeStar = gameInfomation.HasUIType(UIUseType.UITimesAndStar);
                 if(hasLevel && m_rightMenuGrid != null)
                 {
-                    ContentScrollHelper helper = m_rightMenuGrid.GetComponentInChildren<ContentScrollHelper>();
+                    ContentScrollHelper helper = m_rightMenuGrid.GetComponentInChildren<ContentScrollHelper>(true);
                     if (helper)
                     {
                         helper.init();
@@ -174,7 +174,7 @@ namespace Game.Proj.UI
                 }
                 if (hasTwoLevel && m_rightMenuTwoGrid != null)
                 {
-                    ContentScrollHelper helper = m_rightMenuTwoGrid.GetComponentInChildren<ContentScrollHelper>();
+                    ContentScrollHelper helper = m_rightMenuTwoGrid.GetComponentInChildren<ContentScrollHelper>(true);
                     if (helper)
                     {
                         helper.init();
@@ -182,7 +182,7 @@ namespace Game.Proj.UI
                 }
                 if (hasTimeStar && m_rightMenuStar != null)
                 {
-                    ContentScrollHelper helper = m_rightMenuStar.GetComponentInChildren<ContentScrollHelper>();
+                    ContentScrollHelper helper = m_rightMenuStar.GetComponentInChildren<ContentScrollHelper>(true);
                     if (helper)
                     {
                         helper.init();
