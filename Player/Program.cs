@@ -102,7 +102,9 @@ public static class Program
 
     static void Click(string path, TextWriter output)
     {
-        GameObject target = All().Where(e => e.Key == path || e.Key.EndsWith("/" + path)).Select(e => e.Value).FirstOrDefault();
+        int nth = path.Contains('#') ? int.Parse(path.Substring(path.IndexOf('#') + 1)) : 1;
+        path = path.Split('#')[0];
+        GameObject target = All().Where(e => e.Key == path || e.Key.EndsWith("/" + path)).Select(e => e.Value).Skip(nth - 1).FirstOrDefault();
         if (target == null) { output.WriteLine("no active object at " + path); return; }
         EventSystem.Click(target);
         Frames(0.5f);
