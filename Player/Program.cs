@@ -118,6 +118,8 @@ public static class Program
             if (go.GetComponent<IPointerClickHandler>() != null || go.GetComponent<IPointerDownHandler>() != null) line += " *";
             Text text = go.GetComponent<Text>();
             if (text != null) line += " \"" + text.text + "\"";
+            Image image = go.GetComponent<Image>();
+            if (image != null && image.sprite != null) line += string.Format(CultureInfo.InvariantCulture, " at ({0:0.##},{1:0.##}) image {2}", go.transform.localPosition.x, go.transform.localPosition.y, image.sprite.name);
             SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
             if (sprite != null)
             {
