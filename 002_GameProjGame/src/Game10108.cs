@@ -57,6 +57,7 @@ namespace Game.Proj.Game
             {
                 m_answerBtnState=new System.Collections.Generic.List<int>();
             }
+            m_answerBtnState.Clear();
             for (int i = 0; i < 9; i++)
             {
                 m_answerBtnState.Add(0);

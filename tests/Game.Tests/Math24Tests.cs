@@ -64,7 +64,7 @@ namespace Game.Tests
         {
             using (PlayerSession s = new PlayerSession())
             {
-                string o = s.Run(Open + "click Num4;click OpDiv;click Num2;click Num1;click OpSub;click Num4;click BtnUndo;show;click BtnRestart;show");
+                string o = s.Run(Open + "click Num4;click OpDiv;click Num2;click Num1;click OpSub;click Num4;click BtnUndo;show;click Num1;click OpAdd;click BtnRestart;click Num3;show");
                 string undone = o.Substring(0, o.LastIndexOf("scene "));
                 Assert.Equal("|Fenzi:3", Digits(undone, "Num1"));
                 Assert.Equal("|Fenzi:8|Fenmu:3", Digits(undone, "Num4"));
