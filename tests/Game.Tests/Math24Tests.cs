@@ -42,7 +42,8 @@ namespace Game.Tests
                 o = s.Run(Open + Win + "show;click BtnMenu;show");
                 Assert.Equal("|Fenzi:24", Digits(o, "Num3"));
                 Assert.Contains("WinPanel\n      Result \"You Win!\"\n      WinNext *", o);
-                Assert.Contains("Info \"1/2\"", Last(o));
+                Assert.Contains("Passed \"1/2\"", Last(o));
+                Assert.Contains("LevelItem2 *\n          LevelNum2 \"2\"", Last(o));
             }
         }
 
