@@ -10,7 +10,7 @@ namespace Game.Tests
     public class DotLineTests
     {
         // Start -> dot-line chapter 1 -> level 1 (5x5 board, cell 1.2: cell (x,y) is at screen 120+120x, 450+120y).
-        const string Enter = "click BtnBrain;";
+        const string Enter = "click BtnBrain;click Btn10210;click LevelItem1;";
         const string Red = "2,4 1,4 0,4 0,3 0,2 0,1 0,0 1,0", Green = "3,4 4,4 4,3 4,2 4,1 4,0", Blue = "3,3 2,3 1,3 1,2 1,1";
 
         // One stroke per path: press on its first cell, drag cell by cell, release on its last.
@@ -44,9 +44,9 @@ namespace Game.Tests
         {
             using (PlayerSession s = new PlayerSession())
             {
-                string o = s.Run(Enter + Draw(Red, Green, Blue, "2,2 3,2 3,1 3,0 2,0 2,1") + "wait 1;show;click BtnNext;show");
+                string o = s.Run(Enter + Draw(Red, Green, Blue, "2,2 3,2 3,1 3,0 2,0 2,1") + "wait 1;show;click BtnMenu;show");
                 Assert.Contains("WinPanel\n      Result \"You Win!\"\n      BtnNext *", Shown(o, 1));
-                Assert.Contains("Level \"1-2\"", Shown(o, 2));
+                Assert.Contains("Progress \"1/2\"", Shown(o, 2));
             }
         }
 
