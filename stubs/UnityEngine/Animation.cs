@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's legacy animation, written for this project. A clip plays for its length, measured
-// with Time.time; curves on Transform localPosition/localScale are applied each frame. A prefab gives its clips as
-// clipLengths="name:seconds[:WrapMode],...". A clip the component does not know plays for 0.2 s.
+// with Time.time; curves on Transform localPosition/localScale/localEulerAngles are applied each frame. A prefab gives
+// its clips as clipLengths="name:seconds[:WrapMode[:property=value]],...", the property (e.g. localEulerAngles.z) held at
+// that value while the clip plays and after. A clip the component does not know plays for 0.2 s.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -105,6 +106,7 @@ namespace UnityEngine
                     var clip = new AnimationClip { name = p[0], legacy = true };
                     clip.m_declaredLength = float.Parse(p[1], CultureInfo.InvariantCulture);
                     if (p.Length > 2) clip.wrapMode = Enum.Parse<WrapMode>(p[2], true);
+                    if (p.Length > 3) clip.SetCurve("", typeof(Transform), p[3].Split('=')[0], new AnimationCurve(new Keyframe(clip.m_declaredLength, float.Parse(p[3].Split('=')[1], CultureInfo.InvariantCulture))));
                     m_clips[p[0]] = clip;
                 }
             }
@@ -177,6 +179,7 @@ namespace UnityEngine
                 if (axis < 0 || axis > 2) continue;
                 if (head == "localPosition") target.localPosition = With(target.localPosition, axis, v);
                 else if (head == "localScale") target.localScale = With(target.localScale, axis, v);
+                else if (head == "localEulerAngles") target.localEulerAngles = With(target.localEulerAngles, axis, v);
             }
         }
 
