@@ -102,7 +102,9 @@ public static class Program
 
     static void Click(string path, TextWriter output)
     {
-        GameObject target = All().Where(e => e.Key == path || e.Key.EndsWith("/" + path)).Select(e => e.Value).FirstOrDefault();
+        int nth = path.Contains('#') ? int.Parse(path.Substring(path.IndexOf('#') + 1)) : 1;
+        path = path.Split('#')[0];
+        GameObject target = All().Where(e => e.Key == path || e.Key.EndsWith("/" + path)).Select(e => e.Value).Skip(nth - 1).FirstOrDefault();
         if (target == null) { output.WriteLine("no active object at " + path); return; }
         EventSystem.Click(target);
         Frames(0.5f);
@@ -118,6 +120,8 @@ public static class Program
             if (go.GetComponent<IPointerClickHandler>() != null || go.GetComponent<IPointerDownHandler>() != null) line += " *";
             Text text = go.GetComponent<Text>();
             if (text != null) line += " \"" + text.text + "\"";
+            Image image = go.GetComponent<Image>();
+            if (image != null && image.sprite != null) line += string.Format(CultureInfo.InvariantCulture, " at ({0:0.##},{1:0.##}) image {2}", go.transform.localPosition.x, go.transform.localPosition.y, image.sprite.name);
             SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
             if (sprite != null)
             {
