@@ -6,7 +6,7 @@ namespace Game.Tests
     /// a movable straight at (2,1) slides up to close the gap, a movable block sits at (1,1).</summary>
     public class MovePipeTests
     {
-        const string Open = "click Btn10211;click Chapter1;click Level1;";
+        const string Open = "click BtnBrain;click Btn10211;click LevelItem1;";
         const string SlideUp = "press 435 615;drag 435 715;release 435 715;";     // straight (2,1) -> (2,2)
         const string SlideBlockDown = "press 285 615;drag 285 515;release 285 515;wait 0.5;"; // block (1,1) -> (1,0)
 
@@ -17,11 +17,12 @@ namespace Game.Tests
         {
             using (var s = new PlayerSession())
             {
-                string[] o = Shows(s.Run(Open + SlideUp + "show;wait 2;show;click BtnNext;show"));
+                string[] o = Shows(s.Run(Open + SlideUp + "show;wait 2;show;click BtnNext;show;click BtnMenu;show"));
                 Assert.DoesNotContain("You Win!", o[1]);
                 Assert.Contains("RollBall(Clone) at (2.25,0.75)", o[2]);
                 Assert.Contains("Result \"You Win!\"", o[2]);
                 Assert.Contains("LevelText \"1-2\"", o[3]);
+                Assert.Contains("Progress \"1/2\"", o[3]);
             }
         }
 
