@@ -80,7 +80,7 @@ namespace Game.Tests
             DataManager.GetInstance().init("Data/StartMenu", "Data/GameInfos");
             return DataManager.GetInstance();
         });
-        static DataManager Catalogue() { return s_catalogue.Value; }
+        internal static DataManager Catalogue() { return s_catalogue.Value; }
 
         [Fact]
         public void PassCountsForOneSeveralAndUnknownGames()
