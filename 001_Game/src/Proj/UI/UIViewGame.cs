@@ -184,7 +184,7 @@ namespace Game.Proj.UI
                 if (Singleton<ShareHelper>.instance)
                 {
                     EventCenter.Broadcast(603);
-                    if (Application.platform == RuntimePlatform.IPhonePlayer)
+                    if (Application.platform != RuntimePlatform.Android)
                     {
                         Singleton<ShareHelper>.instance.ShareScreenShoot(0.5f);
                     }
