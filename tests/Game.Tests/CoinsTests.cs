@@ -6,6 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>Coins, hints, ads, share, review and purchases in the pipe game 10208 (hint price 2, hintOnce), through Player.</summary>
+    [Collection("Engine")]
     public class CoinsTests
     {
         const string Level1 = "click BtnBrain;click Btn10208;click LevelItem1;";

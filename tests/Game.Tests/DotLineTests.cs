@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
+    [Collection("Engine")]
     public class DotLineTests
     {
         // Start -> dot-line chapter 1 -> level 1 (5x5 board, cell 1.2: cell (x,y) is at screen 120+120x, 450+120y).
