@@ -9,13 +9,13 @@ namespace Game.Tests
     {
         public readonly string DataPath = Path.Combine(Path.GetTempPath(), "math24-" + Guid.NewGuid().ToString("N"));
 
-        public string Run(string commands, bool log = false)
+        public string Run(string commands, bool log = false, string workingDirectory = null)
         {
             ProcessStartInfo info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll") + (log ? " --log" : ""))
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
-                WorkingDirectory = AppContext.BaseDirectory,
+                WorkingDirectory = workingDirectory ?? AppContext.BaseDirectory,
             };
             info.Environment["PERSISTENT_DATA_PATH"] = DataPath;
             using (Process p = Process.Start(info))

@@ -108,6 +108,7 @@ namespace Game.Proj.Manager
         #region Edit
         public void LoadEdit(MapHelper mapHelper, string definePath = "")
         {
+            if (EditItem.Editinstance() != null) EditItem.Editinstance().mapHelper = mapHelper;
         }
 
         #endregion Edit

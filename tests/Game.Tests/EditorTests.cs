@@ -1,0 +1,84 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The level editor toolbar (EditItem, event 102) in the pipe game 10208: cell (x,y) is tapped at 120+120x, 450+120y.</summary>
+    public class EditorTests
+    {
+        const string Level1 = "click BtnBrain;click Btn10208;click LevelItem1;";
+        // Edit mode: move the source from (0,2) to (4,2), erase the bend at (2,2), place a cross at (4,4).
+        const string Edit = "click EditToggle;press 120 690;drag 400 690;drag 600 690;release 600 690;click EditErase;tap 360 690;click EditItem6;tap 600 930;";
+
+        static string[] Shows(string o) { return o.Split("scene "); }
+
+        [Fact]
+        public void ToggleTurnsBoardInputIntoEditingAndBack()
+        {
+            using (PlayerSession s = new PlayerSession())
+            {
+                string[] o = Shows(s.Run(Level1 + "click EditToggle;tap 120 690;wait 0.5;show;click EditToggle;tap 120 690;wait 0.5;show"));
+                // Edit: the tap snaps the tile a quarter turn and runs no path check (the light stays).
+                Assert.Contains("EditToggle * \"编辑\"", o[1]);
+                Assert.Contains("PipeHeard(Clone) at (-2.4,0) rot 90 sprite pipe_heard_light", o[1]);
+                // Play again: the tap turns the tile as the game does and the broken path goes dark.
+                Assert.Contains("EditToggle * \"游戏\"", o[2]);
+                Assert.Contains("PipeHeard(Clone) at (-2.4,0) rot 0 sprite pipe_heard\n", o[2]);
+            }
+        }
+
+        [Fact]
+        public void EditPlacesDragsAndErasesPieces()
+        {
+            using (PlayerSession s = new PlayerSession())
+            {
+                string o = s.Run(Level1 + Edit + "show");
+                Assert.Contains("PipeHeard(Clone) at (2.4,0)", o);
+                Assert.DoesNotContain("PipeBend(Clone) at (0,0)", o);
+                Assert.Contains("PipeCross(Clone) at (2.4,2.4) rot 0", o);
+                Assert.DoesNotContain("Exception", o);
+            }
+        }
+
+        [Fact]
+        public void SaveMapAndAnswerReplaceTheLevelsEntryUnderTheWorkingDirectory()
+        {
+            using (PlayerSession s = new PlayerSession())
+            {
+                string dir = Directory.CreateDirectory(Path.Combine(s.DataPath, "Assets/C_Game/G10208/Res/G10208/Map")).FullName;
+                string o = s.Run(Level1 + Edit + "click EditSaveMap;click EditSaveAnswer", false, s.DataPath);
+                Assert.DoesNotContain("Exception", o);
+                string map = File.ReadAllText(Path.Combine(dir, "c1_mapInfo.xml"));
+                Assert.Matches("level=\"pipe1-level_1\" map=\"403111221131223334236441\" scene=\"5_5\"[^<]*<map level=\"pipe1-level_2\"", map);
+                Assert.Single(map.Split("pipe1-level_1").Skip(1));
+                Assert.Contains("<Answer level=\"pipe1-level_1\" value=\"9991999219999399999999391\"", File.ReadAllText(Path.Combine(dir, "c1_keyinfo.xml")));
+            }
+        }
+
+        [Fact]
+        public void LoadMapReloadsTheLevel()
+        {
+            using (PlayerSession s = new PlayerSession())
+            {
+                string o = Shows(s.Run(Level1 + Edit + "click EditLoadMap;show"))[1];
+                Assert.DoesNotContain("PipeCross", o);
+                Assert.Contains("PipeHeard(Clone) at (-2.4,0) rot 180", o);
+                Assert.Contains("PipeBend(Clone) at (0,0) rot 0", o);
+                Assert.Equal(6, o.Split("(Clone) at").Length - 1);
+            }
+        }
+
+        [Fact]
+        public void OperateTurnsTheTilesAtRandom()
+        {
+            using (PlayerSession s = new PlayerSession())
+            {
+                string[] o = Shows(s.Run(Level1 + "click EditOperate;show;click EditOperate;show;click EditOperate;show"));
+                string[] boards = o.Skip(1).Select(b => string.Join("\n", b.Split('\n').Where(l => l.Contains("(Clone) at")))).ToArray();
+                Assert.All(boards, b => Assert.Equal(6, b.Split('\n').Length));
+                Assert.True(boards.Distinct().Count() > 1);
+            }
+        }
+    }
+}
