@@ -80,5 +80,22 @@ namespace Game.Tests
                 Assert.True(boards.Distinct().Count() > 1);
             }
         }
+
+        [Fact]
+        public void DotLineAndJigsawEditorsPlaceEraseAndSave()
+        {
+            using (PlayerSession s = new PlayerSession())
+            {
+                string map = Directory.CreateDirectory(Path.Combine(s.DataPath, "Assets/C_Game/G10210/Res/G10210/Map")).FullName;
+                string fk = Directory.CreateDirectory(Path.Combine(s.DataPath, "Assets/C_Game/G10212/Res/G10212/Map")).FullName;
+                // Dot-line: a dot 5 on the empty cell (0,0), the dot 4 at (2,2) erased.
+                s.Run("click BtnBrain;click Btn10210;click LevelItem1;click EditToggle;click EditItem5;tap 120 450;click EditErase;tap 360 690;click EditSaveMap", false, s.DataPath);
+                Assert.Contains("map level=\"linedot1-level_1\" map=\"124110234240333311421500\" scene=\"5_5\"", File.ReadAllText(Path.Combine(map, "c1_mapInfo.xml")));
+                // Jigsaw (cell (x,y) at 160+100x, 490+100y): a tile of group 3 on (2,0), the tile at (0,0) erased.
+                s.Run("click BtnBrain;click Btn10212;click LevelItem1;click EditToggle;click EditItem103;tap 360 490;click EditErase;tap 160 490;click EditSaveMap;click EditSaveAnswer", false, s.DataPath);
+                Assert.Contains("level=\"fkpintu1-level_1\" c0=\"0100000000300000000022000\"", File.ReadAllText(Path.Combine(fk, "c1_mapInfo.xml")));
+                Assert.Contains("level=\"fkpintu1-level_1\" c0=\"0100000000300000000022000\"", File.ReadAllText(Path.Combine(fk, "c1_keyinfo.xml")));
+            }
+        }
     }
 }
