@@ -120,7 +120,7 @@ namespace UnityEngine
             foreach (Component c in go.m_components.ToArray())
             {
                 if (c.m_enabledCalled) Send(c, "OnDisable");
-                if (c is MonoBehaviour mb) StopCoroutines(mb, null);
+                if (c is MonoBehaviour mb) StopCoroutines(mb);
             }
             foreach (Transform child in go.transform.m_children.ToArray())
                 if (child.gameObject.m_activeSelf) Deactivated(child.gameObject);
@@ -143,7 +143,7 @@ namespace UnityEngine
             {
                 if (c is Transform) throw new InvalidOperationException("Destroying the transform component is not permitted.");
                 if (c.m_enabledCalled) Send(c, "OnDisable");
-                if (c is MonoBehaviour mb) StopCoroutines(mb, null);
+                if (c is MonoBehaviour mb) StopCoroutines(mb);
                 if (c.m_awoken) Send(c, "OnDestroy");
                 c.gameObject.m_components.Remove(c);
                 c.m_destroyed = true;
@@ -156,7 +156,7 @@ namespace UnityEngine
         {
             foreach (Component c in go.m_components.ToArray())
             {
-                if (c is MonoBehaviour mb) StopCoroutines(mb, null);
+                if (c is MonoBehaviour mb) StopCoroutines(mb);
                 if (c.m_awoken) Send(c, "OnDestroy");
                 c.m_destroyed = true;
                 s_live.Remove(c);
@@ -173,10 +173,10 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, Coroutine only)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine co in s_coroutines)
-                if (co.m_owner == (object)owner && (only == null || co == (object)only)) co.m_done = true;
+                if (co.m_owner == (object)owner) co.m_done = true;
             s_coroutines.RemoveAll(co => co.m_done);
         }
 

@@ -30,7 +30,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { if (Alive(obj)) Engine.QueueDestroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { if (Alive(obj)) Engine.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -57,10 +56,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false, null) { }
-        public GameObject(string name, params Type[] components) : this(name, false, null)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
         internal GameObject(string name, bool asset, Transform transformToUse)
         {
             this.name = name;
@@ -146,18 +141,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            List<T> list = new List<T>();
-            Collect(list, includeInactive);
-            return list.ToArray();
-        }
-        void Collect<T>(List<T> list, bool includeInactive)
-        {
-            if (!includeInactive && !m_activeSelf) return;
-            list.AddRange(GetComponents<T>());
-            foreach (Transform child in m_transform.m_children) child.gameObject.Collect(list, includeInactive);
-        }
         public T GetComponentInParent<T>()
         {
             for (Transform t = m_transform; t != null; t = t.m_parent)
@@ -180,12 +163,7 @@ namespace UnityEngine
         }
         static GameObject Search(GameObject go, string name)
         {
-            if (name.Contains("/"))
-            {
-                Transform t = go.name == name.Split('/')[0] ? go.transform.Find(name.Substring(name.IndexOf('/') + 1)) : null;
-                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-            }
-            else if (go.name == name) return go;
+            if (go.name == name) return go;
             foreach (Transform child in go.transform.m_children)
             {
                 if (!child.gameObject.m_activeSelf) continue;
@@ -204,13 +182,10 @@ namespace UnityEngine
         public GameObject gameObject { get { return m_gameObject; } }
         public Transform transform { get { return m_gameObject.m_transform; } }
         public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
-        public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
-        public bool CompareTag(string t) { return m_gameObject.tag == t; }
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
     }
 
@@ -239,8 +214,6 @@ namespace UnityEngine
                 throw new InvalidOperationException("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
             return Engine.StartCoroutine(this, routine);
         }
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, routine); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
     }
 
     public class Transform : Component, IEnumerable
@@ -269,7 +242,6 @@ namespace UnityEngine
         public int childCount { get { return m_children.Count; } }
         public Transform GetChild(int index) { return m_children[index]; }
         public IEnumerator GetEnumerator() { return new List<Transform>(m_children).GetEnumerator(); }
-        public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -339,7 +311,6 @@ namespace UnityEngine
                 return new Vector3(ps.x * localScale.x, ps.y * localScale.y, ps.z * localScale.z);
             }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
     }
 
