@@ -15,12 +15,11 @@ namespace UnityEngine
         internal readonly float m_Seconds;
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_owner;
         internal IEnumerator m_routine;
-        internal bool m_done, m_endOfFrame;
+        internal bool m_done;
         internal int m_frame;
         internal float m_until;
         internal Coroutine m_inner;
@@ -191,11 +190,9 @@ namespace UnityEngine
             catch (Exception e) { EngineHost.Report(e); co.m_done = true; return; }
             co.m_frame = Time.frameCount + 1;
             co.m_until = 0f;
-            co.m_endOfFrame = false;
             co.m_inner = null;
             co.m_async = null;
             if (yielded is WaitForSeconds w) co.m_until = Time.time + w.m_Seconds;
-            else if (yielded is WaitForEndOfFrame) co.m_endOfFrame = true;
             else if (yielded is Coroutine inner) co.m_inner = inner;
             else if (yielded is IEnumerator nested) co.m_inner = StartCoroutine(co.m_owner, nested);
             else if (yielded is AsyncOperation op) co.m_async = op;
@@ -203,22 +200,18 @@ namespace UnityEngine
 
         static bool Ready(Coroutine co)
         {
-            if (co.m_done || co.m_endOfFrame) return false;
+            if (co.m_done) return false;
             if (co.m_inner != null) return co.m_inner.m_done;
             if (co.m_async != null) return co.m_async.isDone;
             return Time.frameCount >= co.m_frame && Time.time >= co.m_until - 1e-5f;
         }
 
-        static void RunCoroutines(bool endOfFrame)
+        static void RunCoroutines()
         {
             foreach (Coroutine co in s_coroutines.ToArray())
             {
                 if (co.m_done || !Object.Alive(co.m_owner)) { co.m_done = true; continue; }
-                if (endOfFrame ? co.m_endOfFrame : Ready(co))
-                {
-                    co.m_endOfFrame = false;
-                    Resume(co);
-                }
+                if (Ready(co)) Resume(co);
             }
             s_coroutines.RemoveAll(co => co.m_done);
         }
@@ -246,9 +239,8 @@ namespace UnityEngine
                 }
             }
             Each("Update", c => c.m_started);
-            RunCoroutines(false);
+            RunCoroutines();
             Each("LateUpdate", c => c.m_started);
-            RunCoroutines(true);
             foreach (KeyValuePair<Object, float> entry in s_destroyQueue.ToArray())
                 if (entry.Value <= Time.time + 1e-5f)
                 {

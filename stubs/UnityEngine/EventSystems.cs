@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's event system, written for this project. The host picks the object under the pointer
-// and calls EventSystem.Click; whether the pointer is over UI is whatever the host last reported.
+// and calls EventSystem.Click. No scene holds an EventSystem object, so current is null, as the game's input code allows.
 using System;
 using System.Collections.Generic;
 
@@ -23,15 +23,9 @@ namespace UnityEngine.EventSystems
 
     public class EventSystem : MonoBehaviour
     {
-        public static EventSystem current { get; set; }
+        public static EventSystem current { get; }
 
-        // Set by the host: true while the pointer is over a UI element.
-        public bool pointerOverUI { get; set; }
-
-        public bool IsPointerOverGameObject() { return pointerOverUI; }
-
-        void OnEnable() { if (current == null) current = this; }
-        void OnDisable() { if (current == this) current = null; }
+        public bool IsPointerOverGameObject() { return false; }
 
         // A press and release on go: pointer down goes to the nearest object (go or a parent) with an active down
         // handler, up to that same object (or to the click handler when nothing took the press), and click to it

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine, written for this project: objects, game objects, components and transforms,
-// with Unity's null rule, activation and the hierarchy. The frame loop and messages live in Engine.cs.
+// with Unity's null rule, activation and the hierarchy. Transforms hold local values only, all that the game reads.
+// The frame loop and messages live in Engine.cs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -65,8 +66,6 @@ namespace UnityEngine
             if (!asset) Engine.AddRoot(this);
         }
 
-        public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
         public Transform transform { get { return m_transform; } }
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return m_activeSelf; } }
@@ -141,15 +140,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-            {
-                T found = t.gameObject.GetComponent<T>();
-                if (found != null) return found;
-            }
-            return default(T);
-        }
 
         public static GameObject Find(string name)
         {
@@ -184,9 +174,7 @@ namespace UnityEngine
         public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
-        public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
     }
 
     public class Behaviour : Component
@@ -233,40 +221,26 @@ namespace UnityEngine
             foreach (Transform c in m_children) c.m_parent = this;
         }
 
-        public Transform parent
-        {
-            get { return m_parent; }
-            set { SetParent(value, true); }
-        }
+        public Transform parent { get { return m_parent; } }
         public Transform root { get { return m_parent == null ? this : m_parent.root; } }
         public int childCount { get { return m_children.Count; } }
         public Transform GetChild(int index) { return m_children[index]; }
         public IEnumerator GetEnumerator() { return new List<Transform>(m_children).GetEnumerator(); }
 
-        public void SetParent(Transform p) { SetParent(p, true); }
+        // The game always parents with worldPositionStays false: the local values are kept.
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == m_parent) return;
-            Vector3 pos = position, scale = lossyScale;
-            Quaternion rot = rotation;
             bool was = gameObject.activeInHierarchy;
             if (m_parent != null) m_parent.m_children.Remove(this);
             else Engine.RemoveRoot(gameObject);
             m_parent = p;
             if (p != null) p.m_children.Add(this);
             else Engine.AddRoot(gameObject);
-            if (worldPositionStays)
-            {
-                position = pos;
-                rotation = rot;
-                Vector3 ps = p == null ? Vector3.one : p.lossyScale;
-                localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
-            }
             bool now = gameObject.activeInHierarchy;
             if (!was && now) Engine.Activated(gameObject);
             else if (was && !now) Engine.Deactivated(gameObject);
         }
-        static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
         public Transform Find(string path)
         {
@@ -282,48 +256,13 @@ namespace UnityEngine
             return t;
         }
 
-        public Vector3 TransformPoint(Vector3 p)
-        {
-            Vector3 local = localRotation * new Vector3(p.x * localScale.x, p.y * localScale.y, p.z * localScale.z) + localPosition;
-            return m_parent == null ? local : m_parent.TransformPoint(local);
-        }
-        public Vector3 InverseTransformPoint(Vector3 p)
-        {
-            Vector3 inParent = m_parent == null ? p : m_parent.InverseTransformPoint(p);
-            Vector3 v = Quaternion.Inverse(localRotation) * (inParent - localPosition);
-            return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
-        }
-        public Vector3 position
-        {
-            get { return m_parent == null ? localPosition : m_parent.TransformPoint(localPosition); }
-            set { localPosition = m_parent == null ? value : m_parent.InverseTransformPoint(value); }
-        }
-        public Quaternion rotation
-        {
-            get { return m_parent == null ? localRotation : m_parent.rotation * localRotation; }
-            set { localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
-        }
-        public Vector3 lossyScale
-        {
-            get
-            {
-                Vector3 ps = m_parent == null ? Vector3.one : m_parent.lossyScale;
-                return new Vector3(ps.x * localScale.x, ps.y * localScale.y, ps.z * localScale.z);
-            }
-        }
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
     }
 
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100f, 100f);
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 anchoredPosition
-        {
-            get { return new Vector2(localPosition.x, localPosition.y); }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        }
-        public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
+        public Rect rect { get { return new Rect(-0.5f * sizeDelta.x, -0.5f * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -336,5 +275,5 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+    public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 }

@@ -41,9 +41,9 @@ namespace Game.Tests
         {
             InputController input = new GameObject("Input").AddComponent<InputController>();
             List<string> seen = new List<string>();
-            input.pressed += p => seen.Add("press " + p.currentPosition + " hold " + p.isHold);
-            input.dragged += p => seen.Add("drag " + p.delta + " total " + p.totalMovement + " drag " + p.isDrag + " from " + p.startPosition);
-            input.released += p => seen.Add("release " + p.currentPosition + " hold " + p.isHold + " button " + ((MouseButtonInfo)p).mouseButtonId);
+            input.pressed += p => seen.Add("press " + p.currentPosition + " over UI " + p.startedOverUI);
+            input.dragged += p => seen.Add("drag " + p.currentPosition);
+            input.released += p => seen.Add("release " + p.currentPosition + " button " + ((MouseButtonInfo)p).mouseButtonId);
             EngineHost.SetMouse(true, new Vector2(100, 200)); EngineHost.Step();
             EngineHost.Step();
             EngineHost.SetMouse(true, new Vector2(102, 200)); EngineHost.Step();
@@ -51,10 +51,10 @@ namespace Game.Tests
             EngineHost.SetMouse(false, new Vector2(112, 210)); EngineHost.Step();
             Assert.Equal(new[]
             {
-                "press (100.0, 200.0) hold True",
-                "drag (2.0, 0.0) total 2 drag False from (100.0, 200.0)",
-                "drag (10.0, 0.0) total 12 drag True from (100.0, 200.0)",
-                "release (112.0, 210.0) hold False button 0",
+                "press (100.0, 200.0) over UI False",
+                "drag (102.0, 200.0)",
+                "drag (112.0, 200.0)",
+                "release (112.0, 210.0) button 0",
             }, seen);
         }
     }

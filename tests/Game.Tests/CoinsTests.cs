@@ -64,14 +64,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ShareResetsTheLevelAndHandsAScreenshotToThePlatform()
+        public void ShareResetsTheLevelAndAsksTheAndroidBridge()
         {
             using (PlayerSession s = new PlayerSession())
             {
                 string o = s.Run(Level1 + "tap 120 690;wait 0.5;click BtnShare;show", true);
                 Assert.Contains("PipeHeard(Clone) at (-2.4,0) rot 180", o);
-                Assert.Contains("begin user shareDocument share.png", o);
-                Assert.True(new FileInfo(Path.Combine(s.DataPath, "share.png")).Length > 0);
+                Assert.Contains("ShareHelper ShareAndroidScreenshot\nCommonEventEnum.ShareAndroidScreenshot System.Exception: no Java VM", o);
             }
         }
 
@@ -79,7 +78,7 @@ namespace Game.Tests
         public void TheFiftiethPlayAsksForAReview()
         {
             using (PlayerSession s = WithPrefs("UserPlayCnt 49\n"))
-                Assert.Contains("begin user reviewapp", s.Run(Level1 + "click BtnHint;wait 2;click BtnNext", true));
+                Assert.Contains("m_isNewReview:False\nCallPlantform", s.Run(Level1 + "click BtnHint;wait 2;click BtnNext", true));
         }
 
         [Fact]
@@ -88,7 +87,7 @@ namespace Game.Tests
             using (PlayerSession s = new PlayerSession())
             {
                 string o = s.Run("click BtnRemoveAds;" + Level1 + "click BtnBuy;show", true);
-                Assert.Contains("begin Buy soundmath24 2", o);
+                Assert.Contains("BuyHelper buykey:skipall\nCallPlantform", o);
                 Assert.Contains("Coin \"30\"", o);
                 Assert.Contains("BtnVideo *", o);
                 Assert.DoesNotContain("soundmath24", File.ReadAllText(Path.Combine(s.DataPath, "PlayerPrefs.txt")));

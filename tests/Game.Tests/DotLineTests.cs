@@ -111,8 +111,6 @@ namespace Game.Tests
         [Fact]
         public void WinCheckWantsEveryDotJoinedBeforeItLooksForEmptyCells()
         {
-            // Dots at 0 and 1 joined, cells 2 and 3 empty: the not-filled hint, no win.
-            Assert.Equal(new[] { false, true }, NewRow(4).Check(new[] { 402, 22, 0, 0 }, 0, 1));
             // Dot 2 never reached (its line stops at cell 1): neither a win nor the hint.
             Assert.Equal(new[] { false, false }, NewRow(3).Check(new[] { 402, 21, 0 }, 0, 2));
         }

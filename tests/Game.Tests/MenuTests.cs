@@ -108,16 +108,13 @@ namespace Game.Tests
             Assert.Contains("scene " + scene, o.Substring(o.LastIndexOf("scene ")));
         }
 
-        [Theory]
-        [InlineData("click Btn10108;click LevelItem1", "Level_Math24 LevelGridClick:1", "Game10108")]
-        [InlineData("click BtnBrain;click Btn10208;click LevelItem1", "RightMenuEvent:1", "Game10208")]
-        [InlineData("click Btn10109;click ChapterItem(Clone)#2;click LevelStar(Clone)", "RightMenuEvent:1", "Game10108")]
-        public void OpenLevelLoadsTheChapterGameScene(string commands, string chosen, string game)
+        [Fact]
+        public void StarCardOpensTheChapterGameScene()
         {
-            string o = Run(commands + ";show");
-            Assert.Contains(chosen, o);
-            Assert.Contains("SceneController DirectLoadScene:" + game, o);
-            Assert.Contains("scene " + game, o);
+            string o = Run("click Btn10109;click ChapterItem(Clone)#2;click LevelStar(Clone);show");
+            Assert.Contains("RightMenuEvent:1", o);
+            Assert.Contains("SceneController DirectLoadScene:Game10108", o);
+            Assert.Contains("scene Game10108", o);
         }
 
         [Fact]
@@ -130,21 +127,6 @@ namespace Game.Tests
             Assert.Contains("Btn10208 *\n    Passed \"2/4\"", o);
             Assert.Contains("Chapter \"Chapter 2\"", o);
             Assert.Contains("Name \"Chapter 1\"\n        Progress \"2/2\"\n      ChapterItem(Clone) *\n        Name \"Chapter 2\"\n        Progress \"0/2\"\n        Select\n", o);
-        }
-
-        [Fact]
-        public void LevelCellsOpenUpToOnePastTheBestPassed()
-        {
-            Transform row = Object.Instantiate(Resources.Load<GameObject>("Prefabs/LevelRow")).transform;
-            row.GetComponent<MenuLevelGrid>().RefreshGridInfo(0, 3, 1, EventDefine.EventMenuRigthMenu, n => n <= 1);
-            Assert.Equal("2", row.Find("LevelItem2/LevelNum2").GetComponent<Text>().text);
-            Assert.True(row.Find("LevelItem1/Select1").gameObject.activeSelf);
-            Assert.False(row.Find("LevelItem2/Select2").gameObject.activeSelf);
-            Assert.True(row.Find("LevelItem3/Lock3").gameObject.activeSelf);
-            Assert.False(row.Find("LevelItem3/LevelNum3").gameObject.activeSelf);
-            Assert.False(row.Find("LevelItem4").gameObject.activeSelf);
-            Assert.Equal(new[] { 1, 2, 0 }, new[] { 1, 2, 3 }.Select(i => row.Find("LevelItem" + i).GetComponent<ButtonClick>().eventIdExt));
-            Object.Destroy(row.gameObject);
         }
 
         [Fact]

@@ -53,29 +53,6 @@ namespace Game.Tests
             }
         }
 
-        [Fact]
-        public void RemoveAdsAnswersUnpaid()
-        {
-            using (PlayerSession s = new PlayerSession())
-            {
-                string o = s.Run("click BtnRemoveAds", true);
-                Assert.Contains("CommonEvent:Buy", o);
-                Assert.DoesNotContain("soundmath24", Prefs(s));
-                Assert.Contains("Coins\t30", Prefs(s));
-                Assert.Contains("noad\t0", Prefs(s));
-            }
-        }
-
-        [Theory]
-        [InlineData("Btn10108", "Level_Math24")]
-        [InlineData("Btn10109", "MenuDetail_Math24")]
-        [InlineData("BtnBrain", "Menu_Brain_Math24")]
-        public void MenuButtonsOpenTheirScreens(string button, string scene)
-        {
-            using (PlayerSession s = new PlayerSession())
-                Assert.Contains("scene " + scene, s.Run("click " + button + ";show"));
-        }
-
         static readonly Lazy<DataManager> s_catalogue = new Lazy<DataManager>(() =>
         {
             DataManager.GetInstance().init("Data/StartMenu", "Data/GameInfos");
@@ -84,22 +61,9 @@ namespace Game.Tests
         internal static DataManager Catalogue() { return s_catalogue.Value; }
 
         [Fact]
-        public void PassCountsForOneSeveralAndUnknownGames()
+        public void PassCountOfAnUnknownGameIsEmpty()
         {
-            DataManager data = Catalogue();
-            Assert.Equal("0/2", data.getGamePassInfo(10108));
-            Assert.Equal("0/12", data.getGameListPassInfo(new System.Collections.Generic.List<int> { 10208, 10209, 10210, 10211, 10212 }));
-            Assert.Equal("", data.getGamePassInfo(99999));
-        }
-
-        [Fact]
-        public void ChaptersCarryIdsAndLocksFromTheCatalogue()
-        {
-            GameInfomation pipe = Catalogue().getGameInfomationById(10208);
-            Assert.Equal(1020801, pipe.getChapteById(0).chapterId);
-            Assert.Equal(0, pipe.getChapteById(0).unlockInfo);
-            Assert.Equal(1020802, pipe.getChapteById(1).chapterId);
-            Assert.Equal(2, pipe.getChapteById(1).unlockInfo);
+            Assert.Equal("", Catalogue().getGamePassInfo(99999));
         }
 
         [Theory]

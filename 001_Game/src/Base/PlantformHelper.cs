@@ -54,11 +54,11 @@ namespace Game.Base
             return GetWritablePath();
         }
         /// <summary>
-        /// Only logs the message here; it is not passed on.
+        /// Only logs here; the message arguments are not passed on.
         /// </summary>
         public static void CallPlantform(string messageType, string messageValue0, string messageValue1)
         {
-            Debug.Log("CallPlantform....Unity...... begin " + messageType + " " + messageValue0 + " " + messageValue1);
+            Debug.Log("CallPlantform....Unity...... begin");
             Debug.Log("CallPlantform....Unity........ end");
         }
         public static bool HasKey(string key)

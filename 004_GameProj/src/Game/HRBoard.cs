@@ -130,7 +130,9 @@ namespace Game.Proj.Game
             HR hr = m_gridVector[i];
             Vector2 index = hr.GetComponent<GridInfo>().gridIndex;
             if (hr.m_canMoveDirect == 1)
+            {
                 return new int[] { p, (int)index.y, p + hr.m_gridLength, (int)index.y + 1 };
+            }
             return new int[] { (int)index.x, p, (int)index.x + 1, p + hr.m_gridLength };
         }
 
@@ -141,12 +143,16 @@ namespace Game.Proj.Game
         {
             int[] a = Cells(i, p);
             if (a[0] < 0 || a[1] < 0 || a[2] > m_board.m_gridCnt.x || a[3] > m_board.m_gridCnt.y)
+            {
                 return false;
+            }
             for (int j = 0; j < pos.Length; j++)
             {
                 int[] b = Cells(j, pos[j]);
                 if (j != i && a[0] < b[2] && b[0] < a[2] && a[1] < b[3] && b[1] < a[3])
+                {
                     return false;
+                }
             }
             return true;
         }
@@ -158,7 +164,9 @@ namespace Game.Proj.Game
         {
             int k = 0;
             while (CanStand(pos, i, pos[i] + (k + 1) * step))
+            {
                 k++;
+            }
             return k;
         }
 
@@ -170,7 +178,9 @@ namespace Game.Proj.Game
             for (int i = 0; i < pos.Length; i++)
             {
                 if (m_gridVector[i].m_isOutGrid && m_gridVector[i].m_canMoveDirect == 1 && pos[i] + m_gridVector[i].m_gridLength == m_board.m_gridCnt.x)
+                {
                     return i;
+                }
             }
             return -1;
         }
@@ -188,7 +198,9 @@ namespace Game.Proj.Game
         private void Pressed(PointerActionInfo pointerActionInfo)
         {
             if (MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer || pointerActionInfo.startedOverUI)
+            {
                 return;
+            }
             Vector2 touchPosition = TouchPosition(pointerActionInfo);
             GameObject selectGrid;
             m_board.SelectGrid(touchPosition, out selectGrid);
@@ -206,21 +218,29 @@ namespace Game.Proj.Game
         private void Dragged(PointerActionInfo pointerActionInfo)
         {
             if (m_touchGrid == null)
+            {
                 return;
+            }
             // The block follows the finger along its axis, no further than the free cells allow.
             Vector2 touchPosition = TouchPosition(pointerActionInfo);
             Vector3 movePos = m_touchGridPos;
             if (m_touchGrid.m_canMoveDirect == 1)
+            {
                 movePos.x += Mathf.Max(-m_moveRange.x, Mathf.Min(m_moveRange.y, touchPosition.x - m_touchPointBegin.x));
+            }
             else
+            {
                 movePos.y += Mathf.Max(-m_moveRange.x, Mathf.Min(m_moveRange.y, touchPosition.y - m_touchPointBegin.y));
+            }
             m_touchGrid.transform.localPosition = movePos;
         }
 
         private void Released(PointerActionInfo pointerActionInfo)
         {
             if (m_touchGrid == null)
+            {
                 return;
+            }
             Dragged(pointerActionInfo);
             // Snaps to the nearest whole cell.
             m_board.ConnectGridToBoard(m_touchGrid.GetComponent<GridInfo>());
@@ -280,7 +300,9 @@ namespace Game.Proj.Game
                 if (OutGridIndex(pos) >= 0)
                 {
                     for (; from[key].Key != null; key = from[key].Key)
+                    {
                         answerInfo = from[key].Value + answerInfo;
+                    }
                     return;
                 }
                 for (int i = 0; i < pos.Length; i++)
@@ -313,7 +335,9 @@ namespace Game.Proj.Game
         public void HintAnswer(bool isAll)
         {
             if (MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
+            {
                 return;
+            }
             string answerInfo;
             GetAnswerInfo(out answerInfo);
             while (answerInfo.Length > 0)

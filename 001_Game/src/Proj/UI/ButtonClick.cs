@@ -27,7 +27,7 @@ namespace Game.Proj.UI
 
             base.OnPointerClick(eventData);
 
-            // The base effect still runs for NoDefine; only the event and sound are skipped.
+            // The base effect still runs for NoEvent; only the event and sound are skipped.
             if (eventType == EventDefine.NoEvent) // 没有定义的
                 return;
             if (eventEnum != CommonEventEnum.NoDefine)

@@ -184,7 +184,7 @@ namespace Game.Proj.UI
                 if (Singleton<ShareHelper>.instance)
                 {
                     EventCenter.Broadcast(603);
-                    if (Application.platform != RuntimePlatform.Android)
+                    if (Application.platform == RuntimePlatform.IPhonePlayer)
                     {
                         Singleton<ShareHelper>.instance.ShareScreenShoot(0.5f);
                     }
