@@ -87,6 +87,17 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void HintOnAJoinedBoardWithEmptyCellsWinsForItsPrice()
+        {
+            using (PlayerSession s = new PlayerSession())
+            {
+                string o = s.Run(Enter + Draw(Red, Green, Blue, "2,2 2,1") + "click BtnHint;wait 1;show");
+                Assert.Contains("Coin \"28\"", Shown(o, 1));
+                Assert.Contains("Result \"You Win!\"", Shown(o, 1));
+            }
+        }
+
         // Exposes the board's own win check on a one-row board whose cells are set by hand.
         class Row : DotLineBoard
         {

@@ -27,6 +27,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ShortDragFollowsTheFingerFromItsCellAndStaysThere()
+        {
+            using (var s = new PlayerSession())
+            {
+                string[] o = Shows(s.Run(Open + "press 435 615;drag 435 665;show;release 435 665;wait 0.5;show;" + SlideUp + "wait 2;show"));
+                Assert.Contains("PMSight(Clone) at (0.75,-0.25)", o[1]);
+                Assert.Contains("PMSight(Clone) at (0.75,-0.75)", o[2]);
+                Assert.Contains("Result \"You Win!\"", o[3]);
+            }
+        }
+
+        [Fact]
         public void ResetPutsSlidTilesBack()
         {
             using (var s = new PlayerSession())

@@ -322,7 +322,7 @@ namespace Game.Proj.Game
                     this.m_touchGridBegin.x = index_x;
                     this.m_touchGridBegin.y = index_y;
                     this.m_touchPointBegin = touchPosition;
-                    this.m_touchGridPos = touchGridPos; ;
+                    this.m_touchGridPos = normalizedPosition; ;
 
                     m_isTouch = false;
                     // Only movable tiles that are not already mid-move can be grabbed. Touches

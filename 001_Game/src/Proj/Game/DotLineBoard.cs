@@ -1442,7 +1442,7 @@ namespace Game.Proj.Game
                     }
                 }
             }
-            if (hasFindAnswer)
+            if (hasFindAnswer && !checkHint)
             {
                 for (int i = 0; i < m_gridStateInfo.Count; ++i)
                 {
