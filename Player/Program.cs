@@ -18,12 +18,12 @@ public static class Program
         { "Menu_Brain_Math24", new[] { "Prefabs/Menu_Brain_Math24" } },
         { "MenuDetail_Math24", new[] { "Prefabs/MenuDetail_Math24" } },
         { "Level_Math24", new[] { "Prefabs/Level_Math24" } },
-        { "Game10108", new[] { "Prefabs/Game10108Scene" } },
-        { "Game10208", new[] { "Prefabs/Game10208Scene" } },
-        { "Game10209", new[] { "Prefabs/Game10209Scene" } },
-        { "Game10210", new[] { "Prefabs/Game10210Scene" } },
-        { "Game10211", new[] { "Prefabs/Game10211Scene" } },
-        { "Game10212", new[] { "Prefabs/Game10212Scene" } },
+        { "Game10108", new[] { "Prefabs/Game10108Scene", "Prefabs/UIViewGame" } },
+        { "Game10208", new[] { "Prefabs/Game10208Scene", "Prefabs/UIViewGame" } },
+        { "Game10209", new[] { "Prefabs/Game10209Scene", "Prefabs/UIViewGame" } },
+        { "Game10210", new[] { "Prefabs/Game10210Scene", "Prefabs/UIViewGame" } },
+        { "Game10211", new[] { "Prefabs/Game10211Scene", "Prefabs/UIViewGame" } },
+        { "Game10212", new[] { "Prefabs/Game10212Scene", "Prefabs/UIViewGame" } },
     };
 
     public static int Main(string[] args)

@@ -44,6 +44,7 @@ namespace Game.Tests
                 Assert.Contains("BtnVideo *", o);
                 Assert.Contains("Ads: show Rewarded_Android", o);
                 Assert.Contains("Coin \"40\"", o);
+                Assert.Contains("CoinAdd \"+10\"", o);
                 Assert.Contains("Coins\t40", File.ReadAllText(Path.Combine(s.DataPath, "PlayerPrefs.txt")));
             }
             using (PlayerSession s = WithPrefs("noad 1\n"))

@@ -46,7 +46,7 @@ namespace Game.Tests
             using (PlayerSession s = new PlayerSession())
             {
                 string o = s.Run(Enter + Draw(Red, Green, Blue, "2,2 3,2 3,1 3,0 2,0 2,1") + "wait 1;show;click BtnMenu;show");
-                Assert.Contains("WinPanel\n      Result \"You Win!\"\n      BtnNext *", Shown(o, 1));
+                Assert.Contains("WinPanel\n    Result \"You Win!\"\n    BtnNext *", Shown(o, 1));
                 Assert.Contains("Progress \"1/2\"", Shown(o, 2));
             }
         }

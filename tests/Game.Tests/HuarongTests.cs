@@ -56,7 +56,7 @@ namespace Game.Tests
                     + "press 110 740;drag 110 940;release 110 940;"   // exit block pulled up: it moves only across
                     + "press 210 440;drag 210 240;release 210 240;"   // 2-high block pulled down past the bottom edge
                     + "press 110 740;drag 610 740;release 610 740;show"); // exit block pulled right into the 3-high block
-                Assert.Contains("Level \"1-2\"", o);
+                Assert.Contains("LevelText \"1-2\"", o);
                 Assert.Contains("HRTwoCol(Clone) at (-1.5,-2)", o);
                 Assert.Contains("HRRunRow(Clone) at (0,0.5)", o);
                 Assert.Contains("HRThreeCol(Clone) at (1.5,0.5)", o);

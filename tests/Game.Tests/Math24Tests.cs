@@ -41,7 +41,7 @@ namespace Game.Tests
                 Assert.DoesNotContain("Num2 *", Last(o));
                 o = s.Run(Open + Win + "show;click BtnMenu;show");
                 Assert.Equal("|Fenzi:24", Digits(o, "Num3"));
-                Assert.Contains("WinPanel\n      Result \"You Win!\"\n      WinNext *", o);
+                Assert.Contains("WinPanel\n    Result \"You Win!\"\n    BtnNext *", o);
                 Assert.Contains("Passed \"1/2\"", Last(o));
                 Assert.Contains("LevelItem2 *\n          LevelNum2 \"2\"", Last(o));
             }
@@ -81,9 +81,9 @@ namespace Game.Tests
             using (PlayerSession s = new PlayerSession())
             {
                 string o = s.Run(Open + "show;click BtnHint;show;click BtnHint;show");
-                Assert.Contains("Coins \"30\"", o.Substring(0, o.IndexOf("Answer \"")));
+                Assert.Contains("Coin \"30\"", o.Substring(0, o.IndexOf("Answer \"")));
                 Assert.Contains("Answer \"8/(3-8/3)=24\"", Last(o));
-                Assert.Contains("Coins \"29\"", Last(o));
+                Assert.Contains("Coin \"29\"", Last(o));
             }
         }
 
@@ -92,14 +92,14 @@ namespace Game.Tests
         {
             using (PlayerSession s = new PlayerSession())
             {
-                string o = s.Run(Open + "click BtnNext;show;click BtnPrev;show;" + Win + "click WinNext;show;click BtnPrev;show;click BtnNext;show;click BtnMenu;show");
+                string o = s.Run(Open + "click BtnNext;show;click BtnPrev;show;" + Win + "click WinPanel/BtnNext;show;click BtnPrev;show;click BtnNext;show;click BtnMenu;show");
                 string[] shows = o.Split("scene ").Skip(o.Split("scene ").Length - 6).ToArray();
-                Assert.Contains("Level \"1-1\"", shows[0]);
-                Assert.Contains("Level \"1-1\"", shows[1]);
-                Assert.Contains("Level \"1-2\"", shows[2]);
+                Assert.Contains("LevelText \"1-1\"", shows[0]);
+                Assert.Contains("LevelText \"1-1\"", shows[1]);
+                Assert.Contains("LevelText \"1-2\"", shows[2]);
                 Assert.Equal("|Fenzi:1", Digits(shows[2], "Num1"));
-                Assert.Contains("Level \"1-1\"", shows[3]);
-                Assert.Contains("Level \"1-2\"", shows[4]);
+                Assert.Contains("LevelText \"1-1\"", shows[3]);
+                Assert.Contains("LevelText \"1-2\"", shows[4]);
                 Assert.StartsWith("Level_Math24", shows[5]);
             }
         }

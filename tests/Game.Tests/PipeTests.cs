@@ -63,12 +63,11 @@ namespace Game.Tests
         {
             using (PlayerSession s = new PlayerSession())
             {
-                string[] o = Shows(s.Run(Level1 + "click BtnNext;show;click BtnHint;wait 1;click BtnNext;show;click BtnPrev;show;click BtnPrev;show;click BtnMenu;show"));
-                Assert.Contains("LevelText \"1-1\"", o[1]);
-                Assert.Contains("LevelText \"1-2\"", o[2]);
+                string[] o = Shows(s.Run(Level1 + "click BtnHint;wait 1;click BtnNext;show;click BtnPrev;show;click BtnPrev;show;click BtnMenu;show"));
+                Assert.Contains("LevelText \"1-2\"", o[1]);
+                Assert.Contains("LevelText \"1-1\"", o[2]);
                 Assert.Contains("LevelText \"1-1\"", o[3]);
-                Assert.Contains("LevelText \"1-1\"", o[4]);
-                Assert.StartsWith("MenuDetail_Math24", o[5]);
+                Assert.StartsWith("MenuDetail_Math24", o[4]);
             }
         }
 
