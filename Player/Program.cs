@@ -106,7 +106,7 @@ public static class Program
         path = path.Split('#')[0];
         GameObject target = All().Where(e => e.Key == path || e.Key.EndsWith("/" + path)).Select(e => e.Value).Skip(nth - 1).FirstOrDefault();
         if (target == null) { output.WriteLine("no active object at " + path); return; }
-        EventSystem.Click(target);
+        EngineHost.Step(() => EventSystem.Click(target));
         Frames(0.5f);
     }
 

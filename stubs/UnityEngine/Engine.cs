@@ -40,7 +40,9 @@ namespace UnityEngine
         public static bool PrintLogs;
 
         public static void LoadFirstScene(string name) { Engine.LoadNow(name, LoadSceneMode.Single, null); }
-        public static void Step() { Engine.Frame(); }
+        /// <summary>Runs one frame; inUpdate (a click) runs after the Update messages, so what it destroys is gone at
+        /// this frame's end and what it creates starts next frame, as in Unity.</summary>
+        public static void Step(Action inUpdate = null) { Engine.Frame(inUpdate); }
         public static IList<GameObject> Roots { get { return Engine.Roots(); } }
         public static void SetMouse(bool held, Vector2 position)
         {
@@ -229,7 +231,7 @@ namespace UnityEngine
                 if (Object.Alive(c) && c is Behaviour b && b.isActiveAndEnabled && when(c)) Send(c, message);
         }
 
-        internal static void Frame()
+        internal static void Frame(Action inUpdate)
         {
             Time.frameCount++;
             Time.time += EngineHost.FrameTime;
@@ -246,6 +248,7 @@ namespace UnityEngine
                 }
             }
             Each("Update", c => c.m_started);
+            inUpdate?.Invoke();
             RunCoroutines(false);
             Each("LateUpdate", c => c.m_started);
             RunCoroutines(true);

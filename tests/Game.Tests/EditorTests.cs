@@ -97,5 +97,37 @@ namespace Game.Tests
                 Assert.Contains("level=\"fkpintu1-level_1\" c0=\"0100000000300000000022000\"", File.ReadAllText(Path.Combine(fk, "c1_keyinfo.xml")));
             }
         }
+
+        [Fact]
+        public void BoardTakesInputAfterLoadMapAndJigsawSaveMap()
+        {
+            using (PlayerSession s = new PlayerSession())
+            {
+                // Pipe: after Load Map a tap turns the source at (0,2) in play, then in edit mode.
+                string[] o = Shows(s.Run(Level1 + "click EditLoadMap;tap 120 690;wait 0.5;show;click EditToggle;tap 120 690;wait 0.5;show"));
+                Assert.Contains("PipeHeard(Clone) at (-2.4,0) rot 90", o[1]);
+                Assert.Contains("PipeHeard(Clone) at (-2.4,0) rot 0", o[2]);
+                // Jigsaw: Save Map reloads the board, which then takes a drag of group f1 onto its target.
+                Directory.CreateDirectory(Path.Combine(s.DataPath, "Assets/C_Game/G10212/Res/G10212/Map"));
+                string j = s.Run("click BtnBrain;click Btn10212;click LevelItem1;click EditSaveMap;press 160 490;drag 260 690;release 260 690;wait 0.5;show", false, s.DataPath);
+                Assert.Contains("FKPingTu(Clone) at (-1,0)", j);
+            }
+        }
+
+        [Fact]
+        public void MovePipeEditorBuildsSavesAndPlaysALevel()
+        {
+            using (PlayerSession s = new PlayerSession())
+            {
+                string dir = Directory.CreateDirectory(Path.Combine(s.DataPath, "Assets/C_Game/G10211/Res/G10211/Map")).FullName;
+                // 10211 level 1, cell (x,y) at 135+150x, 465+150y: erase the block (1,1), drag the straight (2,1) to (2,3),
+                // a bend on (0,0) turned once; save, reload, play: slide the straight down into the gap and win.
+                string o = s.Run("click BtnBrain;click Btn10211;click LevelItem1;click EditToggle;click EditErase;tap 285 615;press 435 615;drag 435 915;release 435 915;"
+                    + "click EditItem2;tap 135 465;click EditItem12;tap 135 465;click EditSaveMap;click EditLoadMap;click EditToggle;press 435 915;drag 435 815;release 435 815;wait 2;show", false, s.DataPath);
+                Assert.Contains("map=\"3021612112315321802192212002\" scene=\"4_4\"", File.ReadAllText(Path.Combine(dir, "c1_mapInfo.xml")));
+                Assert.Contains("PMBend(Clone) at (-2.25,-2.25)", o);
+                Assert.Contains("Result \"You Win!\"", o);
+            }
+        }
     }
 }
