@@ -52,14 +52,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AllPairsJoinedWithAnEmptyCellPlaysTheNotFilledHint()
+        public void AllPairsJoinedWithAnEmptyCellPlaysTheNotFilledHintAndAHintStillWinsForItsPrice()
         {
             using (PlayerSession s = new PlayerSession())
             {
-                string o = s.Run(Enter + Draw(Red, Green, Blue, "2,2 2,1") + "wait 1;show", true);
+                string o = s.Run(Enter + Draw(Red, Green, Blue, "2,2 2,1") + "wait 1;show;click BtnHint;wait 1;show", true);
                 Assert.Contains("Check Line Grid Not Fill...\nSoundManage PlaySound soundName:Jump", o);
-                Assert.DoesNotContain("Check Line Win", o);
-                Assert.DoesNotContain("WinPanel", o);
+                Assert.DoesNotContain("Check Line Win", Shown(o, 0));
+                Assert.DoesNotContain("WinPanel", Shown(o, 1));
+                Assert.Contains("Coin \"28\"", Shown(o, 2));
+                Assert.Contains("Result \"You Win!\"", Shown(o, 2));
             }
         }
 
@@ -84,17 +86,6 @@ namespace Game.Tests
                 Assert.Equal(21, Lines(o, 2).Length);
                 Assert.Contains("Coin \"28\"", Shown(o, 2));
                 Assert.Contains("Result \"You Win!\"", Shown(o, 2));
-            }
-        }
-
-        [Fact]
-        public void HintOnAJoinedBoardWithEmptyCellsWinsForItsPrice()
-        {
-            using (PlayerSession s = new PlayerSession())
-            {
-                string o = s.Run(Enter + Draw(Red, Green, Blue, "2,2 2,1") + "click BtnHint;wait 1;show");
-                Assert.Contains("Coin \"28\"", Shown(o, 1));
-                Assert.Contains("Result \"You Win!\"", Shown(o, 1));
             }
         }
 
