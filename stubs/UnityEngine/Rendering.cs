@@ -20,8 +20,8 @@ namespace UnityEngine
     // Textures hold their size and no pixels.
     public class Texture : Object
     {
-        public int width { get; private set; }
-        public int height { get; private set; }
+        public int width { get; }
+        public int height { get; }
 
         internal Texture(int width, int height) { this.width = width; this.height = height; }
     }
