@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Xml.Serialization;
 using System.Xml;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using System;
@@ -17,27 +18,72 @@ namespace Game.Base
             bool isSuccess = true;
             BinaryFormatter bf = new BinaryFormatter();
             //创建文件  
-            FileStream fs = File.Create(filePath);
-            bf.Serialize(fs, obj);
-            fs.Close();
+            using (FileStream fs = File.Create(filePath))
+            {
+                bf.Serialize(fs, obj);
+            }
             return isSuccess;
         }
 
         /// <summary>  
         /// 反序列化  推荐方式   文本文件  
+        /// Only knownTypes, primitives and System.Collections.Generic types built from them are
+        /// read; any other type in the file makes it throw.
         /// </summary>
         /// <returns>返回对象</returns>  
-        public static object TxtReadToObject(string filePath)
+        public static object TxtReadToObject(string filePath, params Type[] knownTypes)
         {
             object t = null;
             if (File.Exists(filePath))
             {
                 BinaryFormatter bf = new BinaryFormatter();
-                FileStream fs = File.Open(filePath, FileMode.Open);
-                t = bf.Deserialize(fs);
-                fs.Close();
+                bf.Binder = new KnownTypesBinder(knownTypes);
+                using (FileStream fs = File.Open(filePath, FileMode.Open))
+                {
+                    t = bf.Deserialize(fs);
+                }
             }
             return t;
+        }
+
+        private class KnownTypesBinder : SerializationBinder
+        {
+            private Type[] knownTypes;
+
+            public KnownTypesBinder(Type[] knownTypes)
+            {
+                this.knownTypes = knownTypes;
+            }
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName);
+                if (type == null || !IsKnown(type))
+                {
+                    throw new SerializationException("Type not allowed: " + typeName);
+                }
+                return type;
+            }
+
+            private bool IsKnown(Type type)
+            {
+                if (type.IsPrimitive || Array.IndexOf(knownTypes, type) >= 0)
+                {
+                    return true;
+                }
+                if (!type.IsGenericType || type.Namespace != "System.Collections.Generic")
+                {
+                    return false;
+                }
+                foreach (Type arg in type.GetGenericArguments())
+                {
+                    if (!IsKnown(arg))
+                    {
+                        return false;
+                    }
+                }
+                return true;
+            }
         }
 
         /// <summary>
@@ -48,10 +94,11 @@ namespace Game.Base
         /// <param name="filename">文件路径</param>
         public static void ObjectSaveToXml(System.Type type, object target, string filename)
         {
-            XmlTextWriter writer = new XmlTextWriter(filename, null);
-            XmlSerializer serializer = new XmlSerializer(type);
-            serializer.Serialize(writer, target);
-            writer.Close();
+            using (XmlTextWriter writer = new XmlTextWriter(filename, null))
+            {
+                XmlSerializer serializer = new XmlSerializer(type);
+                serializer.Serialize(writer, target);
+            }
         }
 
         /// <summary>
@@ -61,13 +108,13 @@ namespace Game.Base
         /// <param name="filename">文件路径</param>
         public static object XmlReadToObject(System.Type type, string filename)
         {
-            XmlTextReader reader = new XmlTextReader(filename);
-            reader.DtdProcessing = DtdProcessing.Ignore;
-            reader.XmlResolver = null;
-            XmlSerializer serializer = new XmlSerializer(type);
-            object obj = serializer.Deserialize(reader);
-            reader.Close();
-            return obj;
+            using (XmlTextReader reader = new XmlTextReader(filename))
+            {
+                reader.DtdProcessing = DtdProcessing.Ignore;
+                reader.XmlResolver = null;
+                XmlSerializer serializer = new XmlSerializer(type);
+                return serializer.Deserialize(reader);
+            }
         }
 
         public static string getSavePath()
@@ -151,11 +198,13 @@ namespace Game.Base
                     clearFs.Close();
                 }
 
-                FileStream fs = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.Write);
-                StreamWriter writer = new StreamWriter(fs, System.Text.Encoding.UTF8);
-                writer.Write(info);
-                writer.Flush();
-                writer.Close();
+                using (FileStream fs = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.Write))
+                {
+                    StreamWriter writer = new StreamWriter(fs, System.Text.Encoding.UTF8);
+                    writer.Write(info);
+                    writer.Flush();
+                    writer.Close();
+                }
             }
             catch (Exception e)
             {

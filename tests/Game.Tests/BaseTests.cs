@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization;
 using Game.Base;
+using Game.Proj.Data;
 using UnityEngine;
 using Xunit;
 
@@ -34,6 +37,21 @@ namespace Game.Tests
             Assert.ThrowsAny<Exception>(() => EventCenter.Broadcast(70010, "wrong"));
             EventCenter.RemoveListener(70010, one);
             Assert.ThrowsAny<Exception>(() => EventCenter.RemoveListener(70010, one));
+        }
+
+        [Fact]
+        public void BinarySaveFileReadsBackOnlyTheCallersTypes()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "SaveDetail" + Guid.NewGuid().ToString("N") + ".txt");
+            GameSaveDataManager.DetailData level = new GameSaveDataManager.DetailData();
+            level.levelId = 3;
+            level.star = 2;
+            DataSaverHelper.ObjectSaveToTxt(new Dictionary<int, List<GameSaveDataManager.DetailData>> { { 1201, new List<GameSaveDataManager.DetailData> { level } } }, path);
+            var read = (Dictionary<int, List<GameSaveDataManager.DetailData>>)DataSaverHelper.TxtReadToObject(path, typeof(GameSaveDataManager.DetailData));
+            Assert.Equal(2, read[1201][0].star);
+            DataSaverHelper.ObjectSaveToTxt(new System.Collections.Hashtable { { "levelId", 3 } }, path);
+            Assert.Throws<SerializationException>(() => DataSaverHelper.TxtReadToObject(path, typeof(GameSaveDataManager.DetailData)));
+            File.Delete(path);
         }
 
         [Fact]

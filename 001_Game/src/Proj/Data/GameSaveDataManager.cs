@@ -746,7 +746,7 @@ namespace Game.Proj.Data
             try
             {
 
-                passCntToSave = (PassCntToSave)DataSaverHelper.TxtReadToObject(pathSave);
+                passCntToSave = (PassCntToSave)DataSaverHelper.TxtReadToObject(pathSave, typeof(PassCntToSave));
                 if (gamePassCnt == null)
                 {
                     gamePassCnt = new Dictionary<int, int>();
@@ -785,7 +785,7 @@ namespace Game.Proj.Data
                     pathSave += ".txt";
 
 
-                    passDetailToSave = (PassDetailToSave)DataSaverHelper.TxtReadToObject(pathSave);
+                    passDetailToSave = (PassDetailToSave)DataSaverHelper.TxtReadToObject(pathSave, typeof(PassDetailToSave), typeof(DetailData));
                     if (gamePassDetail == null)
                     {
                         gamePassDetail = new Dictionary<int, List<DetailData>>();
