@@ -17,9 +17,10 @@ namespace Game.Base
 
         /// <summary>
         /// Scale captured at press, so release and cancel restore it exactly instead of dividing by
-        /// scaleOnTouch.
+        /// scaleOnTouch. A second finger's press while the object is still shrunk keeps it.
         /// </summary>
         private Vector3 downScale;
+        private bool isScaleDown;
 
         string isPlayingAnimation = "";
 
@@ -60,7 +61,11 @@ namespace Game.Base
                     }
                 }
 
-                downScale = touchObject1.transform.localScale;
+                if ( isScaleDown == false )
+                {
+                    downScale = touchObject1.transform.localScale;
+                    isScaleDown = true;
+                }
                 // With 0.9, a scale of (1,1,1) becomes (0.9,0.9,0.9).
                 Vector3 newScale = downScale * scaleOnTouch;
                 touchObject1.transform.localScale = newScale;
@@ -97,6 +102,7 @@ namespace Game.Base
                     isPlayingAnimation = "";
                 }
                 touchObject1.transform.localScale = downScale;
+                isScaleDown = false;
             }
         }
 
@@ -114,6 +120,7 @@ namespace Game.Base
             if ( isTouch == true && touchObject1.activeSelf == true )
             {
                 touchObject1.transform.localScale = downScale;
+                isScaleDown = false;
             }
 
             isTouch = false;

@@ -20,14 +20,14 @@ namespace Game.Base
         /// <returns></returns>
         public static TOut CopyDeepObject<TIn,TOut>(TIn tIn)
         {
-            // TOut needs a parameterless constructor. Only properties matching by name are copied,
-            // and nested objects are shared, not cloned.
+            // TOut needs a parameterless constructor. Only settable properties matching by name are
+            // copied, and nested objects are shared, not cloned.
             TOut tOut = Activator.CreateInstance<TOut>();
             Type tInType = tIn.GetType();
             foreach(PropertyInfo itemOut in tOut.GetType().GetProperties())
             {
                 PropertyInfo outIn=tInType.GetProperty(itemOut.Name);
-                if (outIn!=null)
+                if (outIn!=null && itemOut.CanWrite)
                 {
                     // SetValue throws if the source value's type cannot be assigned to the target
                     // property.
