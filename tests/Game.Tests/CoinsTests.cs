@@ -1,6 +1,7 @@
 using System.IO;
 using Game.Base;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using Xunit;
 
 namespace Game.Tests
@@ -101,6 +102,25 @@ namespace Game.Tests
                 Assert.DoesNotContain("Coin \"", o);
                 Assert.Contains("Coins\t1", File.ReadAllText(Path.Combine(s.DataPath, "PlayerPrefs.txt")));
             }
+        }
+
+        [Fact]
+        public void AVideoThatFailsToShowIsLoadedAgainAndTheButtonComesBack()
+        {
+            if (GameAdHelper.instance == null)
+            {
+                new GameObject("Ads").AddComponent<UnityAds>().gameObject.AddComponent<GameAdHelper>();
+                EngineHost.Step();
+            }
+            Advertisement.Initialize("test", false, true, null);
+            UnityReward reward = new UnityReward();
+            reward.LoadRewardAd("Rewarded_Android");
+            GameAdHelper.instance.PlayRewardVideo();
+            Assert.False(GameAdHelper.instance.CanShowRewardButton());
+            reward.OnUnityAdsShowFailure("Rewarded_Android", UnityAdsShowError.NOT_READY, "network lost");
+            Assert.True(GameAdHelper.instance.CanShowRewardButton());
+            Object.Destroy(GameAdHelper.instance.gameObject);
+            EngineHost.Step();
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using System.IO;
 using System.Xml;
 using Game.Proj.Data;
 using Game.Proj.Manager;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -51,6 +52,22 @@ namespace Game.Tests
                 Assert.Contains("CommonEvent:Restore\nCallPlantform", o);
                 Assert.Contains("CommonEvent:GameCenter\nCallPlantform", o);
             }
+        }
+
+        [Fact]
+        public void StartSetsTheConfiguredFrameRate()
+        {
+            GameObject go = new GameObject("App");
+            go.SetActive(false);
+            ApplicationManager app = go.AddComponent<ApplicationManager>();
+            app.m_gameTypePath = "Data/StartMenu";
+            app.m_gameDetailInfoPath = "Data/GameInfos";
+            app.debugLog = true;
+            app.frameRate = 30;
+            go.SetActive(true);
+            Assert.Equal(30, Application.targetFrameRate);
+            UnityEngine.Object.Destroy(go);
+            EngineHost.Step();
         }
 
         static readonly Lazy<DataManager> s_catalogue = new Lazy<DataManager>(() =>

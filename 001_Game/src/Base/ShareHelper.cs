@@ -20,23 +20,23 @@ namespace Game.Base
         }
         public void FullScreenCapture(string filePath = "")
         {
-            // Find returns null if no "Camera2D" object exists, and GetComponent would then throw.
-            Camera cameraTmp = GameObject.Find("Camera2D").GetComponent<Camera>();
+            GameObject camera2D = GameObject.Find("Camera2D");
+            Camera cameraTmp = camera2D ? camera2D.GetComponent<Camera>() : null;
             if (cameraTmp)
             {
                 Rect rect = new Rect(0, 0, cameraTmp.pixelWidth, cameraTmp.pixelHeight);
-                CaptureCamera(cameraTmp, rect, filePath);
+                Destroy(CaptureCamera(cameraTmp, rect, filePath));
             }
         }
         public void ShareScreenShoot(float scale = 0.5f, string filePath = "")
         {
             GameObject camera2D = GameObject.Find("Camera2D");
-            if (camera2D.GetComponent<Camera>())
+            if (camera2D && camera2D.GetComponent<Camera>())
             {
                 // The capture size is scaled: 0.5 on a 1080x1920 screen gives 540x960, taken from
                 // the bottom-left corner.
                 Rect rect = new Rect(0, 0, Screen.width * scale, Screen.height * scale);
-                CaptureCamera(camera2D.GetComponent<Camera>(), rect, filePath);                
+                Destroy(CaptureCamera(camera2D.GetComponent<Camera>(), rect, filePath));
                 if (LanguageInfo.instance.IsChina())
                 {
                     PlantformHelper.CallPlantform("user", "shareDocument", "share.png");

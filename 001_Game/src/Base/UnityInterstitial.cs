@@ -42,7 +42,7 @@ namespace Game.Base
             Debug.Log("UnityInterstitial OnUnityAdsShowComplete placementId:" + placementId);
 
             // Reloads after each show whatever the completion state, so the next show has an ad
-            // ready; failed loads and failed shows do not reload.
+            // ready; failed loads do not reload.
             LoadInterAd(placementId);
 
         }
@@ -50,7 +50,7 @@ namespace Game.Base
         public void OnUnityAdsShowFailure(string placementId, UnityAdsShowError error, string message)
         {
             Debug.Log($"UnityInterstitial OnUnityAdsShowFailure placementId:{placementId} error:{error} message:{message}");
-
+            LoadInterAd(placementId);
         }
 
         public void OnUnityAdsShowStart(string placementId)

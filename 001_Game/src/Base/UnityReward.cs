@@ -58,8 +58,8 @@ namespace Game.Base
         public void OnUnityAdsShowFailure(string placementId, UnityAdsShowError error, string message)
         {
             Debug.Log($"UnityReward OnUnityAdsShowFailure placementId:{placementId} error:{error} message:{message}");
-
- 
+            // PlayRewardVideo turned the button off; a new load turns it back on.
+            LoadRewardAd(placementId);
         }
 
         public void OnUnityAdsShowStart(string placementId)

@@ -32,7 +32,7 @@ namespace Game.Proj.Manager
 
 
             DontDestroyOnLoad(this);
-            Application.targetFrameRate = 60;
+            Application.targetFrameRate = frameRate;
             Debug.unityLogger.logEnabled = debugLog;
             // Game data must be initialised before gameSelect reads game info from it.
             DataManager.GetInstance().init(m_gameTypePath, m_gameDetailInfoPath, addCoint);
