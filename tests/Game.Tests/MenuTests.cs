@@ -1,6 +1,8 @@
 using System.IO;
 using System.Linq;
+using Game.Base;
 using Game.Proj;
+using Game.Proj.Manager;
 using Game.Proj.UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -142,6 +144,24 @@ namespace Game.Tests
             item.RefreshChapterInfo(2, chapter, EventDefine.EventMenuLeftMenu, 2);
             Assert.False(item.IsLock());
             Object.Destroy(item.gameObject);
+        }
+
+        [Fact]
+        public void ASecondFadeAndLoadWhileTheFirstIsSwitchingIsDropped()
+        {
+            SceneController scenes = new GameObject("Scenes").AddComponent<SceneController>();
+            scenes.faderCanvasGroup = scenes.gameObject.AddComponent<CanvasGroup>();
+            int switches = 0;
+            CallBack<string> heard = name => switches++;
+            EventCenter.AddListener(201, heard);
+            scenes.FadeAndLoadScene("Menu_Brain_Math24", 0.1f);
+            for (int i = 0; i < 60 && switches == 0; i++) EngineHost.Step();
+            scenes.FadeAndLoadScene("Start_Math24", 0.1f);
+            for (int i = 0; i < 60; i++) EngineHost.Step();
+            EventCenter.RemoveListener(201, heard);
+            Object.Destroy(scenes.gameObject);
+            EngineHost.Step();
+            Assert.Equal(1, switches);
         }
     }
 }

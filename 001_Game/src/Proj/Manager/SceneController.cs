@@ -15,6 +15,12 @@ namespace Game.Proj.Manager
 
         private bool isFading;
 
+        /// <summary>
+        /// Set from a fade-and-load request until the new scene has faded in, so the unload and
+        /// load between the two fades are covered too.
+        /// </summary>
+        private bool isSwitching;
+
         private string m_storeLoadSceneName = "";
 
         public void DirectLoadScene(string sceneName, bool store = false)
@@ -49,8 +55,8 @@ namespace Game.Proj.Manager
 
         public void FadeAndLoadScene(string sceneName, float fadeDuration)
         {
-            // A second request during a fade is dropped, not queued.
-            if (!isFading)
+            // A second request during a fade or a switch is dropped, not queued.
+            if (!isFading && !isSwitching)
                 StartCoroutine(FadeAndSwitchScenes(sceneName, fadeDuration));
         }
 
@@ -60,6 +66,7 @@ namespace Game.Proj.Manager
         /// </summary>
         IEnumerator FadeAndSwitchScenes(string sceneName, float fadeDuration)
         {
+            isSwitching = true;
             yield return StartCoroutine(Fade(1f, fadeDuration));
 
             EventCenter.Broadcast(201, sceneName);
@@ -72,6 +79,7 @@ namespace Game.Proj.Manager
             EventCenter.Broadcast(202, sceneName);
 
             yield return StartCoroutine(Fade(0f, fadeDuration));
+            isSwitching = false;
         }
 
         IEnumerator LoadSceneAndSetActive(string sceneName)
