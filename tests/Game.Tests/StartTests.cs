@@ -3,6 +3,7 @@ using System.IO;
 using System.Xml;
 using Game.Proj.Data;
 using Game.Proj.Manager;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -75,6 +76,37 @@ namespace Game.Tests
             XmlDocument doc = new XmlDocument();
             doc.LoadXml("<Chapter uiuse=\"UILevel\" leveltype=\"" + level + "\" scoretype=\"" + score + "\" game=\"Game10208\"/>");
             Assert.ThrowsAny<Exception>(() => new GameChapter().loadInfoFromXml(null, 1020801, 2, 0, doc.DocumentElement, 0));
+        }
+
+        [Theory]
+        [InlineData("AllOpenLevel", 1020897)]
+        [InlineData("CanSkipLevel", 1020898)]
+        public void OpenAndSkippableChaptersCountEachPassedLevelAndCommitEachNewTotal(string level, int id)
+        {
+            DataManager data = Catalogue();
+            data.currentGameInfomation = data.getGameInfomationById(10208);
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<Chapter uiuse=\"UILevel\" leveltype=\"" + level + "\" scoretype=\"Star\" game=\"Game10208\"/>");
+            GameChapter chapter = new GameChapter();
+            chapter.loadInfoFromXml(data.currentGameInfomation, id, 3, 0, doc.DocumentElement, 0);
+            File.Delete(Application.persistentDataPath + chapter.getDetailFileName());
+            StringWriter log = new StringWriter();
+            EngineHost.Output = log;
+            EngineHost.PrintLogs = true;
+            try
+            {
+                // Levels 1, 3 and 2 each raise the total; passing level 1 again does not.
+                foreach (int levelId in new[] { 1, 3, 2, 1 })
+                    GameSaveDataManager.GetInstance().doLevelPassDetail(chapter, new GameSaveDataManager.DetailData { levelId = levelId, star = 1 });
+            }
+            finally
+            {
+                EngineHost.Output = Console.Out;
+                EngineHost.PrintLogs = false;
+            }
+            Assert.Equal(3, GameSaveDataManager.GetInstance().getChapterPassCnt(chapter));
+            Assert.True(GameSaveDataManager.GetInstance().isLevelPass(chapter, 2));
+            Assert.Equal(3, log.ToString().Split("DataManager CommitLeaderBoard").Length - 1);
         }
     }
 }

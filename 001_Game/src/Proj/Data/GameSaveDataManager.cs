@@ -497,12 +497,18 @@ namespace Game.Proj.Data
                 DataManager.GetInstance().CommitLeaderBoard(2, getGamePassCnt(DataManager.GetInstance().currentGameInfomation));
                 
             }
-            else if (gameChapter.chapterLevelType == LevelType.AllOpenLevel)
+            else if (gameChapter.chapterLevelType == LevelType.AllOpenLevel
+                || gameChapter.chapterLevelType == LevelType.CanSkipLevel)
             {
+                // All-open chapters store the level count as their best, skippable ones the highest
+                // passed level. Their pass total is counted from the level records, so it is
+                // committed whenever it grows, not only when the stored best does.
+                int passCnt = getChapterPassCnt(gameChapter);
                 //所有关卡开放的，当前通过关卡也是最大关卡数量
-                isSave = saveToPassCnt(gameChapter, gameChapter.chapterLevelCnt);
+                saveToPassCnt(gameChapter, gameChapter.chapterLevelType == LevelType.AllOpenLevel ? gameChapter.chapterLevelCnt : detailData.levelId);
                 //保存关卡星数，时间多个信息
                 saveToPassDetailCnt(gameChapter, detailData);
+                isSave = getChapterPassCnt(gameChapter) > passCnt;
 				 if (isSave && commitLd)
                 DataManager.GetInstance().CommitLeaderBoard(2, getGamePassCnt(DataManager.GetInstance().currentGameInfomation));
                 
