@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 using Game.Proj.Data;
@@ -76,6 +77,26 @@ namespace Game.Tests
             XmlDocument doc = new XmlDocument();
             doc.LoadXml("<Chapter uiuse=\"UILevel\" leveltype=\"" + level + "\" scoretype=\"" + score + "\" game=\"Game10208\"/>");
             Assert.ThrowsAny<Exception>(() => new GameChapter().loadInfoFromXml(null, 1020801, 2, 0, doc.DocumentElement, 0));
+        }
+
+        [Fact]
+        public void AdParamsReadTheSameUnderACommaDecimalLocale()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                XmlDocument doc = new XmlDocument();
+                doc.LoadXml("<Chapter leveltype=\"MaxLevel\" scoretype=\"NoUse\" adWin=\"1.5\" adFail=\"0.5\"/>");
+                GameChapter chapter = new GameChapter();
+                chapter.loadInfoFromXml(null, 1020801, 2, 0, doc.DocumentElement, 0);
+                Assert.Equal(1.5f, chapter.winAdParam);
+                Assert.Equal(0.5f, chapter.failAdParam);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Theory]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using Game.Base;
 using Game.Proj.Manager;
@@ -451,13 +452,13 @@ namespace Game.Proj.Data
             attr = chapterInfoXml.GetAttributeNode("adWin");
             if (attr != null)
             {
-                winAdParam = float.Parse(attr.InnerText);
+                winAdParam = float.Parse(attr.InnerText, CultureInfo.InvariantCulture);
             }
 
             attr = chapterInfoXml.GetAttributeNode("adFail");
             if (attr != null)
             {
-                failAdParam = float.Parse(attr.InnerText);
+                failAdParam = float.Parse(attr.InnerText, CultureInfo.InvariantCulture);
             }
 
             oldScoreKey = "";
