@@ -6,7 +6,9 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Xml;
+using Game.Proj.Data;
 using Game.Proj.Game;
+using Game.Proj.Manager;
 using Xunit;
 
 namespace Game.Tests
@@ -154,6 +156,27 @@ namespace Game.Tests
                     Assert.Equal(int.Parse(level.GetAttribute("numA_X")), value, 9);
                 }
             }
+        }
+    }
+
+    [Collection("Engine")]
+    public class Math24LevelDataTests
+    {
+        [Fact]
+        public void LegacyGamesReadTheirOneEntryUnderTheRequestedIndex()
+        {
+            DataManager data = StartTests.Catalogue();
+            GameInfomation legacy = new GameInfomation();
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<Game bunndle=\"g10108\"/>");
+            legacy.loadInfoFromXml(10003, doc.DocumentElement);
+            data.currentGameInfomation = legacy;
+            data.currentGameChapter = data.getGameInfomationById(10108).getChapteById(0);
+            GameLogicTran.GetInstance().loadLevelTranInfo();
+            Assert.True(GameLogicTran.GetInstance().getLeveInfoByIndex(2, out LevelTran level));
+            Assert.Equal("3,3,8,8,", level.subject);
+            Assert.Equal(2, level.levelIndex);
+            Assert.Equal(2, level.subjectCount);
         }
     }
 }

@@ -103,6 +103,7 @@ namespace Game.Proj.Data
 				for (int i = 0; i < list.Count ; i++) 
 				{
 					XmlElement childN = list[i] as XmlElement;
+					if (childN == null) continue;
 					LevelTran tran = new LevelTran();
 					
 					XmlAttribute att = childN.GetAttributeNode("playType");
@@ -225,6 +226,7 @@ namespace Game.Proj.Data
 		public bool getLeveInfoByIndex(int index, out LevelTran levelA)
 		{
 			int gameId = DataManager.GetInstance().currentGameInfomation.gameId;
+			int levelIndex = index;
 			
 			//老式加载方式
 			switch (gameId)
@@ -257,10 +259,10 @@ namespace Game.Proj.Data
 					{
 						// The shared entry is modified in place, so later lookups see the changed
 						// values.
-						levelA.levelIndex = index;
+						levelA.levelIndex = levelIndex;
 						if (gameId == 10003)
 						{
-							levelA.subjectCount = index;
+							levelA.subjectCount = levelIndex;
 						}
 					}
 					break;
