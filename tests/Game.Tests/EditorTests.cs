@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Xml;
+using Game.Proj.Manager;
 using Xunit;
 
 namespace Game.Tests
@@ -128,6 +130,45 @@ namespace Game.Tests
                 Assert.Contains("PMBend(Clone) at (-2.25,-2.25)", o);
                 Assert.Contains("Result \"You Win!\"", o);
             }
+        }
+    }
+
+    [Collection("Engine")]
+    public class MapFileTests
+    {
+        sealed class ChapterMap : MapOperate
+        {
+            readonly string m_save;
+            public ChapterMap(string xml, string save)
+            {
+                init();
+                m_RootNode = "maps";
+                m_mapXmlTree.LoadXml(xml);
+                m_save = save;
+            }
+            public XmlElement NewLevel(int level)
+            {
+                XmlElement e = m_mapXmlTree.CreateElement("map");
+                e.SetAttribute("level", "pipe1-level_" + level);
+                return e;
+            }
+            protected override string GetSaveFilePath() { return m_save; }
+        }
+
+        [Fact]
+        public void ACommentInTheChapterFileIsPassedOverWhenFindingAndSavingALevel()
+        {
+            DataManager data = StartTests.Catalogue();
+            data.currentGameInfomation = data.getGameInfomationById(10208);
+            data.currentGameChapter = data.currentGameInfomation.getChapteById(0);
+            data.currentLevelIndex = 1;
+            string save = Path.GetTempFileName();
+            ChapterMap map = new ChapterMap("<maps><!-- chapter 1 --><map level=\"pipe1-level_1\" map=\"1\"/><map level=\"pipe1-level_3\" map=\"3\"/></maps>", save);
+            Assert.Equal("1", map.FindMapInfo().GetAttribute("map"));
+            data.currentLevelIndex = 2;
+            map.SaveMap(map.NewLevel(2));
+            Assert.Matches("level_1.*level_2.*level_3", File.ReadAllText(save).Replace("\n", ""));
+            File.Delete(save);
         }
     }
 }

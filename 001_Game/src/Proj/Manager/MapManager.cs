@@ -75,6 +75,7 @@ namespace Game.Proj.Manager
             for (int i = 0; i < xln.Count; i++)
             {
                 XmlElement xe = xln[i] as XmlElement;
+                if (xe == null) continue;
                 XmlAttribute mapId = xe.GetAttributeNode("level");
                 if (mapId != null)
                 {
@@ -122,6 +123,7 @@ namespace Game.Proj.Manager
             for (int i = 0; i < xln.Count; i++)
             {
                 XmlElement xe = xln[i] as XmlElement;
+                if (xe == null) continue;
                 XmlAttribute mapId = xe.GetAttributeNode("level");
                 if (mapId != null)
                 {
