@@ -97,10 +97,10 @@ namespace Game.Proj.Manager
                 fileName = fileName + ".xml";
             }
             string fileStr = LoadTxt(fileName, bunndleName);
-            if(m_xmlDocement != null)
+            // LoadTxt returns an empty string when the asset is not found, which gives null.
+            if(m_xmlDocement != null && fileStr.Length > 0)
             {
-                // An empty or malformed string makes XmlDocument.LoadXml throw XmlException.
-                // LoadTxt returns an empty string when the asset is not found.
+                // A malformed string makes XmlDocument.LoadXml throw XmlException.
                 m_xmlDocement.LoadXml(fileStr);
                 // rootName is an XPath from the document node, so it must match the document
                 // element name, otherwise null is returned.
@@ -218,7 +218,6 @@ namespace Game.Proj.Manager
                 // destroyed too.
                 abl.m_ab.Unload(unloadAllObjects);
                 abl.m_ab = null;
-                abl.m_abManifest = null;
                 if(unloadDependencies == true && abl.m_abManifest != null)
                 {
                     string[] dependences = abl.m_abManifest.GetAllDependencies(bunndleName);
@@ -227,6 +226,7 @@ namespace Game.Proj.Manager
                         UnLoadBunndle(dependences[i], false, unloadAllObjects);
                     }
                 }
+                abl.m_abManifest = null;
                 m_assetBundles.Remove(bunndleName);
             }
         }
