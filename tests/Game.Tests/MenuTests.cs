@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using Game.Base;
 using Game.Proj;
 using Game.Proj.UI;
 using UnityEngine;
@@ -142,6 +143,23 @@ namespace Game.Tests
             item.RefreshChapterInfo(2, chapter, EventDefine.EventMenuLeftMenu, 2);
             Assert.False(item.IsLock());
             Object.Destroy(item.gameObject);
+        }
+
+        [Fact]
+        public void StarCardReusedForALockedLevelNoLongerOpensTheLevelItShowed()
+        {
+            LanguageInfo language = new GameObject("Language").AddComponent<LanguageInfo>();
+            MenuLevelTimeStar card = Object.Instantiate(Resources.Load<GameObject>("Prefabs/LevelStar")).GetComponent<MenuLevelTimeStar>();
+            ButtonClick button = card.GetComponent<ButtonClick>();
+            var chapter = StartTests.Catalogue().getGameInfomationById(10109).getChapteById(1);
+            card.RefreshGridInfo(0, chapter, 0, EventDefine.EventMenuRigthMenu);
+            Assert.Equal(EventDefine.EventMenuRigthMenu, button.eventType);
+            card.RefreshGridInfo(1, chapter, 0, EventDefine.EventMenuRigthMenu);
+            Assert.True(card.transform.Find("Lock").gameObject.activeSelf);
+            Assert.Equal(EventDefine.NoEvent, button.eventType);
+            Object.Destroy(card.gameObject);
+            Object.Destroy(language.gameObject);
+            EngineHost.Step();
         }
     }
 }

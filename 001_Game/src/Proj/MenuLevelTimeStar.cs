@@ -44,8 +44,11 @@ namespace Game.Proj
             }
             if (!isOpen)
             {
-                // Locked cards stop here, keeping whatever stars, time and button values they last
-                // had.
+                // Locked cards stop here, keeping whatever stars and time they last had; the button
+                // is cleared so that a reused card does not open the chapter it showed before.
+                ButtonClick lockedClick = transform.GetComponentInChildren<ButtonClick>();
+                if (lockedClick)
+                    lockedClick.eventType = EventDefine.NoEvent;
                 return;
             }
             // 解锁后刷新数据

@@ -153,8 +153,7 @@ namespace Game.Proj.UI
                     transformNum.gameObject.SetActive(GameSaveDataManager.GetInstance().isLevelPass(gameChapterSelected, currentCellIndex + 1));
                 }
 
-                // Locked items keep whatever click setup they had before, since this row object
-                // may be reused.
+                // This row object may be reused, so a locked item clears the click setup it had.
                 if (isLevelOpenFlag)
                 {
                     ButtonClick buttonClick = LevelItemNode.transform.GetComponentInChildren<ButtonClick>();
@@ -165,6 +164,12 @@ namespace Game.Proj.UI
                         // directly as currentLevelIndex.
                         buttonClick.eventIdExt = currentCellIndex + 1;
                     }
+                }
+                else
+                {
+                    ButtonClick lockedClick = LevelItemNode.transform.GetComponentInChildren<ButtonClick>();
+                    if (lockedClick)
+                        lockedClick.eventType = EventDefine.NoEvent;
                 }
             }
 
