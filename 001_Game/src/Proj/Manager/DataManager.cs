@@ -106,6 +106,7 @@ namespace Game.Proj.Manager
                 for (int i = 0; i < list.Count; i++)
                 {
                     XmlElement node = list[i] as XmlElement;
+                    if (node == null) continue;
                     XmlAttribute attr = node.GetAttributeNode("gameid");
                     if (attr != null)
                     {
@@ -195,9 +196,9 @@ namespace Game.Proj.Manager
 
         public void addCoin(int add)
         {
-            // This goes through getCoin, so with buy-all active the stored value becomes 999 +
-            // add.
-            int coin = getCoin();
+            // The stored balance is read directly (30 when none is saved yet, as getCoin seeds
+            // it), so buy-all's 999 never replaces it.
+            int coin = PlantformHelper.GetInt("Coins", 30);
             coin += add;
             PlantformHelper.SetInt("Coins", coin);
         }
