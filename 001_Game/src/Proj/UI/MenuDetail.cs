@@ -80,9 +80,9 @@ namespace Game.Proj.UI
             }
             if (gameChapter != null)
             {
-                // This passes chapterId straight in as an event id; LeftMenuEvent takes it modulo
-                // 100 and subtracts 1, so an id that is already 0-based selects one chapter
-                // earlier than the lookup above found.
+                // This passes chapterId straight in as an event id; chapter ids end in the 1-based
+                // position, so LeftMenuEvent's modulo 100 minus 1 gives back the index looked up
+                // above.
                 LeftMenuEvent(gameChapter.chapterId);
             }
             EventCenter.Broadcast<AnimationGroup>(999, AnimationGroup.StartEnter);
