@@ -163,5 +163,22 @@ namespace Game.Tests
             EngineHost.Step();
             Assert.Equal(1, switches);
         }
+
+        [Fact]
+        public void StarCardReusedForALockedLevelNoLongerOpensTheLevelItShowed()
+        {
+            LanguageInfo language = new GameObject("Language").AddComponent<LanguageInfo>();
+            MenuLevelTimeStar card = Object.Instantiate(Resources.Load<GameObject>("Prefabs/LevelStar")).GetComponent<MenuLevelTimeStar>();
+            ButtonClick button = card.GetComponent<ButtonClick>();
+            var chapter = StartTests.Catalogue().getGameInfomationById(10109).getChapteById(1);
+            card.RefreshGridInfo(0, chapter, 0, EventDefine.EventMenuRigthMenu);
+            Assert.Equal(EventDefine.EventMenuRigthMenu, button.eventType);
+            card.RefreshGridInfo(1, chapter, 0, EventDefine.EventMenuRigthMenu);
+            Assert.True(card.transform.Find("Lock").gameObject.activeSelf);
+            Assert.Equal(EventDefine.NoEvent, button.eventType);
+            Object.Destroy(card.gameObject);
+            Object.Destroy(language.gameObject);
+            EngineHost.Step();
+        }
     }
 }
