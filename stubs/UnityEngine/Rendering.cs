@@ -68,6 +68,7 @@ namespace UnityEngine
 
         public Vector3[] vertices
         {
+            get { return (Vector3[])m_vertices.Clone(); }
             set
             {
                 Vector3[] v = value ?? Array.Empty<Vector3>();

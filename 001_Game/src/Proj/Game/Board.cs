@@ -138,7 +138,7 @@ namespace Game.Proj.Game
             float lby = m_gridSize.y * m_gridCnt.y * 0.5f;
 
             float posX = (float)(lbx + gridIndexX * m_gridSize.x + m_gridSize.x * 0.5);
-            float posY = (float)(lby - gridIndexY * m_gridSize.y + m_gridSize.y * 0.5);
+            float posY = (float)(lby - gridIndexY * m_gridSize.y - m_gridSize.y * 0.5);
 
             posX = (float)System.Math.Round(posX, 3);
             posY = (float)System.Math.Round(posY, 3);
@@ -188,10 +188,9 @@ namespace Game.Proj.Game
             Vector2 localPosition;
             World2DScaler.ScreenTouchToWorld2D(actionInfo.currentPosition, out localPosition);
 
-            // The bounds extend half a cell past every edge. The Y minimum uses the x size, so it
-            // matches only for square cells.
+            // The bounds extend half a cell past every edge.
             float minX = transform.localPosition.x - m_gridSize.x * m_gridCnt.x * 0.5f - m_gridSize.x * 0.5f;
-            float minY = transform.localPosition.y - m_gridSize.y * m_gridCnt.y * 0.5f - m_gridSize.x * 0.5f;
+            float minY = transform.localPosition.y - m_gridSize.y * m_gridCnt.y * 0.5f - m_gridSize.y * 0.5f;
             float maxX = transform.localPosition.x + m_gridSize.x * m_gridCnt.x * 0.5f + m_gridSize.x * 0.5f;
             float maxY = transform.localPosition.y + m_gridSize.y * m_gridCnt.y * 0.5f + m_gridSize.y * 0.5f;
 
@@ -267,7 +266,7 @@ namespace Game.Proj.Game
             float viewRatio = viewY / viewX;
 
             // If the view is taller than the board, width limits the fit. Otherwise height does.
-            if (viewRatio > (m_gridCnt.y / m_gridCnt.x))
+            if (viewRatio > (m_gridCnt.y * m_gridSize.y) / (m_gridCnt.x * m_gridSize.x))
             {
                 //宽屏的情况
                 scaleX = viewX / (m_gridCnt.x * m_gridSize.x);

@@ -35,6 +35,7 @@ namespace Game.Proj.Game
         protected int m_pathIndex;
 
         protected Board m_board;
+        private bool m_started = false;
         protected virtual void Awake() {
             if (m_board == null) {
                 m_board = GetComponent<Board>();
@@ -67,10 +68,18 @@ namespace Game.Proj.Game
                 m_lineSpritesRow.Add(showSprites);
             }
         }
+        // Start adds the handlers the first time. This adds them back when the board is enabled
+        // again after OnDisable removed them.
+        protected void OnEnable() {
+            if (m_started) {
+                AddTouch();
+            }
+        }
         protected void OnDisable() {
             RemoveTouch();
         }
         protected virtual void Start() {
+            m_started = true;
             AddTouch();
             lineArea_creatMaskDot();
             ResetMe();
@@ -146,8 +155,11 @@ namespace Game.Proj.Game
             touchPoint.y -= this.transform.localPosition.y;
 
             // On a miss nothing happens, and m_touchPointBegin is not updated, so a later drag
-            // uses the last valid press.
-            if (!res) return;
+            // uses the last valid press. A release off the board still lets go of the held area.
+            if (!res) {
+                if (action == 3) m_rollBallGrid = null;
+                return;
+            }
 
             if (action == 1) {
                 m_touchPointBegin = touchPoint;

@@ -60,6 +60,7 @@ namespace Game.Proj.Game
 		protected bool m_needCheckPath = false;
 
 		protected PointerActionInfo m_hinterAction;
+		private bool m_started = false;
 
 
 		public List<Line> m_gridVector {
@@ -115,6 +116,17 @@ namespace Game.Proj.Game
 			}
 		}
 
+		/// <summary>
+		/// Start adds the handlers the first time. This adds them back when the board is enabled
+		/// again after OnDisable removed them.
+		/// </summary>
+		void OnEnable ()
+		{
+			if (m_started) {
+				AddTouch ();
+			}
+		}
+
 		void OnDisable ()
 		{
 			RemoveTouch ();
@@ -122,6 +134,7 @@ namespace Game.Proj.Game
 
 		void Start ()
 		{
+			m_started = true;
 			AddTouch ();
 			lineArea_creatMaskDot ();
 			ResetMe ();
@@ -153,12 +166,13 @@ namespace Game.Proj.Game
 			}
 
 			m_tmpGridIndex.Clear ();
+			m_userActionPathInfo.Clear ();
 
 			MapBoard.instanceMe ().m_gameState = GameTranLayerState.eTranWaiteAnswer;
 		}
 
 		/// <summary>
-		/// Edit handlers are only attached when an edit instance exists at Start. RemoveTouch
+		/// Edit handlers are only attached when an edit instance exists at that point. RemoveTouch
 		/// checks the same condition, so the subscriptions come off in matching pairs.
 		/// </summary>
 		virtual protected void AddTouch ()
@@ -334,7 +348,9 @@ namespace Game.Proj.Game
 							m_gridYRange = m_lastMoveStep;
 							Vector3 kk;
 							m_board.GridIndexToBoardPosition ((int)m_gridYRange.x, (int)m_gridYRange.y, out kk);
-							m_circle2.transform.localPosition = kk;
+							if (m_circle2) {
+								m_circle2.transform.localPosition = kk;
+							}
 						}
 
 						if (m_lineSpritesCol [(int)m_lastMoveStep.x] [(int)m_lastMoveStep.y] != null) {
@@ -849,8 +865,8 @@ namespace Game.Proj.Game
 					Vector3 p;
 					m_board.GridIndexToBoardPosition ((int)gridPos.x, (int)gridPos.y, out p);
 
-					go.transform.localPosition = p;
 					p.z = 1f;
+					go.transform.localPosition = p;
 					m_lineSpritesCol [(int)gridPos.x] [(int)gridPos.y] = go;
 					dot = go;
 				}

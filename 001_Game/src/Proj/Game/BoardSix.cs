@@ -161,9 +161,7 @@ namespace Game.Proj.Game
                 {
                     if (Mathf.Abs(pos.y - centerY) / (pos.x - ((centerX - m_gridSize.x * 0.5f))) > rate)
                     {
-                        // The row check uses < m_gridCnt.y before incrementing, so height can
-                        // reach m_gridCnt.y.
-                        if (height < m_gridCnt.y && width > 0)
+                        if (height + 1 < m_gridCnt.y && width > 0)
                         {
                             height++;
                             gridIndex.y = height;
@@ -183,7 +181,7 @@ namespace Game.Proj.Game
                 {
                     if (Mathf.Abs(pos.y - centerY) / ((centerX + m_gridSize.x * 0.5f) - pos.x) > rate)
                     {
-                        if (height < m_gridCnt.y)
+                        if (height + 1 < m_gridCnt.y)
                         {
                             height++;
                             gridIndex.y = height;
@@ -208,7 +206,7 @@ namespace Game.Proj.Game
             GridIndexToBoardPosition(width, height, out worldPosition);
             gridPos = worldPosition;
 
-            return result;
+            return result && width >= 0 && width < m_gridCnt.x && height >= 0 && height < m_gridCnt.y;
         }
     }
 }

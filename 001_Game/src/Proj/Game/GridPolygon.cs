@@ -85,6 +85,10 @@ namespace Game.Proj.Game
             {
                 m_areaVecPoint.Add(m_areaVecPointOrign[i]);
             }
+            if (m_polyMesh)
+            {
+                m_polyMesh.InitWidthVertex(m_areaVecPoint, 0);
+            }
 
             // The covered sides are worked out again from the restored vertices, but m_areaPoint
             // is kept as is.
@@ -346,10 +350,9 @@ namespace Game.Proj.Game
         //根据点和棋盘格索引信息生成区域信息
         public void SetAreaInfo(List<Vector3> pointVec, List<Vector2> gridIndex)
         {
-            // m_areaVecPointOrign is not cleared here, so calling this twice appends a second copy
-            // of the points that ResetMe restores.
             m_areaPoint.Clear();
             m_areaVecPoint.Clear();
+            m_areaVecPointOrign.Clear();
             for (int i = 0; i < pointVec.Count; i++)
             {
                 Vector2 point = gridIndex[i];

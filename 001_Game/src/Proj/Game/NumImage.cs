@@ -184,20 +184,20 @@ namespace Game.Proj.Game
                     this.m_numSpt[i].GetComponent<Image>().sprite = spt;
                     this.m_numSpt[i].GetComponent<Image>().color = this.m_color;
                     this.m_numSpt[i].GetComponent<Image>().SetNativeSize();
-                    this.m_numSpt[i].GetComponent<Image>().transform.localScale = Vector3.one;
+                    this.m_numSpt[i].GetComponent<Image>().transform.localScale = new Vector3(this.m_numScale,this.m_numScale,1);
                 }
             }
             this.SetNumPos(this.m_numList.Count);
         }
 
         /// <summary>
-        /// Color channels are floats from 0 to 1, so any int above 1 gives full intensity.
+        /// Channels are given from 0 to 255 and stored as the colour's 0 to 1 floats.
         /// </summary>
         public void SetColor(int cr,int cg,int cb)
         {
-            this.m_color.r = cr;
-            this.m_color.g = cg;
-            this.m_color.b = cb;
+            this.m_color.r = cr/255f;
+            this.m_color.g = cg/255f;
+            this.m_color.b = cb/255f;
             for(int i=0;i<this.m_numSpt.Count;i++)
             {
                 this.m_numSpt[i].GetComponent<Image>().color = this.m_color;

@@ -158,11 +158,10 @@ namespace Game.Proj.Game
 
         private void SetColor(int cr,int cg,int cb)
         {
-            // Color channels are 0 to 1 floats, so these int values act as off (0) or full (1 and
-            // above).
-            this.m_color.r = cr;
-            this.m_color.g = cg;
-            this.m_color.b = cb;
+            // Channels are given from 0 to 255 and stored as the colour's 0 to 1 floats.
+            this.m_color.r = cr/255f;
+            this.m_color.g = cg/255f;
+            this.m_color.b = cb/255f;
             for(int i=0;i<this.m_numSpt.Count;i++)
             {
                 this.m_numSpt[i].GetComponent<SpriteRenderer>().color = this.m_color;
@@ -205,7 +204,7 @@ namespace Game.Proj.Game
             if(this.m_useTexColDist)
             {
                 //texture固有列宽使用
-                coldist = this.m_numSpt[0].GetComponent<SpriteRenderer>().sprite.rect.width;
+                coldist = this.m_numSpt[0].GetComponent<SpriteRenderer>().sprite.bounds.size.x;
             }
             float dist = 0.0f;
             if(this.m_align == 0)
