@@ -239,8 +239,7 @@ namespace Game.Proj.Game
             {
                 m_answerBtnState=new List<int>();
             }
-            // Adds nine more entries on every call without clearing, so the list grows; only the
-            // first nine are ever read.
+            m_answerBtnState.Clear();
             for (int i = 0; i < 9; i++)
             {
                 m_answerBtnState.Add(0); ;

@@ -391,17 +391,17 @@ namespace Game.Proj.Game
         }
         public void HintAnswer(string answerInfo)
         {
-            // The flag is set before the game state check, so a call made while not playing still
-            // blocks every later hint on this board.
+            // The flag is set only after the game state check, so a call made while not playing
+            // does not block a later hint on this board.
             if (m_isOnHint)
             {
                 return;
             }
-            m_isOnHint = true;
             if (global::Game.Proj.Manager.MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
             {
                 return;
             }
+            m_isOnHint = true;
             // Each row line links two horizontally neighbouring dots, so a board with gridCnt x by
             // y has (x-1)*y of them; for 5 by 5 that is 4*5 = 20 characters at the start of the
             // answer.

@@ -75,8 +75,10 @@ namespace Game.Proj.Game
         public void ResetMe()
         {
             m_tmpRotateFactor = m_orignRotateFactor;
-            // The tile snaps back without animation, and the check flag is cleared so no stale
-            // check fires afterwards.
+            // The tile snaps back without animation, a turn still playing is stopped (the
+            // component is fetched, as ResetMe may run before Start), and the check flag is
+            // cleared so no stale check fires afterwards.
+            GetComponent<Animation>().Stop();
             ChangeRotateState(m_orignRotateFactor,false);
             m_needCheck = false;
         }

@@ -44,6 +44,7 @@ namespace Game.Proj.Game
 		private bool m_isEditMove;
 		private Vector2 m_selectGridOrignIndex;
 		private bool m_isOnHint;
+		private bool m_isStarted;
 
 		/// <summary>
 		/// The grid lists are built here before Start, because ResetMe and the edit handlers index
@@ -64,11 +65,19 @@ namespace Game.Proj.Game
 			RemoveTouch();
 		}
 
+		// Only a board enabled again after Start takes its input back here: a new board's first
+		// AddTouch waits for Start, after the board it replaces has switched input off.
+		void OnEnable(){
+			if (m_isStarted)
+				AddTouch();
+		}
+
 		void Start(){
 			// A pipe change (event 602) triggers a full re-check of the board, so each rotation
 			// may end the level.
 			EventCenter.AddListener<GridInfo> (602, OnPipeChange);
 			AddTouch();	
+			m_isStarted = true;
 			ResetMe ();
 		}
 
@@ -172,8 +181,8 @@ namespace Game.Proj.Game
 						m_gridInnerInfo [(int)gridInfo.gridIndex.x] [(int)gridInfo.gridIndex.y] = pipe;
 						pipe.ResetMe ();
 
-						// During edit moves addToHead is false, which keeps a start pipe from
-						// being listed twice.
+						// An edit move takes a start pipe's old cell off the list before it comes
+						// here, so the pipe is listed once, at its new cell.
 						if (pipe.m_gridType == GridType10208.Heard && addToHead)
 							m_gridHeader.Add ((int)((gridInfo.gridIndex.x) * 10 + gridInfo.gridIndex.y));
 					}
@@ -537,7 +546,8 @@ namespace Game.Proj.Game
 						// onto an occupied cell sends it back to its original cell.
 						if (m_gridInnerInfo [widthIndex] [heightIndex] == null) {
 							m_gridInnerInfo [(int)m_selectGridOrignIndex.x] [(int)m_selectGridOrignIndex.y] = null;
-							DoConnectGridToBoard (m_editeSelectGrid.transform, false);
+							m_gridHeader.Remove ((int)(m_selectGridOrignIndex.x * 10 + m_selectGridOrignIndex.y));
+							DoConnectGridToBoard (m_editeSelectGrid.transform, true);
 						} else {
 							Vector3 tmpBoardPos = Vector3.zero;
 							m_board.GridIndexToBoardPosition((int)m_selectGridOrignIndex.x, (int)m_selectGridOrignIndex.y, out tmpBoardPos);
@@ -666,11 +676,10 @@ namespace Game.Proj.Game
 				// Empty cells are skipped before their character is parsed, so the "9"
 				// placeholders are never read as rotations.
 				while (paramLen < mapInfo.Length) {
-					// The cell index is taken from the x count for both coordinates, which matches
-					// GetAnswerInfo's order only on boards with the same width and height, like
-					// the 5_5 to 7_7 boards.
-					wIndex = (int)(paramLen / m_board.m_gridCnt.x);
-					hIndex = paramLen % (int)m_board.m_gridCnt.x;
+					// GetAnswerInfo writes a whole column (y count cells) per x, so the y count is
+					// the stride.
+					wIndex = (int)(paramLen / m_board.m_gridCnt.y);
+					hIndex = paramLen % (int)m_board.m_gridCnt.y;
 
 					if (m_gridInnerInfo [wIndex] [hIndex] == null) {
 						paramLen++;

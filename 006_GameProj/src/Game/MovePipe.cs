@@ -615,7 +615,7 @@ namespace Game.Proj.Game {
             float edge_x = 1;
             edge_x = transform.localScale.x;
             var gridSizeX = m_gridInfo.m_gridSize.x * edge_x;
-            var gridSizeY = m_gridInfo.m_gridSize.x * edge_x;
+            var gridSizeY = m_gridInfo.m_gridSize.y * edge_x;
 
             var cup_x = gridSizeX * 0.5f * Mathf.Cos(m_rollCurAngle);
             var cup_y = gridSizeY * 0.5f * Mathf.Sin(m_rollCurAngle);

@@ -43,6 +43,7 @@ namespace Game.Proj.Game
         private GameObject m_editeSelectGrid;
         private bool m_isEditMove;
         private Vector2 m_selectGridOrignIndex;
+        private bool m_isStarted;
 
         [HideInInspector]
         public RollBall m_rollBallGrid;
@@ -51,6 +52,16 @@ namespace Game.Proj.Game
         private void OnDisable()
         {
             RemoveTouch();
+        }
+
+        // Only a board enabled again after Start takes its input back here: a new board's first
+        // AddTouch waits for Start, after the board it replaces has switched input off.
+        private void OnEnable()
+        {
+            if (m_isStarted)
+            {
+                AddTouch();
+            }
         }
 
         protected virtual void Awake()
@@ -119,6 +130,7 @@ namespace Game.Proj.Game
         void Start()
         {
             AddTouch();
+            m_isStarted = true;
 
             ResetMe();
         }
@@ -1193,12 +1205,23 @@ namespace Game.Proj.Game
 
             if (findAnswer)
             {
-                // A dragged tile is re-registered at its new spot with addToHead false. A plain
-                // click either deletes (id 114 or right mouse), rotates a pipe (12), rotates a
-                // hint tile (13), or creates the chosen prefab.
+                // A dragged tile leaves its old cell, start entry and hint entry, and is
+                // registered again at its new spot. A plain click either deletes (id 114 or right
+                // mouse), rotates a pipe (12), rotates a hint tile (13), or creates the chosen
+                // prefab.
                 if(m_isEditMove)
                 {
-                    DoConnectGridToBoard(this.m_editeSelectGrid.transform, false);
+                    MovePipe oldPipe = m_gridInnerInfo[(int)m_selectGridOrignIndex.x][(int)m_selectGridOrignIndex.y];
+                    if (oldPipe != null && oldPipe.gameObject == this.m_editeSelectGrid)
+                    {
+                        m_gridInnerInfo[(int)m_selectGridOrignIndex.x][(int)m_selectGridOrignIndex.y] = null;
+                        m_gridHeader.Remove((int)(m_selectGridOrignIndex.x * 10 + m_selectGridOrignIndex.y));
+                    }
+                    if (this.m_editeSelectGrid.GetComponent<MovePipeAnswer>())
+                    {
+                        m_gridVector.Remove(this.m_editeSelectGrid.GetComponent<MovePipeAnswer>());
+                    }
+                    DoConnectGridToBoard(this.m_editeSelectGrid.transform, true);
                 }
                 else
                 {

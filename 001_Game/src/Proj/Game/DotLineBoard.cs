@@ -816,17 +816,17 @@ namespace Game.Proj.Game
                 if (type == 2)
                 {
                     m_firstAddStep = false;
-                    // A dot that was pressed and then released with no line still holds the
-                    // temporary state 2. It is reset here.
-                    if (m_gridStateInfo[gridX][gridY] == 2)
-                    {
-                        m_gridStateInfo[gridX][gridY] = 0;
-                    }
                 }
             }
             if (type == 2)
             {
                 m_isTouch = false;
+                // A dot that was pressed and then released with no line still holds the
+                // temporary state 2, wherever the finger is released. It is reset here.
+                if (m_gridStateInfo[m_tmpCurCheckHeader / 10][m_tmpCurCheckHeader % 10] == 2)
+                {
+                    m_gridStateInfo[m_tmpCurCheckHeader / 10][m_tmpCurCheckHeader % 10] = 0;
+                }
                 if (m_touchSprite)
                 {
                     m_touchSprite.SetActive(false);
@@ -1126,7 +1126,8 @@ namespace Game.Proj.Game
         /// Extends the current line in a straight run from one cell towards another, one cell at a
         /// time. Other lines in the way are cut. The run stops at blocks, at the line's own start
         /// dot, or when the line is out of length. It returns false when the run was refused or
-        /// stopped short, so the caller keeps its start cell.
+        /// stopped short, so the caller keeps its start cell (a run that reached the partner dot
+        /// has already moved it onto that dot).
         /// </summary>
         protected bool BoardConnectLine(int gridFromX, int gridFromY, int gridToX, int gridToY)
         {
@@ -1299,9 +1300,13 @@ namespace Game.Proj.Game
                             m_tmpStep++;
                             Singleton<SoundManager>.instance.PlaySound("Connect");
                             // Reaching the partner dot marks the board for a win check on release,
-                            // and arms the re-check done through m_firstAddStep.
+                            // and arms the re-check done through m_firstAddStep. The drag goes on
+                            // from the dot itself, even when the finger has passed beyond it.
                             m_needCheckPath = true;
                             m_firstAddStep = true;
+                            m_touchGridBegin.x = nextX;
+                            m_touchGridBegin.y = nextY;
+                            doNext = false;
                             break;
                         }
                         else
@@ -1402,7 +1407,7 @@ namespace Game.Proj.Game
                 ++curStep;
             }
             step = curStep;
-            if (m_gridInnerInfo[curGridX][curGridY].IsTouchHeader())
+            if (m_gridInnerInfo[curGridX][curGridY] != null && m_gridInnerInfo[curGridX][curGridY].IsTouchHeader())
             {
                 return m_gridInnerInfo[curGridX][curGridY];
             }
