@@ -77,6 +77,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADragPastThePartnerStopsOnItAndADotReleasedWithoutALineIsNotJoined()
+        {
+            using (PlayerSession s = new PlayerSession())
+            {
+                // One drag step from (2,2) over its partner (2,1) to (2,0), then on to (3,0): only the pair's own line.
+                string o = s.Run(Enter + "press 360 690;drag 360 450;drag 480 450;release 480 450;show");
+                Assert.Equal(new[] { "DotLine(Clone) at (0,-0.6) rot 90" }, Lines(o, 1));
+                // Blue's (3,3) pressed and released off the board, blue drawn one cell from (1,1), then red fills the rest.
+                o = s.Run(Enter + Draw(Green, "2,2 3,2 3,1 3,0 2,0 2,1") + "press 480 810;release 480 1050;" + Draw("1,1 1,2", "2,4 2,3 1,3 1,4 0,4 0,3 0,2 0,1 0,0 1,0") + "wait 1;show");
+                Assert.DoesNotContain("WinPanel", Shown(o, 1));
+            }
+        }
+
+        [Fact]
         public void ResetClearsLinesAndHintDrawsTheAnswerAndWinsForItsPrice()
         {
             using (PlayerSession s = new PlayerSession())

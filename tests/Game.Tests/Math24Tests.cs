@@ -6,7 +6,10 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Xml;
+using Game.Base;
+using Game.Proj.Data;
 using Game.Proj.Game;
+using Game.Proj.Manager;
 using Xunit;
 
 namespace Game.Tests
@@ -154,6 +157,32 @@ namespace Game.Tests
                     Assert.Equal(int.Parse(level.GetAttribute("numA_X")), value, 9);
                 }
             }
+        }
+    }
+
+    /// <summary>The base fraction game (Game10103, whose own PrepareSubject no scene here uses) in-process.</summary>
+    [Collection("Engine")]
+    public class Game10103Tests
+    {
+        [Fact]
+        public void PreparingThePuzzleAgainClearsEverySelection()
+        {
+            if (!Singleton<SoundManager>.instanceExists) new UnityEngine.GameObject("Sound").AddComponent<SoundManager>();
+            UnityEngine.GameObject go = new UnityEngine.GameObject("Game");
+            go.SetActive(false); // no Awake: the fields PrepareSubject reads are set here
+            Game10103 game = go.AddComponent<Game10103>();
+            game.m_answer = go.AddComponent<Answer>();
+            game.m_answer.m_answerText = go.AddComponent<UnityEngine.UI.Text>();
+            game.m_mathGrids = new System.Collections.Generic.List<MathGrid> { null }; // no grid layout to fill
+            FieldInfo level = typeof(GTimePlay).GetField("m_levelInfo", BindingFlags.Instance | BindingFlags.NonPublic);
+            level.SetValue(game, new LevelTran { subject = "3,3,8,8," });
+            MethodInfo prepare = typeof(Game10103).GetMethod("PrepareSubject", BindingFlags.Instance | BindingFlags.NonPublic);
+            prepare.Invoke(game, null);
+            var selected = (System.Collections.Generic.List<int>)typeof(Game10103).GetField("m_answerBtnState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(game);
+            selected[0] = selected[5] = 1; // a number and an operator picked, then the puzzle is reset
+            prepare.Invoke(game, null);
+            Assert.Equal(new int[9], selected);
+            UnityEngine.Object.Destroy(go);
         }
     }
 }

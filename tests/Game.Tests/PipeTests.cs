@@ -1,5 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using Game.Base;
+using Game.Proj.Data;
+using Game.Proj.Game;
+using Game.Proj.Manager;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -42,6 +49,8 @@ namespace Game.Tests
                 Assert.Contains("PipeBend(Clone) at (0,0) rot 270", o[1]);
                 Assert.Contains("PipeHeard(Clone) at (-2.4,0) rot 180", o[2]);
                 Assert.Contains("PipeBend(Clone) at (0,0) rot 0", o[2]);
+                // A reset right after a tap, while the tile is still turning, leaves it at its start.
+                Assert.Contains("PipeHeard(Clone) at (-2.4,0) rot 180", Shows(s.Run(Level1 + "tap 120 690;click BtnReset;show"))[1]);
             }
         }
 
@@ -88,6 +97,87 @@ namespace Game.Tests
                 Assert.DoesNotContain("m_exitEnd == false", l2);
                 Assert.DoesNotContain(Win, l2);
             }
+        }
+    }
+
+    /// <summary>The pipe and move-pipe boards in-process, with the managers they call made here and removed after.</summary>
+    [Collection("Engine")]
+    public class PipeBoardEngineTests
+    {
+        readonly System.Collections.Generic.List<GameObject> m_made = new System.Collections.Generic.List<GameObject>();
+
+        T Need<T>() where T : Singleton<T> { return Need<T, T>(); }
+
+        T Need<T, TMade>() where T : Singleton<T> where TMade : T
+        {
+            if (Singleton<T>.instanceExists) return Singleton<T>.instance;
+            GameObject go = new GameObject(typeof(TMade).Name);
+            m_made.Add(go);
+            return go.AddComponent<TMade>();
+        }
+
+        GameObject PipeBoardOf(int width, int height)
+        {
+            GameObject go = new GameObject("BoardPipe");
+            m_made.Add(go);
+            Board board = go.AddComponent<Board>();
+            board.m_gridCnt = new Vector2(width, height);
+            board.m_gridSize = new Vector2(1, 1);
+            go.AddComponent<PipeBoard>();
+            return go;
+        }
+
+        void CleanUp()
+        {
+            foreach (GameObject go in Enumerable.Reverse(m_made)) UnityEngine.Object.Destroy(go); // the boards before the managers they call
+            EngineHost.Step();
+        }
+
+        static int PressHandlers(InputController input, Component board)
+        {
+            Delegate pressed = (Delegate)typeof(InputController).GetField("pressed", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(input);
+            return pressed == null ? 0 : pressed.GetInvocationList().Count(d => d.Target == (object)board);
+        }
+
+        [Fact]
+        public void BoardsTakeInputAgainWhenEnabledAfterADisable()
+        {
+            InputController input = Need<InputController>();
+            Need<MapHelper, MapBoard>();
+            GameObject movePipes = new GameObject("BoardPipeMove");
+            m_made.Add(movePipes);
+            Component[] boards = { PipeBoardOf(1, 1).GetComponent<PipeBoard>(), movePipes.AddComponent<MovePipeBoard>() };
+            EngineHost.Step();
+            foreach (Component board in boards)
+            {
+                board.gameObject.SetActive(false);
+                board.gameObject.SetActive(true);
+                Assert.True(input.enabled);
+                Assert.Equal(1, PressHandlers(input, board));
+            }
+            CleanUp();
+        }
+
+        [Fact]
+        public void HintOnABoardWiderThanTallTurnsThePipeAtItsOwnCell()
+        {
+            Need<InputController>();
+            Need<MapHelper, MapBoard>();
+            Need<BuyHelper>();
+            GameInfomation game = StartTests.Catalogue().currentGameInfomation;
+            DataManager.GetInstance().currentGameInfomation = new GameInfomation(); // a hint that costs nothing
+            // 3 wide, 2 tall: the answer lists x columns of two cells, so its fourth character is cell (1,1).
+            GameObject board = PipeBoardOf(3, 2);
+            GameObject tile = new GameObject("Pipe");
+            tile.AddComponent<SpriteRenderer>();
+            Pipe pipe = tile.AddComponent<Pipe>();
+            pipe.transform.SetParent(board.transform, false);
+            pipe.transform.localPosition = new Vector3(0, 0.5f, 0);
+            EngineHost.Step();
+            board.GetComponent<PipeBoard>().HintAnswer("999299");
+            DataManager.GetInstance().currentGameInfomation = game;
+            Assert.Equal(2, pipe.m_tmpRotateFactor);
+            CleanUp();
         }
     }
 }
