@@ -100,7 +100,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>The pipe and move-pipe boards in-process, with the managers they call made here and removed after.</summary>
+    /// <summary>The pipe boards (and the dot-line board, which shares their input handling) in-process, with the managers they call made here and removed after.</summary>
     [Collection("Engine")]
     public class PipeBoardEngineTests
     {
@@ -144,9 +144,11 @@ namespace Game.Tests
         {
             InputController input = Need<InputController>();
             Need<MapHelper, MapBoard>();
-            GameObject movePipes = new GameObject("BoardPipeMove");
+            GameObject movePipes = new GameObject("BoardPipeMove"), dots = new GameObject("BoardDotLines");
             m_made.Add(movePipes);
-            Component[] boards = { PipeBoardOf(1, 1).GetComponent<PipeBoard>(), movePipes.AddComponent<MovePipeBoard>() };
+            m_made.Add(dots);
+            dots.AddComponent<Board>().m_gridCnt = new Vector2(1, 1);
+            Component[] boards = { PipeBoardOf(1, 1).GetComponent<PipeBoard>(), movePipes.AddComponent<MovePipeBoard>(), dots.AddComponent<DotLineBoard>() };
             EngineHost.Step();
             foreach (Component board in boards)
             {

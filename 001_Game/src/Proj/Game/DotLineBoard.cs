@@ -119,6 +119,7 @@ namespace Game.Proj.Game
         protected int m_headerIndexId = 0;//位置方向
 
         protected bool m_isOnHint = false;
+        private bool m_isStarted = false;
 
 
         /// <summary>
@@ -128,6 +129,16 @@ namespace Game.Proj.Game
         protected void OnDisable()
         {
             RemoveTouch();
+        }
+
+        // Only a board enabled again after Start takes its input back here: a new board's first
+        // AddTouch waits for Start, after the board it replaces has switched input off.
+        protected void OnEnable()
+        {
+            if (m_isStarted)
+            {
+                AddTouch();
+            }
         }
 
         /// <summary>
@@ -177,6 +188,7 @@ namespace Game.Proj.Game
         protected virtual void Start()
         {
             this.AddTouch();
+            m_isStarted = true;
             this.ResetMe();
 
         }
