@@ -218,8 +218,8 @@ namespace Game.Proj.Game
         }
 
         /// <summary>
-        /// addToHead false is used by the editor when re-placing a moved tile, so it is not listed
-        /// as a header a second time.
+        /// addToHead false leaves a start tile off the header list. An editor move takes the tile's
+        /// old cell off that list before it re-places the tile here, so it is listed once.
         /// </summary>
         protected void DoConnectGridToBoard(Transform tran, bool addToHead = true, bool useOrign = false)
         {
