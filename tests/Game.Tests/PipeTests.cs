@@ -144,11 +144,12 @@ namespace Game.Tests
         {
             InputController input = Need<InputController>();
             Need<MapHelper, MapBoard>();
-            GameObject movePipes = new GameObject("BoardPipeMove"), dots = new GameObject("BoardDotLines");
+            GameObject movePipes = new GameObject("BoardPipeMove"), dots = new GameObject("BoardDotLines"), blocks = new GameObject("BoardHR");
             m_made.Add(movePipes);
             m_made.Add(dots);
+            m_made.Add(blocks);
             dots.AddComponent<Board>().m_gridCnt = new Vector2(1, 1);
-            Component[] boards = { PipeBoardOf(1, 1).GetComponent<PipeBoard>(), movePipes.AddComponent<MovePipeBoard>(), dots.AddComponent<DotLineBoard>() };
+            Component[] boards = { PipeBoardOf(1, 1).GetComponent<PipeBoard>(), movePipes.AddComponent<MovePipeBoard>(), dots.AddComponent<DotLineBoard>(), blocks.AddComponent<HRBoard>() };
             EngineHost.Step();
             foreach (Component board in boards)
             {

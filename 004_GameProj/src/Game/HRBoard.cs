@@ -21,6 +21,7 @@ namespace Game.Proj.Game
         private Vector3 m_touchGridPos;
         // How far the touched block can go back (x) and forward (y) along its axis, in board units.
         private Vector2 m_moveRange;
+        private bool m_isStarted;
 
         private void Awake()
         {
@@ -30,7 +31,18 @@ namespace Game.Proj.Game
         private void Start()
         {
             AddTouch();
+            m_isStarted = true;
             ResetMe();
+        }
+
+        // Only a board enabled again after Start takes its input back here: a new board's first
+        // AddTouch waits for Start, after the board it replaces has switched input off.
+        private void OnEnable()
+        {
+            if (m_isStarted)
+            {
+                AddTouch();
+            }
         }
 
         private void OnDisable()

@@ -35,7 +35,7 @@ namespace Game.Proj.Game
         protected int m_pathIndex;
 
         protected Board m_board;
-        private bool m_started = false;
+        private bool m_isStarted = false;
         protected virtual void Awake() {
             if (m_board == null) {
                 m_board = GetComponent<Board>();
@@ -71,7 +71,7 @@ namespace Game.Proj.Game
         // Start adds the handlers the first time. This adds them back when the board is enabled
         // again after OnDisable removed them.
         protected void OnEnable() {
-            if (m_started) {
+            if (m_isStarted) {
                 AddTouch();
             }
         }
@@ -79,7 +79,7 @@ namespace Game.Proj.Game
             RemoveTouch();
         }
         protected virtual void Start() {
-            m_started = true;
+            m_isStarted = true;
             AddTouch();
             lineArea_creatMaskDot();
             ResetMe();

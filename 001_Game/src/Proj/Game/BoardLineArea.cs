@@ -60,7 +60,7 @@ namespace Game.Proj.Game
 		protected bool m_needCheckPath = false;
 
 		protected PointerActionInfo m_hinterAction;
-		private bool m_started = false;
+		private bool m_isStarted = false;
 
 
 		public List<Line> m_gridVector {
@@ -122,7 +122,7 @@ namespace Game.Proj.Game
 		/// </summary>
 		void OnEnable ()
 		{
-			if (m_started) {
+			if (m_isStarted) {
 				AddTouch ();
 			}
 		}
@@ -134,7 +134,7 @@ namespace Game.Proj.Game
 
 		void Start ()
 		{
-			m_started = true;
+			m_isStarted = true;
 			AddTouch ();
 			lineArea_creatMaskDot ();
 			ResetMe ();

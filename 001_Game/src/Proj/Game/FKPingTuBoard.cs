@@ -45,7 +45,7 @@ namespace Game.Proj.Game {
         private int m_leftLength;                    //answer grid
         private int m_pathIndex;                    //answer header path
         private List<int> m_gridHeader;             //answer path header
-        private bool m_started = false;
+        private bool m_isStarted = false;
         private void Awake() {
             Debug.Log("FKPingTuBoard Awake()......");
             GameInfomation gameInfomation = DataManager.GetInstance().currentGameInfomation;
@@ -96,7 +96,7 @@ namespace Game.Proj.Game {
         // Start adds the handlers the first time. This adds them back when the board is enabled
         // again after OnDisable removed them.
         void OnEnable() {
-            if (m_started) {
+            if (m_isStarted) {
                 AddTouch();
             }
         }
@@ -111,7 +111,7 @@ namespace Game.Proj.Game {
             InputController.instance.enabled = false;
         }
         void Start() {
-            m_started = true;
+            m_isStarted = true;
             // The sprite grids must exist before LoadAnswer, which turns them on and tags them by
             // cell.
             AddTouch();
