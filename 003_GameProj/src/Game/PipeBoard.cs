@@ -666,8 +666,8 @@ namespace Game.Proj.Game
 		public void HintAnswer(string answerInfo){
 			if (m_isOnHint)
 				return;
-			m_isOnHint = true;
 			if (MapBoard.instanceMe().m_gameState == GameTranLayerState.eTranWaiteAnswer){
+				m_isOnHint = true;
 				string mapInfo = answerInfo;
 				int paramLen = 0;
 				int wIndex;

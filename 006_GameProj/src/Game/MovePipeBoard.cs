@@ -614,12 +614,11 @@ namespace Game.Proj.Game
             {
                 return;
             }
-            this.m_isOnHint = true;
-
             if (Manager.MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
             {
                 return;
             }
+            this.m_isOnHint = true;
 
             {
                 DataManager.GetInstance().doHint();

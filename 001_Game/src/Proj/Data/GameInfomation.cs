@@ -61,6 +61,7 @@ namespace Game.Proj.Data
             for (int i = 0; i < gameNodeIds.Count; i++)
             {
                 XmlElement gameIdElement = gameNodeIds[i] as XmlElement;
+                if (gameIdElement == null) continue;
 
                 attr = gameIdElement.GetAttributeNode("gameid");
                 if (attr != null)
@@ -172,6 +173,7 @@ namespace Game.Proj.Data
             for (int i = 0; i < chapterNodes.Count; i++)
             {
                 XmlElement chapterGroupElem = chapterNodes[i] as XmlElement;
+                if (chapterGroupElem == null) continue;
 
                 // Child elements without a "loop" attribute add no chapters.
                 attr = chapterGroupElem.GetAttributeNode("loop");

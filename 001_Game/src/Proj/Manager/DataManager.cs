@@ -86,6 +86,7 @@ namespace Game.Proj.Manager
                 XmlNodeList list = root.ChildNodes;
                 for (int i = 0; i < list.Count; i++)
                 {
+                    if (!(list[i] is XmlElement)) continue;
                     Data.GameSuperType item = new Data.GameSuperType();
                     // Each GameSuperType adds its games to gameInfomations by ref. Only ids listed
                     // in StartMenu become keys, and GameInfos entries can only add detail to them.
