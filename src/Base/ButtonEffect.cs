@@ -22,7 +22,7 @@ namespace Game.Base
         private Vector3 downScale;
         private bool isScaleDown;
 
-        string isPlayingAnimation = "";
+        string stoppedAnimationName = "";
 
         #region IPointerDownHandler 接口实现
         public virtual void OnPointerDown( PointerEventData eventData )
@@ -53,8 +53,8 @@ namespace Game.Base
                         {
                             if ( anim.IsPlaying( animationName[i] ) == true )
                             {
-                                isPlayingAnimation = animationName[i];
-                                anim.Stop( isPlayingAnimation );
+                                stoppedAnimationName = animationName[i];
+                                anim.Stop( stoppedAnimationName );
                                 break;
                             }
                         }
@@ -91,15 +91,15 @@ namespace Game.Base
             // Acts only after a registered press, and only while the object is active.
             if ( isTouch == true && touchObject1.activeSelf == true )
             {
-                if (isPlayingAnimation.Length > 0)
+                if (stoppedAnimationName.Length > 0)
                 {
                     Animation anim = touchObject1.GetComponent<Animation>();
                     if ( anim )
                     {
-                        anim.Play(isPlayingAnimation);//播放之前所停止的动画
+                        anim.Play(stoppedAnimationName);//播放之前所停止的动画
                     }
                     // Cleared so a later release does not restart the animation.
-                    isPlayingAnimation = "";
+                    stoppedAnimationName = "";
                 }
                 touchObject1.transform.localScale = downScale;
                 isScaleDown = false;
