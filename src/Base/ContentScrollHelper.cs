@@ -271,7 +271,7 @@ namespace Game.Base
 
         public void RollScrollviewAnimation(float offset, float dt, bool canChangeDirect = true)
         {
-            bool giveUp = true;
+            bool doAnimation = true;
 
             Vector3 localPos = contentRectTransform.localPosition;
             switch (scrollDirect)
@@ -297,7 +297,7 @@ namespace Game.Base
                             }
                             else
                             {
-                                giveUp = false;
+                                doAnimation = false;
                             }
                         }
                         break;
@@ -323,14 +323,14 @@ namespace Game.Base
                             }
                             else
                             {
-                                giveUp = false;
+                                doAnimation = false;
                             }
                         }
                         break;
                     }
             }
 
-            if (giveUp)
+            if (doAnimation)
             {
                 contentRectTransform.localPosition = localPos;
                 rollTime = dt;
