@@ -7,13 +7,13 @@ namespace Game.Base
 		public Slider timeSlider;
 
 		private bool isOn;
-		private float laterTime;
-		private float tmpTime;
+		private float totalTime;
+		private float elapsedTime;
 
 		// Use this for initialization
 		void Awake () {
 			isOn = false;
-			laterTime = 0;
+			totalTime = 0;
 		}
 		
 		void Start () {
@@ -27,10 +27,10 @@ namespace Game.Base
 			{
 				if (Mathf.Approximately(timeSlider.value, 1) == false)
 				{
-					tmpTime += Time.deltaTime;
-					// With laterTime 0, the ratio becomes infinite and Lerp clamps it to 1, so the
+					elapsedTime += Time.deltaTime;
+					// With totalTime 0, the ratio becomes infinite and Lerp clamps it to 1, so the
 					// timer ends on the next frame.
-					timeSlider.value = Mathf.Lerp(0, 1, tmpTime / laterTime);
+					timeSlider.value = Mathf.Lerp(0, 1, elapsedTime / totalTime);
 				}else
 				{
 					isOn = false;
@@ -40,11 +40,11 @@ namespace Game.Base
 		}
 	
 		public void StartTime(float timeDelate){
-			laterTime = timeDelate;
+			totalTime = timeDelate;
 			if (timeSlider)				
 				timeSlider.value = 0;
 			isOn = true;
-			tmpTime = 0;
+			elapsedTime = 0;
 		}
 		
 		/// <summary>
@@ -56,7 +56,7 @@ namespace Game.Base
 			if (isZero && timeSlider)
 			{
 				timeSlider.value = 0;
-				tmpTime = 0;
+				elapsedTime = 0;
 			}
 		}
 		
@@ -65,21 +65,21 @@ namespace Game.Base
 		}
 		
 		public float GetNowTime(){
-			// Result is in milliseconds. For example, laterTime 5 with value 0.4 gives 2000.
-			return laterTime * timeSlider.value * 1000;
+			// Result is in milliseconds. For example, totalTime 5 with value 0.4 gives 2000.
+			return totalTime * timeSlider.value * 1000;
 		}
 		
 		public void SetTime(float timeValue){
 			// Takes effect on the next Update, and only while running.
-			tmpTime = timeValue;
+			elapsedTime = timeValue;
 		}
 		
 		public void AddTime(float timeValue){
-			tmpTime += timeValue;
+			elapsedTime += timeValue;
 		}
 
 		public float GetTotalTime(){
-			return laterTime;
+			return totalTime;
 		}
 	}
 }
