@@ -26,12 +26,12 @@ namespace Game.Base
             Type tInType = tIn.GetType();
             foreach(PropertyInfo itemOut in tOut.GetType().GetProperties())
             {
-                PropertyInfo outIn=tInType.GetProperty(itemOut.Name);
-                if (outIn!=null && itemOut.CanWrite)
+                PropertyInfo itemIn=tInType.GetProperty(itemOut.Name);
+                if (itemIn!=null && itemOut.CanWrite)
                 {
                     // SetValue throws if the source value's type cannot be assigned to the target
                     // property.
-                    itemOut.SetValue(tOut, outIn.GetValue(tIn));
+                    itemOut.SetValue(tOut, itemIn.GetValue(tIn));
                 }
             }
             return tOut;
