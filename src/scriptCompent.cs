@@ -24,7 +24,7 @@ public class TimeDelay : MonoBehaviour
 {
     public Text m_text;
     public int loop = 6;
-    private int loopTmp;
+    private int frameCount;
 
     private int refreshCnt;
 
@@ -32,7 +32,7 @@ public class TimeDelay : MonoBehaviour
     {
         // loop must be positive: the modulo and division are integer, so 0 throws. The first frame
         // writes 0 because nothing has been summed yet.
-        if( ( loopTmp % loop ) == 0 )
+        if( ( frameCount % loop ) == 0 )
         {
             // Shows the average of the last loop per-frame rates. For example, with loop 6, six
             // frames at 60 fps sum to 360 and 60 is shown.
@@ -42,7 +42,7 @@ public class TimeDelay : MonoBehaviour
 
         // Each frame adds its instantaneous rate, truncated to int.
         refreshCnt += (int)( 1.0f / Time.deltaTime );
-        loopTmp++;
+        frameCount++;
 
     }
 }
