@@ -124,10 +124,10 @@ namespace Game.Base
 
         public static string getSaveFileToString(string fileName)
         {
-            return readFileToString2(getSavePath() + fileName);
+            return readWholeFileToString(getSavePath() + fileName);
         }
 
-        public static string readFileToString2(string filePath)
+        public static string readWholeFileToString(string filePath)
         {
             string result = "";
             try
