@@ -4,6 +4,7 @@ using System.Xml;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
+using System.Text;
 using System;
 
 namespace Game.Base
@@ -92,7 +93,7 @@ namespace Game.Base
         /// <param name="type">需要转换对象的类型</param>
         /// <param name="target">要转换的对象</param>
         /// <param name="filename">文件路径</param>
-        public static void ObjectSaveToXml(System.Type type, object target, string filename)
+        public static void ObjectSaveToXml(Type type, object target, string filename)
         {
             using (XmlTextWriter writer = new XmlTextWriter(filename, null))
             {
@@ -106,7 +107,7 @@ namespace Game.Base
         /// </summary>
         /// <param name="type">要读取对象的类型</param>
         /// <param name="filename">文件路径</param>
-        public static object XmlReadToObject(System.Type type, string filename)
+        public static object XmlReadToObject(Type type, string filename)
         {
             using (XmlTextReader reader = new XmlTextReader(filename))
             {
@@ -119,7 +120,7 @@ namespace Game.Base
 
         public static string getSavePath()
         {
-            return UnityEngine.Application.persistentDataPath;
+            return Application.persistentDataPath;
         }
 
         public static string getSaveFileToString(string fileName)
@@ -137,7 +138,7 @@ namespace Game.Base
                     Debug.Log("File.Exists......filePath:" + filePath);
                     using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read))
                     {
-                        StreamReader reader = new StreamReader(fs, System.Text.Encoding.UTF8);
+                        StreamReader reader = new StreamReader(fs, Encoding.UTF8);
                         reader.BaseStream.Seek(0, SeekOrigin.Begin);
 
                         result = reader.ReadToEnd();
@@ -160,7 +161,7 @@ namespace Game.Base
                 if (File.Exists(filePath))
                 {
                     Debug.Log("File.Exists......filePath:" + filePath);
-                    StreamReader reader = new StreamReader(new FileStream(filePath, FileMode.Open, FileAccess.Read), System.Text.Encoding.UTF8);
+                    StreamReader reader = new StreamReader(new FileStream(filePath, FileMode.Open, FileAccess.Read), Encoding.UTF8);
                     reader.BaseStream.Seek(0, SeekOrigin.Begin);
                     string line = "";
                     int lineNum = 0;
@@ -200,7 +201,7 @@ namespace Game.Base
 
                 using (FileStream fs = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.Write))
                 {
-                    StreamWriter writer = new StreamWriter(fs, System.Text.Encoding.UTF8);
+                    StreamWriter writer = new StreamWriter(fs, Encoding.UTF8);
                     writer.Write(info);
                     writer.Flush();
                     writer.Close();

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using System.Xml;
 using System.Collections.Generic;
 
@@ -144,7 +145,7 @@ namespace Game.Base
         return Application.systemLanguage;
     }
 
-	public void SetText(UnityEngine.UI.Text text, string key){
+	public void SetText(Text text, string key){
 		LanguageParam lp = getInfo (key);
 
 		// getInfo never returns null, so this always applies.
