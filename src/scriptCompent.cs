@@ -85,9 +85,7 @@ public class World2DScaler : MonoBehaviour{
         float wide_scale = Screen.width / 720.0f;
 		float height_scale = Screen.height / 1280.0f;
 
-		float stepScale = Mathf.Min( wide_scale, height_scale );
-		
-		m_scale = stepScale / 1.0f;
+		m_scale = Mathf.Min( wide_scale, height_scale );
 
 		m_scaleDiv = 1.0f / m_scale;
 

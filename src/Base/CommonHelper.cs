@@ -1230,13 +1230,11 @@ namespace Game.Base
         static public void GetRadomNumInTotal(int totalCnt, int getCnt, out List<int> getInfo)
         {
 
-            int totalNum = totalCnt;
-            int getNum = getCnt;
             List<int> randNum = new List<int>();
             getInfo = new List<int>();
-            for (int index = 0; index < totalNum; index++)
+            for (int index = 0; index < totalCnt; index++)
             {
-                if (index < getNum)
+                if (index < getCnt)
                 {
                     randNum.Add(index + 1);
                     getInfo.Add(index + 1);
@@ -1248,20 +1246,20 @@ namespace Game.Base
 
             }
             int radIndex;
-            for (int index = 0; index < totalNum; index++)
+            for (int index = 0; index < totalCnt; index++)
             {
                 // Random.value can return exactly 1, which would index past the end. That rare
                 // case is clamped to the middle slot.
-                radIndex = Mathf.FloorToInt(UnityEngine.Random.value * totalNum);
-                if (radIndex >= totalNum)
+                radIndex = Mathf.FloorToInt(UnityEngine.Random.value * totalCnt);
+                if (radIndex >= totalCnt)
                 {
-                    radIndex = Mathf.FloorToInt(totalNum * 0.5f);
+                    radIndex = Mathf.FloorToInt(totalCnt * 0.5f);
                 }
                 int temp = randNum[radIndex];
                 randNum[radIndex] = randNum[index];
                 randNum[index] = temp;
             }
-            for (int index = 0; index < totalNum; index++)
+            for (int index = 0; index < totalCnt; index++)
             {
                 // Zero marks an empty slot. Each nonzero value k records where number k ended up.
                 if (randNum[index] > 0)

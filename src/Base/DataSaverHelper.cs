@@ -16,14 +16,13 @@ namespace Game.Base
         /// </summary>
         public static bool ObjectSaveToTxt(object obj, string filePath)
         {
-            bool isSuccess = true;
             BinaryFormatter bf = new BinaryFormatter();
             //创建文件  
             using (FileStream fs = File.Create(filePath))
             {
                 bf.Serialize(fs, obj);
             }
-            return isSuccess;
+            return true;
         }
 
         /// <summary>  
@@ -171,7 +170,7 @@ namespace Game.Base
                         {
                             result += "\n";
                         }
-                        result += line.ToString();
+                        result += line;
                         lineNum++;
                     }
                     reader.Close();
