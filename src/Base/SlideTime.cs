@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Game.Proj.UI;
 
 namespace Game.Base
 {
@@ -34,7 +35,7 @@ namespace Game.Base
 				}else
 				{
 					isOn = false;
-					EventCenter.Broadcast<SlideTime>(998, this);
+					EventCenter.Broadcast<SlideTime>((int)EventDefine.EventSlideToValue, this);
 				}
 			}
 		}
