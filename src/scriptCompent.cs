@@ -104,8 +104,8 @@ public class World2DScaler : MonoBehaviour{
         // Origin is the screen centre, and 0.01 maps 100 screen pixels to one world unit before
         // scaling. This is the inverse of World2DToScreenTouch only while ScreenToWorldPar times
         // WorldToScreenPar is 1.
-        float outX = ( screenPoint.x - ( Screen.width * 0.5f ) ) * ( m_scaleDiv ) * ScreenToWorldPar * 0.01f;
-        float outY = ( screenPoint.y - ( Screen.height * 0.5f ) ) * ( m_scaleDiv ) * ScreenToWorldPar * 0.01f;
+        float outX = ( screenPoint.x - ( Screen.width * 0.5f ) ) * m_scaleDiv * ScreenToWorldPar * 0.01f;
+        float outY = ( screenPoint.y - ( Screen.height * 0.5f ) ) * m_scaleDiv * ScreenToWorldPar * 0.01f;
 
         worldPoint.x = outX;
         worldPoint.y = outY;
@@ -119,8 +119,8 @@ public class World2DScaler : MonoBehaviour{
             initParam();
         }
 
-        float outX = ( screenPoint.x - ( Screen.width * 0.5f ) ) * ( m_scaleDiv ) * ScreenToWorldPar * 0.01f;
-        float outY = ( screenPoint.y - ( Screen.height * 0.5f ) ) * ( m_scaleDiv ) * ScreenToWorldPar * 0.01f;
+        float outX = ( screenPoint.x - ( Screen.width * 0.5f ) ) * m_scaleDiv * ScreenToWorldPar * 0.01f;
+        float outY = ( screenPoint.y - ( Screen.height * 0.5f ) ) * m_scaleDiv * ScreenToWorldPar * 0.01f;
 
         worldPoint.x = outX;
         worldPoint.y = outY;
@@ -136,8 +136,8 @@ public class World2DScaler : MonoBehaviour{
             initParam();
         }
 
-        float outX = ( worldPoint.x * 100.0f ) * WorldToScreenPar * ( m_scale ) + ( Screen.width * 0.5f );
-        float outY = ( worldPoint.y * 100.0f ) * WorldToScreenPar * ( m_scale ) + ( Screen.height * 0.5f );
+        float outX = ( worldPoint.x * 100.0f ) * WorldToScreenPar * m_scale + ( Screen.width * 0.5f );
+        float outY = ( worldPoint.y * 100.0f ) * WorldToScreenPar * m_scale + ( Screen.height * 0.5f );
 
         screenPoint.x = outX;
         screenPoint.y = outY;
@@ -151,8 +151,8 @@ public class World2DScaler : MonoBehaviour{
             initParam();
         }
 
-        float outX = ( worldPoint.x * 100.0f ) * WorldToScreenPar * ( m_scale ) + ( Screen.width * 0.5f );
-        float outY = ( worldPoint.y * 100.0f ) * WorldToScreenPar * ( m_scale ) + ( Screen.height * 0.5f );
+        float outX = ( worldPoint.x * 100.0f ) * WorldToScreenPar * m_scale + ( Screen.width * 0.5f );
+        float outY = ( worldPoint.y * 100.0f ) * WorldToScreenPar * m_scale + ( Screen.height * 0.5f );
 
         screenPoint.x = outX;
         screenPoint.y = outY;

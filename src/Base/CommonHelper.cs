@@ -26,7 +26,7 @@ namespace Game.Base
             // angles.
             if ((toPos.x - fromPos.x) != 0)
             {
-                arc = -(RADIANS_TO_DEGREES) * Mathf.Atan((toPos.y - fromPos.y) / (toPos.x - fromPos.x));
+                arc = -RADIANS_TO_DEGREES * Mathf.Atan((toPos.y - fromPos.y) / (toPos.x - fromPos.x));
                 // Atan only covers -90..90 degrees, so lines pointing to the left need the extra
                 // half turn.
                 if (toPos.x < fromPos.x)
@@ -49,9 +49,9 @@ namespace Game.Base
             }
             angleb = -arc;
             //设置线段的长度
-            float distance = (Mathf.Sqrt(
+            float distance = Mathf.Sqrt(
                 Mathf.Abs(toPos.x - fromPos.x) * Mathf.Abs(toPos.x - fromPos.x) +
-                Mathf.Abs(toPos.y - fromPos.y) * Mathf.Abs(toPos.y - fromPos.y)));
+                Mathf.Abs(toPos.y - fromPos.y) * Mathf.Abs(toPos.y - fromPos.y));
             scaleX = distance / lineLength;
         }
 
@@ -1209,13 +1209,13 @@ namespace Game.Base
                     resultVal = (value1 - value2) < -Mathf.Epsilon;
                     break;
                 case CompareType.less_equal:
-                    resultVal = (value1 - value2) < (Mathf.Epsilon);
+                    resultVal = (value1 - value2) < Mathf.Epsilon;
                     break;
                 case CompareType.big:
                     resultVal = (value1 - value2) > Mathf.Epsilon;
                     break;
                 case CompareType.big_equal:
-                    resultVal = (value1 - value2) > (-Mathf.Epsilon);
+                    resultVal = (value1 - value2) > -Mathf.Epsilon;
                     break;
             }
             return resultVal;
