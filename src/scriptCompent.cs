@@ -24,7 +24,7 @@ public class TimeDelay : MonoBehaviour
 {
     public Text m_text;
     public int loop = 6;
-    private int loopTmp;
+    private int frameCount;
 
     private int refreshCnt;
 
@@ -32,7 +32,7 @@ public class TimeDelay : MonoBehaviour
     {
         // loop must be positive: the modulo and division are integer, so 0 throws. The first frame
         // writes 0 because nothing has been summed yet.
-        if( ( loopTmp % loop ) == 0 )
+        if( ( frameCount % loop ) == 0 )
         {
             // Shows the average of the last loop per-frame rates. For example, with loop 6, six
             // frames at 60 fps sum to 360 and 60 is shown.
@@ -42,7 +42,7 @@ public class TimeDelay : MonoBehaviour
 
         // Each frame adds its instantaneous rate, truncated to int.
         refreshCnt += (int)( 1.0f / Time.deltaTime );
-        loopTmp++;
+        frameCount++;
 
     }
 }
@@ -85,9 +85,7 @@ public class World2DScaler : MonoBehaviour{
         float wide_scale = Screen.width / 720.0f;
 		float height_scale = Screen.height / 1280.0f;
 
-		float stepScale = Mathf.Min( wide_scale, height_scale );
-		
-		m_scale = stepScale / 1.0f;
+		m_scale = Mathf.Min( wide_scale, height_scale );
 
 		m_scaleDiv = 1.0f / m_scale;
 
@@ -106,8 +104,8 @@ public class World2DScaler : MonoBehaviour{
         // Origin is the screen centre, and 0.01 maps 100 screen pixels to one world unit before
         // scaling. This is the inverse of World2DToScreenTouch only while ScreenToWorldPar times
         // WorldToScreenPar is 1.
-        float outX = ( screenPoint.x - ( Screen.width * 0.5f ) ) * ( m_scaleDiv ) * ScreenToWorldPar * 0.01f;
-        float outY = ( screenPoint.y - ( Screen.height * 0.5f ) ) * ( m_scaleDiv ) * ScreenToWorldPar * 0.01f;
+        float outX = ( screenPoint.x - ( Screen.width * 0.5f ) ) * m_scaleDiv * ScreenToWorldPar * 0.01f;
+        float outY = ( screenPoint.y - ( Screen.height * 0.5f ) ) * m_scaleDiv * ScreenToWorldPar * 0.01f;
 
         worldPoint.x = outX;
         worldPoint.y = outY;
@@ -121,8 +119,8 @@ public class World2DScaler : MonoBehaviour{
             initParam();
         }
 
-        float outX = ( screenPoint.x - ( Screen.width * 0.5f ) ) * ( m_scaleDiv ) * ScreenToWorldPar * 0.01f;
-        float outY = ( screenPoint.y - ( Screen.height * 0.5f ) ) * ( m_scaleDiv ) * ScreenToWorldPar * 0.01f;
+        float outX = ( screenPoint.x - ( Screen.width * 0.5f ) ) * m_scaleDiv * ScreenToWorldPar * 0.01f;
+        float outY = ( screenPoint.y - ( Screen.height * 0.5f ) ) * m_scaleDiv * ScreenToWorldPar * 0.01f;
 
         worldPoint.x = outX;
         worldPoint.y = outY;
@@ -138,8 +136,8 @@ public class World2DScaler : MonoBehaviour{
             initParam();
         }
 
-        float outX = ( worldPoint.x * 100.0f ) * WorldToScreenPar * ( m_scale ) + ( Screen.width * 0.5f );
-        float outY = ( worldPoint.y * 100.0f ) * WorldToScreenPar * ( m_scale ) + ( Screen.height * 0.5f );
+        float outX = ( worldPoint.x * 100.0f ) * WorldToScreenPar * m_scale + ( Screen.width * 0.5f );
+        float outY = ( worldPoint.y * 100.0f ) * WorldToScreenPar * m_scale + ( Screen.height * 0.5f );
 
         screenPoint.x = outX;
         screenPoint.y = outY;
@@ -153,8 +151,8 @@ public class World2DScaler : MonoBehaviour{
             initParam();
         }
 
-        float outX = ( worldPoint.x * 100.0f ) * WorldToScreenPar * ( m_scale ) + ( Screen.width * 0.5f );
-        float outY = ( worldPoint.y * 100.0f ) * WorldToScreenPar * ( m_scale ) + ( Screen.height * 0.5f );
+        float outX = ( worldPoint.x * 100.0f ) * WorldToScreenPar * m_scale + ( Screen.width * 0.5f );
+        float outY = ( worldPoint.y * 100.0f ) * WorldToScreenPar * m_scale + ( Screen.height * 0.5f );
 
         screenPoint.x = outX;
         screenPoint.y = outY;
