@@ -295,7 +295,7 @@ namespace Game.Base
             {
                 case AdParam.eGameAdFail:
                     {
-                        float addParam = (float)addInfo;
+                        float addParam = addInfo;
 
                         // Progress first pays off the video credit and only the remainder is
                         // dropped; with credit 5 and addInfo 3, credit becomes 2 and the counter
@@ -310,13 +310,13 @@ namespace Game.Base
                     break;
                 case AdParam.eGameAdWin:
                     {
-                        float addParam = (float)addInfo;
+                        float addParam = addInfo;
                         if (m_adExtParam > 0) m_adExtParam -= addInfo;
                         if (m_adExtParam < 0) m_adExtParam = 0;
 
                         if (m_adExtParam > 0) return false;
 
-                        m_adCurParam += (float)addParam;
+                        m_adCurParam += addParam;
                     }
                     break;
                 case AdParam.eGameAdShowVideo:
