@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using Game.Proj.Manager;
 using Game.Proj.UI;
 using UnityEngine;
 
@@ -398,7 +399,7 @@ namespace Game.Base
         {
             Debug.Log("GameAdHelper Play Video Success , RewardToUser......");
             AdParamUpdate(AdParam.eGameAdShowVideo);
-            Game.Proj.Manager.DataManager.GetInstance().addCoin(10);
+            DataManager.GetInstance().addCoin(10);
             EventCenter.Broadcast((int)EventDefine.EventRefreshCoin);
         }
     }

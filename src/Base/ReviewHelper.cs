@@ -1,4 +1,5 @@
 using Game.Proj.Data;
+using Game.Proj.Manager;
 using UnityEngine;
 
 namespace Game.Base
@@ -131,31 +132,31 @@ namespace Game.Base
                 return false;
             }
             bool hasThisLevel = false;
-            GameInfomation levelInfo = Game.Proj.Manager.DataManager.GetInstance().currentGameInfomation;
+            GameInfomation levelInfo = DataManager.GetInstance().currentGameInfomation;
             if (levelInfo.gameId == 10213)
             {
-                if (GameSaveDataManager.GetInstance().getGamePassCnt(Game.Proj.Manager.DataManager.GetInstance().currentGameInfomation) >= 16)
+                if (GameSaveDataManager.GetInstance().getGamePassCnt(DataManager.GetInstance().currentGameInfomation) >= 16)
                 {
                     hasThisLevel = true;
                 }
             }
             if (levelInfo.gameId == 10001)
             {
-                if (GameSaveDataManager.GetInstance().getGamePassCnt(Game.Proj.Manager.DataManager.GetInstance().currentGameInfomation) >= 50)
+                if (GameSaveDataManager.GetInstance().getGamePassCnt(DataManager.GetInstance().currentGameInfomation) >= 50)
                 {
                     hasThisLevel = true;
                 }
             }
             if (levelInfo.gameId == 10002)
             {
-                if (GameSaveDataManager.GetInstance().getGamePassCnt(Game.Proj.Manager.DataManager.GetInstance().currentGameInfomation) >= 50)
+                if (GameSaveDataManager.GetInstance().getGamePassCnt(DataManager.GetInstance().currentGameInfomation) >= 50)
                 {
                     hasThisLevel = true;
                 }
             }
             if (levelInfo.gameId == 10101)
             {
-                if (GameSaveDataManager.GetInstance().getGamePassCnt(Game.Proj.Manager.DataManager.GetInstance().currentGameInfomation) >= 50)
+                if (GameSaveDataManager.GetInstance().getGamePassCnt(DataManager.GetInstance().currentGameInfomation) >= 50)
                 {
                     hasThisLevel = true;
                 }

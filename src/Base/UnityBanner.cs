@@ -13,7 +13,7 @@ namespace Game.Base
         public void LoadBanner(string adUnitId)
         {
             // Position is set before loading, so each load places the banner at the bottom centre.
-            UnityEngine.Advertisements.Advertisement.Banner.SetPosition(BannerPosition.BOTTOM_CENTER);
+            Advertisement.Banner.SetPosition(BannerPosition.BOTTOM_CENTER);
 
             BannerLoadOptions options = new BannerLoadOptions
             {
@@ -24,7 +24,7 @@ namespace Game.Base
             // Stored before Load so OnBannerLoaded shows this id and not an earlier one.
             _adUnitId = adUnitId;
 
-            UnityEngine.Advertisements.Advertisement.Banner.Load(adUnitId, options);
+            Advertisement.Banner.Load(adUnitId, options);
         }
 
         void OnBannerLoaded()
@@ -48,12 +48,12 @@ namespace Game.Base
                 showCallback = OnBannerShown
             };
 
-            UnityEngine.Advertisements.Advertisement.Banner.Show(_adUnitId, options);
+            Advertisement.Banner.Show(_adUnitId, options);
         }
 
         public void HideBanner()
         {
-            UnityEngine.Advertisements.Advertisement.Banner.Hide();
+            Advertisement.Banner.Hide();
         }
 
         void OnBannerClicked() { }
