@@ -132,29 +132,29 @@ namespace Game.Base
                 return false;
             }
             bool hasThisLevel = false;
-            GameInfomation levelInfo = DataManager.GetInstance().currentGameInfomation;
-            if (levelInfo.gameId == 10213)
+            GameInfomation gameInfomation = DataManager.GetInstance().currentGameInfomation;
+            if (gameInfomation.gameId == 10213)
             {
                 if (GameSaveDataManager.GetInstance().getGamePassCnt(DataManager.GetInstance().currentGameInfomation) >= 16)
                 {
                     hasThisLevel = true;
                 }
             }
-            if (levelInfo.gameId == 10001)
+            if (gameInfomation.gameId == 10001)
             {
                 if (GameSaveDataManager.GetInstance().getGamePassCnt(DataManager.GetInstance().currentGameInfomation) >= 50)
                 {
                     hasThisLevel = true;
                 }
             }
-            if (levelInfo.gameId == 10002)
+            if (gameInfomation.gameId == 10002)
             {
                 if (GameSaveDataManager.GetInstance().getGamePassCnt(DataManager.GetInstance().currentGameInfomation) >= 50)
                 {
                     hasThisLevel = true;
                 }
             }
-            if (levelInfo.gameId == 10101)
+            if (gameInfomation.gameId == 10101)
             {
                 if (GameSaveDataManager.GetInstance().getGamePassCnt(DataManager.GetInstance().currentGameInfomation) >= 50)
                 {
