@@ -21,11 +21,11 @@ namespace Game.Base
         public void FullScreenCapture(string filePath = "")
         {
             GameObject camera2D = GameObject.Find("Camera2D");
-            Camera cameraTmp = camera2D ? camera2D.GetComponent<Camera>() : null;
-            if (cameraTmp)
+            Camera camera = camera2D ? camera2D.GetComponent<Camera>() : null;
+            if (camera)
             {
-                Rect rect = new Rect(0, 0, cameraTmp.pixelWidth, cameraTmp.pixelHeight);
-                Destroy(CaptureCamera(cameraTmp, rect, filePath));
+                Rect rect = new Rect(0, 0, camera.pixelWidth, camera.pixelHeight);
+                Destroy(CaptureCamera(camera, rect, filePath));
             }
         }
         public void ShareScreenShoot(float scale = 0.5f, string filePath = "")
