@@ -42,9 +42,9 @@ namespace Game.Proj
 
             if (m_topBack)
             {
-                Color col1 = new Color();
-                CommonHelper.GetTeamOrderColor(2, eventId % 100, out col1);
-                m_topBack.color = col1;
+                Color topColor = new Color();
+                CommonHelper.GetTeamOrderColor(2, eventId % 100, out topColor);
+                m_topBack.color = topColor;
             }
         }
 
