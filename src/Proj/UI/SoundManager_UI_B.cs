@@ -14,9 +14,9 @@ namespace Game.Proj.UI
             base.LoadSounds();
             AudioClip audioClip = null;
             ResManager resManager = ResManager.GetInstance();
-            string relativePath = "sound";
+            string bunndleName = "sound";
             // 按钮
-            audioClip = resManager.LoadRes<AudioClip>("button.wav", relativePath, 0);
+            audioClip = resManager.LoadRes<AudioClip>("button.wav", bunndleName, 0);
             if (audioClip)
             {
                 // Dictionary-style Add throws if the base LoadSounds has already registered the
@@ -25,63 +25,63 @@ namespace Game.Proj.UI
             }
 
             // 金币
-            audioClip = resManager.LoadRes<AudioClip>("coin.mp3", relativePath, 0);
+            audioClip = resManager.LoadRes<AudioClip>("coin.mp3", bunndleName, 0);
             if (audioClip)
             {
                 audioClips.Add("Coin", audioClip);
             }
 
             // 链接
-            audioClip = resManager.LoadRes<AudioClip>("connect.wav", relativePath, 0);
+            audioClip = resManager.LoadRes<AudioClip>("connect.wav", bunndleName, 0);
             if (audioClip)
             {
                 audioClips.Add("Connect", audioClip);
             }
 
             // 链接2
-            audioClip = resManager.LoadRes<AudioClip>("connect2.wav", relativePath, 0);
+            audioClip = resManager.LoadRes<AudioClip>("connect2.wav", bunndleName, 0);
             if (audioClip)
             {
                 audioClips.Add("Connect2", audioClip);
             }
 
             // 失败
-            audioClip = resManager.LoadRes<AudioClip>("fail.wav", relativePath, 0);
+            audioClip = resManager.LoadRes<AudioClip>("fail.wav", bunndleName, 0);
             if (audioClip)
             {
                 audioClips.Add("Fail", audioClip);
             }
 
             // 格子
-            audioClip = resManager.LoadRes<AudioClip>("grid.wav", relativePath, 0);
+            audioClip = resManager.LoadRes<AudioClip>("grid.wav", bunndleName, 0);
             if (audioClip)
             {
                 audioClips.Add("Grid", audioClip);
             }
 
             // 跳步动的
-            audioClip = resManager.LoadRes<AudioClip>("jump.wav", relativePath, 0);
+            audioClip = resManager.LoadRes<AudioClip>("jump.wav", bunndleName, 0);
             if (audioClip)
             {
                 audioClips.Add("Jump", audioClip);
             }
 
             // 新
-            audioClip = resManager.LoadRes<AudioClip>("new.mp3", relativePath, 0);
+            audioClip = resManager.LoadRes<AudioClip>("new.mp3", bunndleName, 0);
             if (audioClip)
             {
                 audioClips.Add("New", audioClip);
             }
 
             // readyok
-            audioClip = resManager.LoadRes<AudioClip>("readyok.mp3", relativePath, 0);
+            audioClip = resManager.LoadRes<AudioClip>("readyok.mp3", bunndleName, 0);
             if (audioClip)
             {
                 audioClips.Add("ReadyOk", audioClip);
             }
 
             // Right
-            audioClip = resManager.LoadRes<AudioClip>("right.wav", relativePath, 0);
+            audioClip = resManager.LoadRes<AudioClip>("right.wav", bunndleName, 0);
             if (audioClip)
             {
                 audioClips.Add("Right", audioClip);
