@@ -156,9 +156,9 @@ namespace Game.Base
         private IEnumerator ShowInsterAdDelay(int delayTime)
         {
             // delayTime is in milliseconds; 1500 gives 1.5 seconds.
-            float times = delayTime * 1.0f / 1000;
+            float delaySeconds = delayTime * 1.0f / 1000;
 
-            yield return new WaitForSeconds(times);
+            yield return new WaitForSeconds(delaySeconds);
             ShowInsterAd();
 
         }
