@@ -4,6 +4,7 @@ using UnityEngine;
 using Game.Base;
 using Game.Proj.Data;
 using Game.Proj.Game;
+using Game.Proj.UI;
 
 namespace Game.Proj.Manager
 {
@@ -25,18 +26,18 @@ namespace Game.Proj.Manager
         protected override void Awake()
         {
             base.Awake();
-            EventCenter.AddListener(603, ResetLayer);
-            EventCenter.AddListener(606, HintAnswer);
-            EventCenter.AddListener(610, LoadMap);
-            EventCenter.AddListener(608, Undo);
+            EventCenter.AddListener((int)EventDefine.EventGameReset, ResetLayer);
+            EventCenter.AddListener((int)EventDefine.EventGameHint, HintAnswer);
+            EventCenter.AddListener((int)EventDefine.EventGameLoadMap, LoadMap);
+            EventCenter.AddListener((int)EventDefine.EventGameUndo, Undo);
         }
 
         protected override void OnDestroy()
         {
-            EventCenter.RemoveListener(603, ResetLayer);
-            EventCenter.RemoveListener(606, HintAnswer);
-            EventCenter.RemoveListener(610, LoadMap);
-            EventCenter.RemoveListener(608, Undo);
+            EventCenter.RemoveListener((int)EventDefine.EventGameReset, ResetLayer);
+            EventCenter.RemoveListener((int)EventDefine.EventGameHint, HintAnswer);
+            EventCenter.RemoveListener((int)EventDefine.EventGameLoadMap, LoadMap);
+            EventCenter.RemoveListener((int)EventDefine.EventGameUndo, Undo);
             base.OnDestroy();
         }
 
@@ -53,7 +54,7 @@ namespace Game.Proj.Manager
             {
                 gameState = value;
                 // UI显示层
-                EventCenter.Broadcast<GameTranLayerState>(601, value);
+                EventCenter.Broadcast<GameTranLayerState>((int)EventDefine.EventShowOperLayer, value);
             }
             get { return gameState; }
         }

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Collections;
 using Game.Base;
+using Game.Proj.UI;
 
 namespace Game.Proj.Manager
 {
@@ -69,14 +70,14 @@ namespace Game.Proj.Manager
             isSwitching = true;
             yield return StartCoroutine(Fade(1f, fadeDuration));
 
-            EventCenter.Broadcast(201, sceneName);
+            EventCenter.Broadcast((int)EventDefine.EventAsyncSceneBeforeUnload, sceneName);
 
             // This unloads by build index, so the active scene must be in the build settings.
             yield return SceneManager.UnloadSceneAsync(SceneManager.GetActiveScene().buildIndex);
 
             yield return StartCoroutine(LoadSceneAndSetActive(sceneName));
 
-            EventCenter.Broadcast(202, sceneName);
+            EventCenter.Broadcast((int)EventDefine.EventAsyncSceneAfterLoad, sceneName);
 
             yield return StartCoroutine(Fade(0f, fadeDuration));
             isSwitching = false;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Game.Base;
 using UnityEngine;
+using Game.Proj.UI;
 
 namespace Game.Proj.Manager
 {
@@ -21,12 +22,12 @@ namespace Game.Proj.Manager
 
         protected void Awake()
         {
-            EventCenter.AddListener(603, ResetScript);
+            EventCenter.AddListener((int)EventDefine.EventGameReset, ResetScript);
         }
 
         protected void OnDestroy()
         {
-            EventCenter.RemoveListener(603, ResetScript);
+            EventCenter.RemoveListener((int)EventDefine.EventGameReset, ResetScript);
         }
 
         public void Start()
