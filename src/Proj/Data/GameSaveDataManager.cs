@@ -171,7 +171,7 @@ namespace Game.Proj.Data
             /// <summary>
             /// Returns a separate copy so callers cannot change the cached record.
             /// </summary>
-            public DetailData CopyDate()
+            public DetailData CopyData()
             {
                 DetailData detailData = new DetailData();
                 detailData.times = times;
@@ -203,25 +203,25 @@ namespace Game.Proj.Data
             public void SetByXmlInfo(XmlElement levelElement)
             {
 
-                XmlAttribute index = levelElement.GetAttributeNode("index");
-                if (index != null)
+                XmlAttribute attr = levelElement.GetAttributeNode("index");
+                if (attr != null)
                 {
-                    levelId = int.Parse(index.Value);
+                    levelId = int.Parse(attr.Value);
                 }
-                index = levelElement.GetAttributeNode("star");
-                if (index != null)
+                attr = levelElement.GetAttributeNode("star");
+                if (attr != null)
                 {
-                    star = int.Parse(index.Value);
+                    star = int.Parse(attr.Value);
                 }
-                index = levelElement.GetAttributeNode("time");
-                if (index != null)
+                attr = levelElement.GetAttributeNode("time");
+                if (attr != null)
                 {
-                    times = int.Parse(index.Value);
+                    times = int.Parse(attr.Value);
                 }
-                index = levelElement.GetAttributeNode("score");
-                if (index != null)
+                attr = levelElement.GetAttributeNode("score");
+                if (attr != null)
                 {
-                    score = int.Parse(index.Value);
+                    score = int.Parse(attr.Value);
                 }
             }
 
@@ -311,7 +311,7 @@ namespace Game.Proj.Data
             // marker, so the count is taken from the per-level records instead.
             if (gameChapter == null) return 0;
             int passCount = 0;
-            int visableLevel = 0; 
+            int passedLevels = 0; 
 		
   
 
@@ -340,10 +340,10 @@ namespace Game.Proj.Data
                         {
                             // A level counts as passed when it has either a time or a star
                             // recorded.
-                            visableLevel += (listDetail[i].times > 0 || listDetail[i].star > 0)?1:0;
+                            passedLevels += (listDetail[i].times > 0 || listDetail[i].star > 0)?1:0;
                          
                         }
-                        passCount = visableLevel; 
+                        passCount = passedLevels; 
                     }
 
                 }
@@ -447,7 +447,7 @@ namespace Game.Proj.Data
             if (listDetail == null) return null;
             if (listDetail != null && levelIndex < listDetail.Count)
             {
-                detailData = listDetail[levelIndex].CopyDate();
+                detailData = listDetail[levelIndex].CopyData();
                 if (detailData.levelId == 0)
                 {
                     detailData = null;
@@ -608,11 +608,11 @@ namespace Game.Proj.Data
                         XmlElement childN = xmlNodes[i] as XmlElement;
                         int index = 0;
 
-                        XmlAttribute staAttr = childN.GetAttributeNode("index");
-                        if (staAttr != null)
+                        XmlAttribute indexAttr = childN.GetAttributeNode("index");
+                        if (indexAttr != null)
                         {
                             // The file's index is 1-based; entries without an index go to slot 0.
-                            index = int.Parse(staAttr.Value) - 1;
+                            index = int.Parse(indexAttr.Value) - 1;
                         }
                         if (index >= 0 && index < detailList.Count)
                         {
@@ -774,8 +774,8 @@ namespace Game.Proj.Data
             // read SaveDetail12.txt.
             foreach (var item in gamePassCnt)
             {
-                int fileCount = Mathf.FloorToInt(item.Key / 100);
-                if (detailCount.ContainsKey(fileCount) == false)
+                int fileGroup = Mathf.FloorToInt(item.Key / 100);
+                if (detailCount.ContainsKey(fileGroup) == false)
                 {
                     detailCount.Add(Mathf.FloorToInt(item.Key / 100), 0);
                 }
