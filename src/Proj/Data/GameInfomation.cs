@@ -167,7 +167,7 @@ namespace Game.Proj.Data
             }
 
 
-            int tmpCnt = 0;
+            int lockIndexBase = 0;
             // 加载游戏章节的信息 包括prefab路径等
             XmlNodeList chapterNodes = gameInfoElem.ChildNodes;
             for (int i = 0; i < chapterNodes.Count; i++)
@@ -199,12 +199,12 @@ namespace Game.Proj.Data
 
                     // Until a prefabId entry is read, the chapter's prefab id is the bare gameId.
                     // Listed entries become gameId*100 plus the entry.
-                    int tprefabId2 = gameId;
-                    string[] tprefabIdList = null;
+                    int chapterPrefabId = gameId;
+                    string[] prefabIdList = null;
                     attr = chapterGroupElem.GetAttributeNode("prefabId");
                     if (attr != null)
                     {
-                        tprefabIdList = attr.InnerText.Split(',');
+                        prefabIdList = attr.InnerText.Split(',');
                     }
 
                     
@@ -214,9 +214,9 @@ namespace Game.Proj.Data
                         int lockInfoForChapter = 0;
                         // Example: groups with loop 3 and loop 2. The first chapter of the second
                         // group reads lockInfo[3]. Missing entries mean 0, which needs no unlock.
-                        if (lockInfo != null && (tmpCnt + j) < lockInfo.Length)
+                        if (lockInfo != null && (lockIndexBase + j) < lockInfo.Length)
                         {
-                            lockInfoForChapter = Int32.Parse(lockInfo[tmpCnt + j]);
+                            lockInfoForChapter = Int32.Parse(lockInfo[lockIndexBase + j]);
                         }
 
                         if (cntlist != null && j < cntlist.Length)
@@ -224,21 +224,21 @@ namespace Game.Proj.Data
                             cnt = Int32.Parse(cntlist[j]);
                         }
 
-                        if (tprefabIdList != null && j < tprefabIdList.Length)
+                        if (prefabIdList != null && j < prefabIdList.Length)
                         {
-                            tprefabId2 = gameId * 100 + Int32.Parse(tprefabIdList[j]);
+                            chapterPrefabId = gameId * 100 + Int32.Parse(prefabIdList[j]);
                         }
 
                         // Chapter ids are gameId*100 plus the 1-based position in the whole list.
                         // The third chapter of 10005 is 1000503. Positions above 99 would run into
                         // the next gameId's range.
                         int chapterId = gameId * 100 + gameChapter.Count + 1;
-                        info.loadInfoFromXml(this, chapterId, cnt, lockInfoForChapter, chapterGroupElem, tprefabId2);
+                        info.loadInfoFromXml(this, chapterId, cnt, lockInfoForChapter, chapterGroupElem, chapterPrefabId);
                         gameChapter.Add(info);
                     }
 
                     // Advances the shared lock index past this group.
-                    tmpCnt = tmpCnt + loopCnt;
+                    lockIndexBase = lockIndexBase + loopCnt;
                 }
             }
 
@@ -395,13 +395,13 @@ namespace Game.Proj.Data
         /// Chapter count, lock value and prefab id come from the caller. The remaining fields are
         /// read from the group element, which is shared by every chapter of the group.
         /// </summary>
-        public void loadInfoFromXml(GameInfomation gameInfo, int id, int chapterCnt, int lockInfo, XmlElement chapterInfoXml, int tprefabId)
+        public void loadInfoFromXml(GameInfomation gameInfo, int id, int chapterCnt, int lockInfo, XmlElement chapterInfoXml, int chapterPrefabId)
         {
             this.gameInfomation = gameInfo;
             this.chapterId = id;
             this.chapterLevelCnt = chapterCnt;
             this.unlockInfo = lockInfo;
-            prefabId = tprefabId;
+            prefabId = chapterPrefabId;
             XmlAttribute attr = null;
 
             attr = chapterInfoXml.GetAttributeNode("name");

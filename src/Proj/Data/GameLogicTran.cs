@@ -223,7 +223,7 @@ namespace Game.Proj.Data
 		/// Looks up one level's settings, loading the current chapter's map when nothing is held
 		/// yet.
 		/// </summary>
-		public bool getLeveInfoByIndex(int index, out LevelTran levelA)
+		public bool getLeveInfoByIndex(int index, out LevelTran levelTran)
 		{
 			int gameId = DataManager.GetInstance().currentGameInfomation.gameId;
 			int levelIndex = index;
@@ -246,7 +246,7 @@ namespace Game.Proj.Data
 				loadLevelTranInfo();
 			}
 			
-			bool res = m_levelTran.TryGetValue(index, out levelA);
+			bool res = m_levelTran.TryGetValue(index, out levelTran);
 			
 			//老式加载方式
 			switch (gameId)
@@ -255,14 +255,14 @@ namespace Game.Proj.Data
 				case 10102:
 				case 10003:
 				{
-					if (levelA != null)
+					if (levelTran != null)
 					{
 						// The shared entry is modified in place, so later lookups see the changed
 						// values.
-						levelA.levelIndex = levelIndex;
+						levelTran.levelIndex = levelIndex;
 						if (gameId == 10003)
 						{
-							levelA.subjectCount = levelIndex;
+							levelTran.subjectCount = levelIndex;
 						}
 					}
 					break;
