@@ -540,8 +540,7 @@ namespace Game.Proj.Data
         {
             // For example "/{appId}score10005003.xml". The leading slash expects the caller to
             // prepend a directory.
-            string fileName = "/" + DataManager.GetInstance().currentAppInfo.appId.ToString() + "score" + gameInfomation.getSaveId(chapterId % 100) + ".xml";
-            return fileName;
+            return "/" + DataManager.GetInstance().currentAppInfo.appId.ToString() + "score" + gameInfomation.getSaveId(chapterId % 100) + ".xml";
         }
     }
 }

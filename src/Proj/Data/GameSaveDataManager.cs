@@ -527,7 +527,6 @@ namespace Game.Proj.Data
             }
             gamePassCnt.Clear();
 			Dictionary<int, GameInfomation> gameInfomations = DataManager.GetInstance().gameInfomations;
-			int infoCnt = gameInfomations.Count;
 			GameChapter gameChapter = null;
 			String keyInfo = "";
 			foreach(GameInfomation gameInfomation in gameInfomations.Values)

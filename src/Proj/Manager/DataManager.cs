@@ -76,8 +76,7 @@ namespace Game.Proj.Manager
 
             gameTypeList = new List<Data.GameSuperType>();
 
-            string filePath = gameTypePath;
-            XmlNode root = ResManager.GetInstance().LoadXml(filePath, "StartMenu", "");
+            XmlNode root = ResManager.GetInstance().LoadXml(gameTypePath, "StartMenu", "");
             if (root != null)
             {
                 if (currentAppInfo == null)
@@ -95,12 +94,9 @@ namespace Game.Proj.Manager
                 }
             }
 
-            filePath = detailInfoPath;
-            root = null;
-
             // LoadXml reuses one shared XmlDocument, so this call replaces the StartMenu document;
             // everything needed from the first root must be read before this line.
-            root = ResManager.GetInstance().LoadXml(filePath, "GameInfos", "");
+            root = ResManager.GetInstance().LoadXml(detailInfoPath, "GameInfos", "");
             if (root != null)
             {
                 XmlNodeList list = root.ChildNodes;

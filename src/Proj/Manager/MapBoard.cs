@@ -131,8 +131,6 @@ namespace Game.Proj.Manager
             XmlElement levelMapInfo = MapManager.GetInstance().GetLevelMapInfo();
             // A scene named on the level's map XML takes priority; otherwise the configured
             // boardPrefabeId is used. m_boardMapName records whichever key was loaded.
-            GameInfomation gameInfomation = DataManager.GetInstance().currentGameInfomation;
-            string boardSceneNameLevel = boardSceneName;
 
             GameObject boardOutLevel = null;
             //判断场景个性化
@@ -142,7 +140,7 @@ namespace Game.Proj.Manager
                 if (xmlAttr != null && m_prefabeDic.TryGetValue(xmlAttr.InnerText, out GameObject gameObjectPrefabe))
                 {
                     m_boardMapName = xmlAttr.InnerText;
-                    LoadBoard(boardSceneNameLevel, gameObjectPrefabe, out boardOutLevel);
+                    LoadBoard(boardSceneName, gameObjectPrefabe, out boardOutLevel);
                 }
             }
             if (boardOutLevel == null && m_prefabeDic != null)
@@ -152,7 +150,7 @@ namespace Game.Proj.Manager
                 if (m_prefabeDic.TryGetValue(boardPrefabeId, out GameObject gameObjectPrefabe))
                 {
                     m_boardMapName = boardPrefabeId;
-                    LoadBoard(boardSceneNameLevel, gameObjectPrefabe, out boardOutLevel);
+                    LoadBoard(boardSceneName, gameObjectPrefabe, out boardOutLevel);
                 }
             }
 
@@ -165,8 +163,6 @@ namespace Game.Proj.Manager
         // Load 板子
         public void LoadBoard(string boardName, GameObject prefabeBoard, out GameObject board)
         {
-            GameInfomation gameInfomation = DataManager.GetInstance().currentGameInfomation;
-
             // 清除原有板子
             Transform lastBoard = transform.Find(boardName);
             if (lastBoard != null)

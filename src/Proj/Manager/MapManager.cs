@@ -97,8 +97,7 @@ namespace Game.Proj.Manager
             string path = this.GetFilePath();
             GameInfomation gameInfo = DataManager.GetInstance().currentGameInfomation;
             string txt = ResManager.GetInstance().LoadTxt(path, gameInfo.GetBunndleName());
-            int len = txt.Length;
-            if (len > 0)
+            if (txt.Length > 0)
             {
                 m_mapXmlTree.LoadXml(txt);
                 return true;
@@ -192,7 +191,7 @@ namespace Game.Proj.Manager
             // Only the last two digits of the chapter id are used, so chapters 103 and 203 map to
             // the same name.
             levelName += (chapter.chapterId % 100).ToString();
-            levelName += ("-level_");
+            levelName += "-level_";
             levelName += lv.ToString();
             return levelName;
         }
@@ -342,16 +341,14 @@ namespace Game.Proj.Manager
             GameChapter chapter = DataManager.GetInstance().currentGameChapter;
             // This is a path inside the game's asset bundle. For example, gameId 10201 and
             // chapterId 103 give "G10201/Map/c3_mapInfo.xml".
-            string path = string.Format("G{0}/Map/c{1}_mapInfo.xml", gameInfo.gameId, chapter.chapterId % 100);
-            return path;
+            return string.Format("G{0}/Map/c{1}_mapInfo.xml", gameInfo.gameId, chapter.chapterId % 100);
         }
         protected override string GetSaveFilePath()
         {
             GameInfomation gameInfo = DataManager.GetInstance().currentGameInfomation;
             GameChapter chapter = DataManager.GetInstance().currentGameChapter;
             // Project-relative path, so saving only writes into the project's Assets folder.
-            string path = string.Format("Assets/C_Game/G{0}/Res/G{1}/Map/c{2}_mapInfo.xml", gameInfo.gameId, gameInfo.gameId, chapter.chapterId % 100);
-            return path;//file path
+            return string.Format("Assets/C_Game/G{0}/Res/G{1}/Map/c{2}_mapInfo.xml", gameInfo.gameId, gameInfo.gameId, chapter.chapterId % 100);
         }
     }
     /// <summary>
@@ -379,15 +376,13 @@ namespace Game.Proj.Manager
         {
             GameInfomation gameInfo = DataManager.GetInstance().currentGameInfomation;
             GameChapter chapter = DataManager.GetInstance().currentGameChapter;
-            string path = string.Format("G{0}/Map/c{1}_keyinfo.xml", gameInfo.gameId, chapter.chapterId % 100);
-            return path;
+            return string.Format("G{0}/Map/c{1}_keyinfo.xml", gameInfo.gameId, chapter.chapterId % 100);
         }
         protected override string GetSaveFilePath()
         {
             GameInfomation gameInfo = DataManager.GetInstance().currentGameInfomation;
             GameChapter chapter = DataManager.GetInstance().currentGameChapter;
-            string path = string.Format("Assets/C_Game/G{0}/Res/G{1}/Map/c{2}_keyinfo.xml", gameInfo.gameId, gameInfo.gameId, chapter.chapterId % 100);
-            return path;//file path
+            return string.Format("Assets/C_Game/G{0}/Res/G{1}/Map/c{2}_keyinfo.xml", gameInfo.gameId, gameInfo.gameId, chapter.chapterId % 100);
         }
     }
 }

@@ -112,8 +112,7 @@ namespace Game.Proj.Manager
         public string LoadTxt(string fileName, string bunndleName)
         {
             string result = "";
-            TextAsset textAsset = null;
-            textAsset = LoadRes<TextAsset>(fileName, bunndleName);
+            TextAsset textAsset = LoadRes<TextAsset>(fileName, bunndleName);
             if(textAsset)
             {
                 // Asset text is stored encrypted; only the decrypted result is parsed.
