@@ -22,7 +22,7 @@ namespace Game.Proj.Data
            /// Snapshot of the per-chapter best values for binary file saving; only the
            /// readSaveDataSerializ/saveToPassCntSerializ path uses it.
            /// </summary>
-           [System.Serializable]
+           [Serializable]
         private class PassCntToSave
         {
             private Dictionary<int, int> dataToSave;
@@ -92,20 +92,20 @@ namespace Game.Proj.Data
               /// Snapshot of per-level details for one file holding every chapter whose id shares
               /// the same value of id / 100.
               /// </summary>
-              [System.Serializable]
+              [Serializable]
         private class PassDetailToSave
         {
-            private Dictionary<int, List<GameSaveDataManager.DetailData>> dataToSave;
+            private Dictionary<int, List<DetailData>> dataToSave;
 
             /// <summary>
             /// Keeps only chapters in the same group as chapterId, using integer division: 1203 /
             /// 100 = 12, so chapters 1200 to 1299 go to the same file.
             /// </summary>
-            public void SaveData(int chapterId, Dictionary<int, List<GameSaveDataManager.DetailData>> detailPass)
+            public void SaveData(int chapterId, Dictionary<int, List<DetailData>> detailPass)
             {
                 if (dataToSave == null)
                 {
-                    dataToSave = new Dictionary<int, List<GameSaveDataManager.DetailData>>();
+                    dataToSave = new Dictionary<int, List<DetailData>>();
                 }
                 dataToSave.Clear();
                 foreach (var item in detailPass)
@@ -121,11 +121,11 @@ namespace Game.Proj.Data
             /// Adds the saved details into the caller's dictionary; a null argument is replaced
             /// locally only, and an existing key makes Add throw.
             /// </summary>
-            public void ReadData(Dictionary<int, List<GameSaveDataManager.DetailData>> gamePassDetail)
+            public void ReadData(Dictionary<int, List<DetailData>> gamePassDetail)
             {
                 if (gamePassDetail == null)
                 {
-                    gamePassDetail = new Dictionary<int, List<GameSaveDataManager.DetailData>>();
+                    gamePassDetail = new Dictionary<int, List<DetailData>>();
                 }
                 if (dataToSave != null)
                 {
@@ -153,7 +153,7 @@ namespace Game.Proj.Data
         /// Result of one level. levelId 0 marks a level never recorded; it is 1-based otherwise, so
         /// list slot i holds level i + 1.
         /// </summary>
-        [System.Serializable]
+        [Serializable]
         public class DetailData
         {
             public int levelId;
@@ -649,7 +649,7 @@ namespace Game.Proj.Data
 
             }
             String keyValue = chapter.getMaxPassLevelKey(); 
-            PlantformHelper.SetInt(keyValue, (value + 1));
+            PlantformHelper.SetInt(keyValue, value + 1);
             Debug.Log("GameSaveDataManager saveToPassCnt "+keyValue + ":" + value);
             return true;
         }

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
 using UnityEngine;
@@ -86,7 +87,7 @@ namespace Game.Proj.Manager
             StartCoroutine(WinDelay(delayTime));
         }
 
-        private System.Collections.IEnumerator WinDelay(float delayTime)
+        private IEnumerator WinDelay(float delayTime)
         {
             yield return new WaitForSeconds(delayTime);
 
