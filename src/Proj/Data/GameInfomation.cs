@@ -266,13 +266,13 @@ namespace Game.Proj.Data
             return gameChapter.Count;
         }
 
-        public GameChapter getChapteById(int chapterId)
+        public GameChapter getChapteById(int chapterIndex)
         {
             GameChapter info = null;
 
-            // chapterId % 100 is used directly as the list index, and ids out of range return
+            // chapterIndex % 100 is used directly as the list index, and ids out of range return
             // null.
-            int curChapterIndex = chapterId % 100;
+            int curChapterIndex = chapterIndex % 100;
             if (curChapterIndex >= 0 && curChapterIndex < gameChapter.Count)
             {
                 info = gameChapter[curChapterIndex];
