@@ -22,7 +22,7 @@ namespace Game.Proj.Data
            /// Snapshot of the per-chapter best values for binary file saving; only the
            /// readSaveDataSerializ/saveToPassCntSerializ path uses it.
            /// </summary>
-           [System.Serializable]
+           [Serializable]
         private class PassCntToSave
         {
             private Dictionary<int, int> dataToSave;
@@ -92,20 +92,20 @@ namespace Game.Proj.Data
               /// Snapshot of per-level details for one file holding every chapter whose id shares
               /// the same value of id / 100.
               /// </summary>
-              [System.Serializable]
+              [Serializable]
         private class PassDetailToSave
         {
-            private Dictionary<int, List<GameSaveDataManager.DetailData>> dataToSave;
+            private Dictionary<int, List<DetailData>> dataToSave;
 
             /// <summary>
             /// Keeps only chapters in the same group as chapterId, using integer division: 1203 /
             /// 100 = 12, so chapters 1200 to 1299 go to the same file.
             /// </summary>
-            public void SaveData(int chapterId, Dictionary<int, List<GameSaveDataManager.DetailData>> detailPass)
+            public void SaveData(int chapterId, Dictionary<int, List<DetailData>> detailPass)
             {
                 if (dataToSave == null)
                 {
-                    dataToSave = new Dictionary<int, List<GameSaveDataManager.DetailData>>();
+                    dataToSave = new Dictionary<int, List<DetailData>>();
                 }
                 dataToSave.Clear();
                 foreach (var item in detailPass)
@@ -121,11 +121,11 @@ namespace Game.Proj.Data
             /// Adds the saved details into the caller's dictionary; a null argument is replaced
             /// locally only, and an existing key makes Add throw.
             /// </summary>
-            public void ReadData(Dictionary<int, List<GameSaveDataManager.DetailData>> gamePassDetail)
+            public void ReadData(Dictionary<int, List<DetailData>> gamePassDetail)
             {
                 if (gamePassDetail == null)
                 {
-                    gamePassDetail = new Dictionary<int, List<GameSaveDataManager.DetailData>>();
+                    gamePassDetail = new Dictionary<int, List<DetailData>>();
                 }
                 if (dataToSave != null)
                 {
@@ -153,7 +153,7 @@ namespace Game.Proj.Data
         /// Result of one level. levelId 0 marks a level never recorded; it is 1-based otherwise, so
         /// list slot i holds level i + 1.
         /// </summary>
-        [System.Serializable]
+        [Serializable]
         public class DetailData
         {
             public int levelId;
@@ -171,7 +171,7 @@ namespace Game.Proj.Data
             /// <summary>
             /// Returns a separate copy so callers cannot change the cached record.
             /// </summary>
-            public DetailData CopyDate()
+            public DetailData CopyData()
             {
                 DetailData detailData = new DetailData();
                 detailData.times = times;
@@ -203,25 +203,25 @@ namespace Game.Proj.Data
             public void SetByXmlInfo(XmlElement levelElement)
             {
 
-                XmlAttribute index = levelElement.GetAttributeNode("index");
-                if (index != null)
+                XmlAttribute attr = levelElement.GetAttributeNode("index");
+                if (attr != null)
                 {
-                    levelId = int.Parse(index.Value);
+                    levelId = int.Parse(attr.Value);
                 }
-                index = levelElement.GetAttributeNode("star");
-                if (index != null)
+                attr = levelElement.GetAttributeNode("star");
+                if (attr != null)
                 {
-                    star = int.Parse(index.Value);
+                    star = int.Parse(attr.Value);
                 }
-                index = levelElement.GetAttributeNode("time");
-                if (index != null)
+                attr = levelElement.GetAttributeNode("time");
+                if (attr != null)
                 {
-                    times = int.Parse(index.Value);
+                    times = int.Parse(attr.Value);
                 }
-                index = levelElement.GetAttributeNode("score");
-                if (index != null)
+                attr = levelElement.GetAttributeNode("score");
+                if (attr != null)
                 {
-                    score = int.Parse(index.Value);
+                    score = int.Parse(attr.Value);
                 }
             }
 
@@ -311,7 +311,7 @@ namespace Game.Proj.Data
             // marker, so the count is taken from the per-level records instead.
             if (gameChapter == null) return 0;
             int passCount = 0;
-            int visableLevel = 0; 
+            int passedLevels = 0; 
 		
   
 
@@ -340,10 +340,10 @@ namespace Game.Proj.Data
                         {
                             // A level counts as passed when it has either a time or a star
                             // recorded.
-                            visableLevel += (listDetail[i].times > 0 || listDetail[i].star > 0)?1:0;
+                            passedLevels += (listDetail[i].times > 0 || listDetail[i].star > 0)?1:0;
                          
                         }
-                        passCount = visableLevel; 
+                        passCount = passedLevels; 
                     }
 
                 }
@@ -447,7 +447,7 @@ namespace Game.Proj.Data
             if (listDetail == null) return null;
             if (listDetail != null && levelIndex < listDetail.Count)
             {
-                detailData = listDetail[levelIndex].CopyDate();
+                detailData = listDetail[levelIndex].CopyData();
                 if (detailData.levelId == 0)
                 {
                     detailData = null;
@@ -527,7 +527,6 @@ namespace Game.Proj.Data
             }
             gamePassCnt.Clear();
 			Dictionary<int, GameInfomation> gameInfomations = DataManager.GetInstance().gameInfomations;
-			int infoCnt = gameInfomations.Count;
 			GameChapter gameChapter = null;
 			String keyInfo = "";
 			foreach(GameInfomation gameInfomation in gameInfomations.Values)
@@ -608,11 +607,11 @@ namespace Game.Proj.Data
                         XmlElement childN = xmlNodes[i] as XmlElement;
                         int index = 0;
 
-                        XmlAttribute staAttr = childN.GetAttributeNode("index");
-                        if (staAttr != null)
+                        XmlAttribute indexAttr = childN.GetAttributeNode("index");
+                        if (indexAttr != null)
                         {
                             // The file's index is 1-based; entries without an index go to slot 0.
-                            index = int.Parse(staAttr.Value) - 1;
+                            index = int.Parse(indexAttr.Value) - 1;
                         }
                         if (index >= 0 && index < detailList.Count)
                         {
@@ -650,7 +649,7 @@ namespace Game.Proj.Data
 
             }
             String keyValue = chapter.getMaxPassLevelKey(); 
-            PlantformHelper.SetInt(keyValue, (value + 1));
+            PlantformHelper.SetInt(keyValue, value + 1);
             Debug.Log("GameSaveDataManager saveToPassCnt "+keyValue + ":" + value);
             return true;
         }
@@ -774,8 +773,8 @@ namespace Game.Proj.Data
             // read SaveDetail12.txt.
             foreach (var item in gamePassCnt)
             {
-                int fileCount = Mathf.FloorToInt(item.Key / 100);
-                if (detailCount.ContainsKey(fileCount) == false)
+                int fileGroup = Mathf.FloorToInt(item.Key / 100);
+                if (detailCount.ContainsKey(fileGroup) == false)
                 {
                     detailCount.Add(Mathf.FloorToInt(item.Key / 100), 0);
                 }

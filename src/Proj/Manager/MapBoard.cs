@@ -1,9 +1,11 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
 using UnityEngine;
 using Game.Base;
 using Game.Proj.Data;
 using Game.Proj.Game;
+using Game.Proj.UI;
 
 namespace Game.Proj.Manager
 {
@@ -25,18 +27,18 @@ namespace Game.Proj.Manager
         protected override void Awake()
         {
             base.Awake();
-            EventCenter.AddListener(603, ResetLayer);
-            EventCenter.AddListener(606, HintAnswer);
-            EventCenter.AddListener(610, LoadMap);
-            EventCenter.AddListener(608, Undo);
+            EventCenter.AddListener((int)EventDefine.EventGameReset, ResetLayer);
+            EventCenter.AddListener((int)EventDefine.EventGameHint, HintAnswer);
+            EventCenter.AddListener((int)EventDefine.EventGameLoadMap, LoadMap);
+            EventCenter.AddListener((int)EventDefine.EventGameUndo, Undo);
         }
 
         protected override void OnDestroy()
         {
-            EventCenter.RemoveListener(603, ResetLayer);
-            EventCenter.RemoveListener(606, HintAnswer);
-            EventCenter.RemoveListener(610, LoadMap);
-            EventCenter.RemoveListener(608, Undo);
+            EventCenter.RemoveListener((int)EventDefine.EventGameReset, ResetLayer);
+            EventCenter.RemoveListener((int)EventDefine.EventGameHint, HintAnswer);
+            EventCenter.RemoveListener((int)EventDefine.EventGameLoadMap, LoadMap);
+            EventCenter.RemoveListener((int)EventDefine.EventGameUndo, Undo);
             base.OnDestroy();
         }
 
@@ -53,7 +55,7 @@ namespace Game.Proj.Manager
             {
                 gameState = value;
                 // UI显示层
-                EventCenter.Broadcast<GameTranLayerState>(601, value);
+                EventCenter.Broadcast<GameTranLayerState>((int)EventDefine.EventShowOperLayer, value);
             }
             get { return gameState; }
         }
@@ -85,7 +87,7 @@ namespace Game.Proj.Manager
             StartCoroutine(WinDelay(delayTime));
         }
 
-        private System.Collections.IEnumerator WinDelay(float delayTime)
+        private IEnumerator WinDelay(float delayTime)
         {
             yield return new WaitForSeconds(delayTime);
 
@@ -130,8 +132,6 @@ namespace Game.Proj.Manager
             XmlElement levelMapInfo = MapManager.GetInstance().GetLevelMapInfo();
             // A scene named on the level's map XML takes priority; otherwise the configured
             // boardPrefabeId is used. m_boardMapName records whichever key was loaded.
-            GameInfomation gameInfomation = DataManager.GetInstance().currentGameInfomation;
-            string boardSceneNameLevel = boardSceneName;
 
             GameObject boardOutLevel = null;
             //判断场景个性化
@@ -141,7 +141,7 @@ namespace Game.Proj.Manager
                 if (xmlAttr != null && m_prefabeDic.TryGetValue(xmlAttr.InnerText, out GameObject gameObjectPrefabe))
                 {
                     m_boardMapName = xmlAttr.InnerText;
-                    LoadBoard(boardSceneNameLevel, gameObjectPrefabe, out boardOutLevel);
+                    LoadBoard(boardSceneName, gameObjectPrefabe, out boardOutLevel);
                 }
             }
             if (boardOutLevel == null && m_prefabeDic != null)
@@ -151,7 +151,7 @@ namespace Game.Proj.Manager
                 if (m_prefabeDic.TryGetValue(boardPrefabeId, out GameObject gameObjectPrefabe))
                 {
                     m_boardMapName = boardPrefabeId;
-                    LoadBoard(boardSceneNameLevel, gameObjectPrefabe, out boardOutLevel);
+                    LoadBoard(boardSceneName, gameObjectPrefabe, out boardOutLevel);
                 }
             }
 
@@ -164,8 +164,6 @@ namespace Game.Proj.Manager
         // Load 板子
         public void LoadBoard(string boardName, GameObject prefabeBoard, out GameObject board)
         {
-            GameInfomation gameInfomation = DataManager.GetInstance().currentGameInfomation;
-
             // 清除原有板子
             Transform lastBoard = transform.Find(boardName);
             if (lastBoard != null)
