@@ -630,7 +630,7 @@ namespace Game.Proj.Game
                         if (m_gridInnerInfo[gridX][gridY].m_innerHeader >= 0)
                         {
                             // This unpacks x*10+y. For example, 34 gives the cell (3,4).
-                            int headerX = (int)Mathf.FloorToInt(m_gridInnerInfo[gridX][gridY].m_innerHeader * 1.0f / 10);
+                            int headerX = Mathf.FloorToInt(m_gridInnerInfo[gridX][gridY].m_innerHeader * 1.0f / 10);
                             int headerY = m_gridInnerInfo[gridX][gridY].m_innerHeader % 10;
                             if (headerX >= 0 && headerX < m_board.m_gridCnt.x && headerY >= 0 && headerY < m_board.m_gridCnt.y)
                             {
@@ -1150,8 +1150,8 @@ namespace Game.Proj.Game
             bool doNext = true;
             // This gives the unit step along each axis, -1, 0 or 1. For example, a move from x=2
             // to x=5 gives distX=1.
-            int distX = (gridToX == gridFromX) ? 0 : (((int)gridToX - (int)gridFromX) / Mathf.Abs((int)gridToX - (int)gridFromX));
-            int distY = (gridToY == gridFromY) ? 0 : (((int)gridToY - (int)gridFromY) / Mathf.Abs((int)gridToY - (int)gridFromY));
+            int distX = (gridToX == gridFromX) ? 0 : ((gridToX - gridFromX) / Mathf.Abs(gridToX - gridFromX));
+            int distY = (gridToY == gridFromY) ? 0 : ((gridToY - gridFromY) / Mathf.Abs(gridToY - gridFromY));
             int curX = gridFromX;
             int curY = gridFromY;
             int maxCount = 0;//测试循环
@@ -1264,7 +1264,7 @@ namespace Game.Proj.Game
                     if (!nextIsSame)//颜色不一致就建立线段
                     {
                         //连线
-                        this.BoardLineVisible(new Vector2((int)curX, (int)curY), new Vector2((int)nextX, (int)nextY), true);
+                        this.BoardLineVisible(new Vector2(curX, curY), new Vector2(nextX, nextY), true);
                     }
                     // The first cell actually drawn fixes the drag axis for the rest of the
                     // gesture.
@@ -1308,7 +1308,7 @@ namespace Game.Proj.Game
                         if (m_touchTmpHeader != null && m_gridInnerInfo[nextX][nextY].IsTouchHeader() && m_touchTmpHeader.m_lineState == m_gridInnerInfo[nextX][nextY].m_lineState)
                         {
                             //TestConnectThoughOneInnerHeader
-                            this.BoardLineVisible(new Vector2((int)curX, (int)curY), new Vector2((int)nextX, (int)nextY), true);
+                            this.BoardLineVisible(new Vector2(curX, curY), new Vector2(nextX, nextY), true);
                             m_tmpStep++;
                             Singleton<SoundManager>.instance.PlaySound("Connect");
                             // Reaching the partner dot marks the board for a win check on release,
