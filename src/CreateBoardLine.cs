@@ -27,8 +27,7 @@ public class CreateBoardLine : MonoBehaviour
             {
                 GameObject tmpObj1 = GameObject.Instantiate(m_linePrefab);
                 tmpObj1.transform.SetParent(this.transform, false);
-                Vector3 pos = new Vector3(beginT + idx * m_gridWidth, 0, m_lineZorder);
-                tmpObj1.transform.localPosition = pos;
+                tmpObj1.transform.localPosition = new Vector3(beginT + idx * m_gridWidth, 0, m_lineZorder);
                 // Rotated 90 degrees so the long side of m_lineScale runs vertically; the
                 // horizontal lines keep the prefab's rotation.
                 tmpObj1.transform.localRotation = Quaternion.Euler(0, 0, 90);
@@ -37,8 +36,7 @@ public class CreateBoardLine : MonoBehaviour
 
                 GameObject tmpObj2 = GameObject.Instantiate(m_linePrefab);
                 tmpObj2.transform.SetParent(this.transform, false);
-                Vector3 pos2 = new Vector3(0, beginT + idx * m_gridWidth, m_lineZorder);
-                tmpObj2.transform.localPosition = pos2;
+                tmpObj2.transform.localPosition = new Vector3(0, beginT + idx * m_gridWidth, m_lineZorder);
                 tmpObj2.transform.localScale = m_lineScale;
                 tmpObj2.GetComponent<SpriteRenderer>().color = m_lineColor;
             }

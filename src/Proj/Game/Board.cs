@@ -207,11 +207,8 @@ namespace Game.Proj.Game
 
         public void GetLDPosition(out Vector2 LDPosition)
         {
-            Vector2 _ldPos;
-            _ldPos.x = (float)System.Math.Round(-m_gridSize.x * m_gridCnt.x * 0.5f, 3);
-            _ldPos.y = (float)System.Math.Round(-m_gridSize.y * m_gridCnt.y * 0.5f, 3);
-
-            LDPosition = _ldPos;
+            LDPosition.x = (float)System.Math.Round(-m_gridSize.x * m_gridCnt.x * 0.5f, 3);
+            LDPosition.y = (float)System.Math.Round(-m_gridSize.y * m_gridCnt.y * 0.5f, 3);
         }
 
         public void SelectGrid(Vector3 touchPosition, out GameObject selectedGrid)
@@ -262,22 +259,19 @@ namespace Game.Proj.Game
 
         public void GetMatchScale(float viewX, float viewY, out float scale)
         {
-            float scaleX = 1f;
             float viewRatio = viewY / viewX;
 
             // If the view is taller than the board, width limits the fit. Otherwise height does.
             if (viewRatio > (m_gridCnt.y * m_gridSize.y) / (m_gridCnt.x * m_gridSize.x))
             {
                 //宽屏的情况
-                scaleX = viewX / (m_gridCnt.x * m_gridSize.x);
+                scale = viewX / (m_gridCnt.x * m_gridSize.x);
             }
             else
             {
                 //长屏
-                scaleX = viewY / (m_gridCnt.y * m_gridSize.y);
+                scale = viewY / (m_gridCnt.y * m_gridSize.y);
             }
-
-            scale = scaleX;
         }
 
     }

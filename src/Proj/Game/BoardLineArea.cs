@@ -535,9 +535,6 @@ namespace Game.Proj.Game
 					m_lastMoveStep.y = t_gridy;
 					//检查移动
 					if (Mathf.Abs (p.x - m_touchPointBegin.x) > 0.1f || Mathf.Abs (p.y - m_touchPointBegin.y) > 0.1f) {
-						Vector2 s;
-						s.x = p.x;
-						s.y = p.y;
 						m_isMove = true;
 						//改变线条的大小
 						List<Line> resGrid;
@@ -545,19 +542,19 @@ namespace Game.Proj.Game
 						Debug.Log ("BaseTargetsBoard::lineArea move:[" + p.x + "," + p.y + "] findeRes:" + findRes + " selCnt:" + resGrid.Count);
 						if (findRes) {
 							for (int i = 0; i < resGrid.Count; i++) {
-								resGrid [i].MoveLineDot (s, false);
+								resGrid [i].MoveLineDot (p, false);
 								if (resGrid [i].m_selectDot == 1 && resGrid [i].m_sptXDot1 != null) {
-									resGrid [i].m_sptXDot1.transform.localPosition = s;
+									resGrid [i].m_sptXDot1.transform.localPosition = p;
 									resGrid [i].m_sptXDot1.SetActive (true);
 								}
 								if (resGrid [i].m_selectDot == 2 && resGrid [i].m_sptXDot2 != null) {
-									resGrid [i].m_sptXDot2.transform.localPosition = s;
+									resGrid [i].m_sptXDot2.transform.localPosition = p;
 									resGrid [i].m_sptXDot2.SetActive (true);
 								}
 
 							}
 							if (m_lineSpritesCol [(int)m_touchGridPos.x] [(int)m_touchGridPos.y] != null) {
-								m_lineSpritesCol [(int)m_touchGridPos.x] [(int)m_touchGridPos.y].transform.localPosition = s;
+								m_lineSpritesCol [(int)m_touchGridPos.x] [(int)m_touchGridPos.y].transform.localPosition = p;
 								m_lineSpritesCol [(int)m_touchGridPos.x] [(int)m_touchGridPos.y].SetActive (true);
 							}
 							// A drag cancels any half-chosen new segment and hides the selection

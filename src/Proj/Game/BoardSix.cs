@@ -202,9 +202,7 @@ namespace Game.Proj.Game
 
             // The position is computed even when result is false, from the indices that were not
             // moved.
-            Vector3 worldPosition;
-            GridIndexToBoardPosition(width, height, out worldPosition);
-            gridPos = worldPosition;
+            GridIndexToBoardPosition(width, height, out gridPos);
 
             return result && width >= 0 && width < m_gridCnt.x && height >= 0 && height < m_gridCnt.y;
         }

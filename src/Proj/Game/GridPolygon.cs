@@ -386,8 +386,7 @@ namespace Game.Proj.Game
                 this.ChangeAreaColor(colorIndex);
             }
 
-            string v = GetAreaStr();
-            Debug.Log("GridPolygon CreateAreaPoint:" + v);
+            Debug.Log("GridPolygon CreateAreaPoint:" + GetAreaStr());
         }
 
         //根据区域信息生成对应的包含点列表，规则：(sj+1)*1000+(si+1)*10+方向,si为区域的横坐标index,sj为区域纵坐标的index
@@ -484,8 +483,7 @@ namespace Game.Proj.Game
             {
                 // Coordinates are scaled by 100 and truncated toward zero, so this string shows
                 // only two decimal places.
-                string number = string.Format ("[{0},{1}],", (int)(m_areaVecPoint[i].x * 100), (int)(m_areaVecPoint[i].y * 100));
-                pointInfo += number;
+                pointInfo += string.Format ("[{0},{1}],", (int)(m_areaVecPoint[i].x * 100), (int)(m_areaVecPoint[i].y * 100));
             }
             return pointInfo;
         }

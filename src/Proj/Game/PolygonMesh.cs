@@ -28,7 +28,6 @@ namespace Game.Proj.Game
             {
                 this.m_polygonMesh = new Mesh();
                 this.gameObject.GetComponent<MeshFilter>().mesh = this.m_polygonMesh;
-                var mesh_renderer = this.gameObject.GetComponent<MeshRenderer>();
             }
         }
 
