@@ -207,19 +207,16 @@ namespace Game.Proj.Game
                             m_areaVecPoint[i] = point;
                         }
                         // Index 0 is read without a check, so action 3 needs at least one vertex.
-                        float maxx = m_areaVecPoint[0].x;
                         float minx = m_areaVecPoint[0].x;
-                        float maxy= m_areaVecPoint[0].y;
+                        float maxx = m_areaVecPoint[0].x;
                         float miny= m_areaVecPoint[0].y;
+                        float maxy= m_areaVecPoint[0].y;
                         for (int i = 0; i < m_areaVecPoint.Count; i++)
                         {
-                            // The names are swapped: after this loop maxx and maxy hold the
-                            // smallest coordinate and minx and miny the largest, which the bounds
-                            // checks below rely on.
-                            maxx = (maxx > m_areaVecPoint[i].x) ? m_areaVecPoint[i].x : maxx;
-                            minx = (minx < m_areaVecPoint[i].x) ? m_areaVecPoint[i].x : minx;
-                            maxy = (maxy > m_areaVecPoint[i].y) ? m_areaVecPoint[i].y : maxy;
-                            miny = (miny < m_areaVecPoint[i].y) ? m_areaVecPoint[i].y : miny;
+                            minx = (minx > m_areaVecPoint[i].x) ? m_areaVecPoint[i].x : minx;
+                            maxx = (maxx < m_areaVecPoint[i].x) ? m_areaVecPoint[i].x : maxx;
+                            miny = (miny > m_areaVecPoint[i].y) ? m_areaVecPoint[i].y : miny;
+                            maxy = (maxy < m_areaVecPoint[i].y) ? m_areaVecPoint[i].y : maxy;
                         }
                         float opx = 0, opy = 0;
                         if (check)
@@ -228,21 +225,21 @@ namespace Game.Proj.Game
                             // at ±(gridCnt * size / 2 - size / 2); a region lying entirely past an
                             // edge is shifted back until its nearest vertex reaches that centre
                             // line.
-                            if (maxx < limitPos.x - gridSize.x * limitOffset.x * 0.5f + gridSize.x * 0.5f)
+                            if (minx < limitPos.x - gridSize.x * limitOffset.x * 0.5f + gridSize.x * 0.5f)
                             {
-                                opx = limitPos.x - gridSize.x * limitOffset.x * 0.5f + gridSize.x * 0.5f - maxx;
+                                opx = limitPos.x - gridSize.x * limitOffset.x * 0.5f + gridSize.x * 0.5f - minx;
                             }
-                            if (minx > limitPos.x + gridSize.x * limitOffset.x * 0.5f-gridSize.x * 0.5f)
+                            if (maxx > limitPos.x + gridSize.x * limitOffset.x * 0.5f-gridSize.x * 0.5f)
                             {
-                                opx = limitPos.x + gridSize.x * limitOffset.x * 0.5f - gridSize.x * 0.5f - minx;
+                                opx = limitPos.x + gridSize.x * limitOffset.x * 0.5f - gridSize.x * 0.5f - maxx;
                             }
-                            if (maxy < limitPos.y - gridSize.y * limitOffset.y * 0.5f + gridSize.y * 0.5f)
+                            if (miny < limitPos.y - gridSize.y * limitOffset.y * 0.5f + gridSize.y * 0.5f)
                             {
-                                opy = limitPos.y - gridSize.y * limitOffset.y * 0.5f + gridSize.y * 0.5f - maxy;
+                                opy = limitPos.y - gridSize.y * limitOffset.y * 0.5f + gridSize.y * 0.5f - miny;
                             }
-                            if (miny > limitPos.y + gridSize.y * limitOffset.y * 0.5f - gridSize.y * 0.5f)
+                            if (maxy > limitPos.y + gridSize.y * limitOffset.y * 0.5f - gridSize.y * 0.5f)
                             {
-                                opy = limitPos.y + gridSize.y * limitOffset.y * 0.5f - gridSize.y * 0.5f - miny;
+                                opy = limitPos.y + gridSize.y * limitOffset.y * 0.5f - gridSize.y * 0.5f - maxy;
                             }
                             for (int i = 0; i < m_areaVecPoint.Count; i++)
                             {
