@@ -25,20 +25,20 @@ public class CreateBoardLine : MonoBehaviour
             // objects are created.
             for (int idx = 0; idx <= m_gridCnt; ++idx)
             {
-                GameObject tmpObj1 = GameObject.Instantiate(m_linePrefab);
-                tmpObj1.transform.SetParent(this.transform, false);
-                tmpObj1.transform.localPosition = new Vector3(beginT + idx * m_gridWidth, 0, m_lineZorder);
+                GameObject verticalLine = GameObject.Instantiate(m_linePrefab);
+                verticalLine.transform.SetParent(this.transform, false);
+                verticalLine.transform.localPosition = new Vector3(beginT + idx * m_gridWidth, 0, m_lineZorder);
                 // Rotated 90 degrees so the long side of m_lineScale runs vertically; the
                 // horizontal lines keep the prefab's rotation.
-                tmpObj1.transform.localRotation = Quaternion.Euler(0, 0, 90);
-                tmpObj1.transform.localScale = m_lineScale;
-                tmpObj1.GetComponent<SpriteRenderer>().color = m_lineColor;
+                verticalLine.transform.localRotation = Quaternion.Euler(0, 0, 90);
+                verticalLine.transform.localScale = m_lineScale;
+                verticalLine.GetComponent<SpriteRenderer>().color = m_lineColor;
 
-                GameObject tmpObj2 = GameObject.Instantiate(m_linePrefab);
-                tmpObj2.transform.SetParent(this.transform, false);
-                tmpObj2.transform.localPosition = new Vector3(0, beginT + idx * m_gridWidth, m_lineZorder);
-                tmpObj2.transform.localScale = m_lineScale;
-                tmpObj2.GetComponent<SpriteRenderer>().color = m_lineColor;
+                GameObject horizontalLine = GameObject.Instantiate(m_linePrefab);
+                horizontalLine.transform.SetParent(this.transform, false);
+                horizontalLine.transform.localPosition = new Vector3(0, beginT + idx * m_gridWidth, m_lineZorder);
+                horizontalLine.transform.localScale = m_lineScale;
+                horizontalLine.GetComponent<SpriteRenderer>().color = m_lineColor;
             }
         }
     }

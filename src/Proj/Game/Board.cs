@@ -83,13 +83,13 @@ namespace Game.Proj.Game
             Vector3 gridPos;
             Vector2 toGrid;
 
-            Vector3 calTher = gridInfo.GetGridPos();
+            Vector3 fromPos = gridInfo.GetGridPos();
             if (useOrign)
             {
-                calTher = gridInfo.GetOrignPos();
+                fromPos = gridInfo.GetOrignPos();
             }
 
-            bool result = CheckPointToBoard(calTher, out gridPos, out toGrid);
+            bool result = CheckPointToBoard(fromPos, out gridPos, out toGrid);
 
             if (result)
             {
@@ -244,13 +244,13 @@ namespace Game.Proj.Game
                 List<T> rows = new List<T>();
                 for(int j = 0; j < row; j++)
                 {
-                    GameObject gameObject = GameObject.Instantiate(grid);
-                    gameObject.transform.SetParent(parantTran, false);
-                    gameObject.transform.localPosition = new Vector3(initX + i * colW, initY + j * rowH, zOrder);
-                    gameObject.transform.localScale = new Vector3(scale, scale, 1);
-                    gameObject.name = string.Format("{0}", i * 100 + j);
+                    GameObject gridObject = GameObject.Instantiate(grid);
+                    gridObject.transform.SetParent(parantTran, false);
+                    gridObject.transform.localPosition = new Vector3(initX + i * colW, initY + j * rowH, zOrder);
+                    gridObject.transform.localScale = new Vector3(scale, scale, 1);
+                    gridObject.name = string.Format("{0}", i * 100 + j);
                     
-                    rows.Add(gameObject.GetComponent<T>());
+                    rows.Add(gridObject.GetComponent<T>());
                 }
                 sptVector.Add(rows);
             }

@@ -346,10 +346,10 @@ namespace Game.Proj.Game
 						} 
 						if (rangeDis != 0) {
 							m_gridYRange = m_lastMoveStep;
-							Vector3 kk;
-							m_board.GridIndexToBoardPosition ((int)m_gridYRange.x, (int)m_gridYRange.y, out kk);
+							Vector3 markerPos;
+							m_board.GridIndexToBoardPosition ((int)m_gridYRange.x, (int)m_gridYRange.y, out markerPos);
 							if (m_circle2) {
-								m_circle2.transform.localPosition = kk;
+								m_circle2.transform.localPosition = markerPos;
 							}
 						}
 
@@ -620,10 +620,10 @@ namespace Game.Proj.Game
 									p1.y = gm.y;
 									m_circle2.transform.localPosition = p1;
 								}
-								Vector2 gmo;
-								gmo.x = t_gridx;
-								gmo.y = t_gridy;
-								lineArea_operateLine (m_gridXRange, gmo);
+								Vector2 releaseGrid;
+								releaseGrid.x = t_gridx;
+								releaseGrid.y = t_gridy;
+								lineArea_operateLine (m_gridXRange, releaseGrid);
 								m_gridXRange.x = -1;
 							}
 						}
@@ -638,10 +638,10 @@ namespace Game.Proj.Game
 						for (int i = 0; i < m_tmpGridIndex.Count; i++) {
 							if (m_tmpGridIndex [i].x == t_gridx && m_tmpGridIndex [i].y == t_gridy) {
 								t_canchangeDirection = true;
-								Vector3 n4st;
-								m_board.GridIndexToBoardPosition ((int)m_touchGridPos.x, (int)m_touchGridPos.y, out n4st);
-								p1.x = n4st.x;
-								p1.y = n4st.y;
+								Vector3 startPos;
+								m_board.GridIndexToBoardPosition ((int)m_touchGridPos.x, (int)m_touchGridPos.y, out startPos);
+								p1.x = startPos.x;
+								p1.y = startPos.y;
 								break;
 							}
 						}

@@ -17,9 +17,9 @@ namespace Game.Proj.Game
             float lby = -m_gridSize.y * m_gridCnt.y * 0.5f;
 
             // Odd rows are offset by half a cell width, which gives the staggered layout.
-            float offY = (gridIndexY % 2 == 1) ? m_gridSize.x * 0.5f : 0f;
+            float offX = (gridIndexY % 2 == 1) ? m_gridSize.x * 0.5f : 0f;
 
-            float posX = lbx + gridIndexX * m_gridSize.x + m_gridSize.x * 0.5f + offY;
+            float posX = lbx + gridIndexX * m_gridSize.x + m_gridSize.x * 0.5f + offX;
             float posY = lby + gridIndexY * m_gridSize.y + m_gridSize.y - m_sixYOffset * 0.5f;
 
             boardPosition = new Vector3(posX, posY, -1);
@@ -36,9 +36,9 @@ namespace Game.Proj.Game
             Vector2 toGrid;
 
             // The useOrign flag is ignored here, so the current position is always used.
-            Vector3 calTher = gridInfo.GetGridPos();
+            Vector3 fromPos = gridInfo.GetGridPos();
 
-            bool result = SixTouchGrid(calTher, out gridPos, out toGrid);
+            bool result = SixTouchGrid(fromPos, out gridPos, out toGrid);
 
             if (result)
             {
