@@ -400,18 +400,18 @@ namespace Game.Proj.Game
             return lineDotItem;
         }
         public bool lineArea_operateArea() {
-            List<GridPolygon> fineareaDicPoint;
+            List<GridPolygon> foundAreas;
             // A path whose points already match an existing area is dropped and kept visible; only
             // a new shape is created and then cleared from the screen.
-            bool isFine = lineArea_fineAreaByPoint(out fineareaDicPoint);
-            if (!isFine) {
+            bool isFound = lineArea_findAreaByPoint(out foundAreas);
+            if (!isFound) {
                 lineArea_createArea(false, m_pipeMoveGridPath, m_colorIndex);
                 lineArea_showAreaLine(false);
                 return true;
             }
             return false;
         }
-        bool lineArea_fineAreaByPoint(out List<GridPolygon> targetGrid) {
+        bool lineArea_findAreaByPoint(out List<GridPolygon> targetGrid) {
             targetGrid = new List<GridPolygon>();
             for (int i = 0; i < m_gridVector.Count; i++) {
                 if (m_gridVector[i].MatchAreaPoint(m_pipeMoveGridPath)) {

@@ -68,7 +68,7 @@ namespace Game.Proj.Game
         /// </summary>
         protected List<List<int>> m_gridStateInfo = null;//格子状态信息
 
-        protected List<GameObject> m_lineAreaLines = null;//背景图片格子
+        protected List<GameObject> m_backGrids = null;//背景图片格子
 
         protected List<List<GameObject>> m_gridSpritesSelect = null;//格子选中特效管理
 
@@ -94,7 +94,7 @@ namespace Game.Proj.Game
         /// <summary>
         /// 0 means the drag axis is not chosen yet, 1 means the X axis, and 2 means the Y axis.
         /// </summary>
-        protected int m_searchMaxIndex = 0;//检测方向
+        protected int m_searchAxis = 0;//检测方向
 
         /// <summary>
         /// A cell packed as x*10+y, the same packing used for m_innerHeader.
@@ -315,9 +315,9 @@ namespace Game.Proj.Game
             {
                 throw new Exception("m_backPrefabe == null");
             }
-            if (m_lineAreaLines == null)
+            if (m_backGrids == null)
             {
-                m_lineAreaLines = new List<GameObject>();
+                m_backGrids = new List<GameObject>();
             }
             for (int i = 0; i < m_board.m_gridCnt.x; ++i)
             {
@@ -327,7 +327,7 @@ namespace Game.Proj.Game
                     m_board.GridIndexToBoardPosition(i, j, out LDPostion);
                     GameObject back = GameObject.Instantiate(m_backPrefabe);
                     back.transform.SetParent(this.transform, false);
-                    m_lineAreaLines.Add(back);
+                    m_backGrids.Add(back);
                     LDPostion.z = back.transform.localPosition.z;
                     back.transform.localPosition = LDPostion;
                 }
@@ -614,7 +614,7 @@ namespace Game.Proj.Game
                 m_touchGridBegin.x = gridX;
                 m_touchGridBegin.y = gridY;
                 m_isTouch = true;
-                m_searchMaxIndex = 0;
+                m_searchAxis = 0;
                 if (m_gridInnerInfo[gridX][gridY] != null)
                 {
                     if (m_gridInnerInfo[gridX][gridY].IsTouchHeader())
@@ -696,11 +696,11 @@ namespace Game.Proj.Game
                     int curDirState1 = (m_gridStateInfo[gridX][gridY] % 100) / 10;//直线状态方向
                     if (curDirState1 == 1 || curDirState1 == 3)
                     {
-                        m_searchMaxIndex = 2;  //只检测Y轴
+                        m_searchAxis = 2;  //只检测Y轴
                     }
                     if (curDirState1 == 2 || curDirState1 == 4)
                     {
-                        m_searchMaxIndex = 1;  //只检测X轴
+                        m_searchAxis = 1;  //只检测X轴
                     }
                     if (m_touchSprite && m_touchTmpHeader)
                     {
@@ -1268,15 +1268,15 @@ namespace Game.Proj.Game
                     }
                     // The first cell actually drawn fixes the drag axis for the rest of the
                     // gesture.
-                    if (m_searchMaxIndex == 0)
+                    if (m_searchAxis == 0)
                     {
                         if (distX != 0)
                         {
-                            m_searchMaxIndex = 1;
+                            m_searchAxis = 1;
                         }
                         else if (distY != 0)
                         {
-                            m_searchMaxIndex = 2;
+                            m_searchAxis = 2;
                         }
                     }
 
@@ -1298,7 +1298,7 @@ namespace Game.Proj.Game
                         if (distY == 1) { m_headerIndexId = 1; }
                         if (distY == -1) { m_headerIndexId = 3; }
                         this.BoardCutLine(nextX, nextY);
-                        m_searchMaxIndex = 0;//经过自己了就第一次搜索方向
+                        m_searchAxis = 0;//经过自己了就第一次搜索方向
                         break;
                     }
                     if (m_gridInnerInfo[nextX][nextY].CanConnect())//下一个格子有潜在路线可以连接

@@ -18,7 +18,7 @@ namespace Game.Proj.Game
         public List<Vector3> m_areaVecPoint = null;          //point array info
         public List<Vector3> m_areaVecPointOrign = null;          //point array info
 
-        int m_curTmpHeader = 0;
+        int m_selectedVertex = 0;
         Vector3 m_areaPosTmp = Vector3.zero;
         [HideInInspector]
         public Vector2 m_gridRealPos1 = Vector2.zero;          //real grid index use at game show
@@ -75,7 +75,7 @@ namespace Game.Proj.Game
         public void ResetMe()
         {
             // -1 cancels any corner drag in progress.
-            m_curTmpHeader = -1;
+            m_selectedVertex = -1;
             if (m_polyMesh)
             {
                 m_polyMesh.transform.localPosition = m_polygonMeshOrignPos;
@@ -87,7 +87,7 @@ namespace Game.Proj.Game
             }
             if (m_polyMesh)
             {
-                m_polyMesh.InitWidthVertex(m_areaVecPoint, 0);
+                m_polyMesh.InitWithVertex(m_areaVecPoint, 0);
             }
 
             // The covered sides are worked out again from the restored vertices, but m_areaPoint
@@ -122,17 +122,17 @@ namespace Game.Proj.Game
         //拖动多边形顶点
         public bool AreaPointChange(int type, Vector2 posSelect)
         {
-            bool isMove = (m_curTmpHeader >= 0) ? true : false;
+            bool isMove = (m_selectedVertex >= 0) ? true : false;
             if (type == 1)
             {
-                m_curTmpHeader = -1;
+                m_selectedVertex = -1;
                 Vector2 gridSize = m_board.m_gridSize;
                 for (int i = 0; i < m_areaVecPoint.Count; i++)
                 {
                     if (Mathf.Abs(posSelect.x -  m_areaVecPoint[i].x) * 2 < gridSize.x && 
                              Mathf.Abs(posSelect.y -  m_areaVecPoint[i].y) * 2 < gridSize.y)
                     {
-                        m_curTmpHeader = i;
+                        m_selectedVertex = i;
                         isMove = true;
                         break;
                     }           
@@ -141,29 +141,29 @@ namespace Game.Proj.Game
             else if (type == 2)
             {
                 // Without a vertex picked at type 1, move and release do nothing.
-                if (m_curTmpHeader < 0) return isMove;
+                if (m_selectedVertex < 0) return isMove;
 
                 if (m_polyMesh)
                 {
-                    m_polyMesh.UpdateVertex(m_curTmpHeader, posSelect);
+                    m_polyMesh.UpdateVertex(m_selectedVertex, posSelect);
                 }
             }
             else if (type == 3)
             {
-                if (m_curTmpHeader < 0) return isMove;
+                if (m_selectedVertex < 0) return isMove;
 
                 Vector3 newPos;
                 this.m_board.CheckPointToBoard(posSelect, out newPos);
                 Debug.Log("BaseGridTarget::areaPointChange action == 3......newPos:[" + newPos.x + "," + newPos.y + "]");
                 // Only on release does m_areaVecPoint change; type 2 edits the mesh alone, so hit
                 // tests use the old shape until then.
-                m_areaVecPoint[m_curTmpHeader] = newPos;
+                m_areaVecPoint[m_selectedVertex] = newPos;
                 if (m_polyMesh != null)
                 {
-                    m_polyMesh.InitWidthVertex(m_areaVecPoint, 0);
+                    m_polyMesh.InitWithVertex(m_areaVecPoint, 0);
                 }
                 m_boardArea.lineArea_showAreaLine(false);
-                m_curTmpHeader = -1;
+                m_selectedVertex = -1;
             }
             return isMove;
         }
@@ -366,7 +366,7 @@ namespace Game.Proj.Game
         {
             if (m_polyMesh)
             {
-                m_polyMesh.InitWidthVertex(m_areaVecPoint, 0);
+                m_polyMesh.InitWithVertex(m_areaVecPoint, 0);
                 // The mesh position is saved here so ResetMe can move the mesh back after drags.
                 m_polygonMeshOrignPos = m_polyMesh.transform.localPosition;
             }

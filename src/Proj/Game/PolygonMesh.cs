@@ -35,7 +35,7 @@ namespace Game.Proj.Game
         /// Returns false for a null or empty list. Fewer than 3 vertices gives a negative index
         /// size and fails later.
         /// </summary>
-        public bool InitWidthVertex(List<Vector3> vertexs,int zOrder)
+        public bool InitWithVertex(List<Vector3> vertexs,int zOrder)
         {
             if(vertexs == null)
             {
