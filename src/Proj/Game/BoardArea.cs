@@ -125,17 +125,17 @@ namespace Game.Proj.Game
             if (EditItem.Editinstance() == null) return;
             if (!EditItem.Editinstance().IsEditeModel()) return;
             // Actions are coded 1 = pressed, 2 = dragged, 3 = released.
-            lineArea_boardTouchActionArea(1, pointerActionInfo);
+            lineArea_boardTouchActionArea(PointerState.Down, pointerActionInfo);
         }
         public void DraggedEdite(PointerActionInfo pointerActionInfo) {
             if (EditItem.Editinstance() == null) return;
             if (!EditItem.Editinstance().IsEditeModel()) return;
-            lineArea_boardTouchActionArea(2, pointerActionInfo);
+            lineArea_boardTouchActionArea(PointerState.Move, pointerActionInfo);
         }
         public void ReleasedEdite(PointerActionInfo pointerActionInfo) {
             if (EditItem.Editinstance() == null) return;
             if (!EditItem.Editinstance().IsEditeModel()) return;
-            lineArea_boardTouchActionArea(3, pointerActionInfo);
+            lineArea_boardTouchActionArea(PointerState.Up, pointerActionInfo);
         }
 
        protected virtual void lineArea_creatMaskDot() {
@@ -157,16 +157,16 @@ namespace Game.Proj.Game
             // On a miss nothing happens, and m_touchPointBegin is not updated, so a later drag
             // uses the last valid press. A release off the board still lets go of the held area.
             if (!res) {
-                if (action == 3) m_rollBallGrid = null;
+                if (action == PointerState.Up) m_rollBallGrid = null;
                 return;
             }
 
-            if (action == 1) {
+            if (action == PointerState.Down) {
                 m_touchPointBegin = touchPoint;
             }
             int prefabeId = EditItem.Editinstance().PrefabeId;
             if (prefabeId == 114) {
-                if (action == 3) {
+                if (action == PointerState.Up) {
                     for (int i = 0; i < m_gridVector.Count; i++) {
                         // Only the first area that contains the touch is hidden or recoloured, in
                         // list order.
@@ -195,7 +195,7 @@ namespace Game.Proj.Game
                     || m_boardTypeArea == BoardTypeArea.BoardMaskArea && !isMoveSelect) {
                     // The pressed area is remembered so later drag and release events keep moving
                     // it even if the finger leaves its shape; it is cleared on release.
-                    if (action == 1) {
+                    if (action == PointerState.Down) {
                         Debug.Log("boardTouchActionArea action == 1 :" + m_gridVector.Count.ToString());
                         for (int i = 0; i < m_gridVector.Count; i++) {
                             if (m_gridVector[i].m_isShowLine && m_gridVector[i].SelectArea(touchPoint)) {
@@ -209,13 +209,13 @@ namespace Game.Proj.Game
                                 break;
                             }
                         }
-                    } else if (action == 2) {
+                    } else if (action == PointerState.Move) {
                         Debug.Log("boardTouchActionArea action == 2......" + (m_rollBallGrid != null ? m_rollBallGrid.ToString() : ""));
                         if (m_rollBallGrid != null) {
                             m_rollBallGrid.AreaChangePos(touchPoint - m_touchPointBegin, action, true);
                             isMoveSelect = true;
                         }
-                    } else if (action == 3) {
+                    } else if (action == PointerState.Up) {
                         Debug.Log("boardTouchActionArea action == 3......" + (m_rollBallGrid != null ? m_rollBallGrid.ToString() : ""));
                         if (m_rollBallGrid != null) {
                             m_rollBallGrid.AreaChangePos(touchPoint - m_touchPointBegin, action, true);
@@ -228,7 +228,7 @@ namespace Game.Proj.Game
                 if ((m_boardTypeArea == BoardTypeArea.LineMask_none && prefabeId == 101
                     || m_boardTypeArea == BoardTypeArea.BoardMaskArea && !isMoveSelect)
                     && gridX >= 0 && gridX < m_board.m_gridCnt.x
-                        && gridY >= 0 && gridY < m_board.m_gridCnt.y && action == 3) {
+                        && gridY >= 0 && gridY < m_board.m_gridCnt.y && action == PointerState.Up) {
                     Debug.Log("BaseTargetsBoard::lineArea_boardTouchAction action:" + action.ToString());
                     // The first tap of an empty path only places a dot; no line is drawn until a
                     // second point exists.
@@ -284,7 +284,7 @@ namespace Game.Proj.Game
                 }
 
             } else if (prefabeId == 106) {
-                if (action == 3) {
+                if (action == PointerState.Up) {
                     for (int i = 0; i < m_gridVector.Count; i++) {
                         if (m_gridVector[i].SelectArea(touchPoint)) {
                             m_gridVector[i].AddColorIndex();

@@ -123,7 +123,7 @@ namespace Game.Proj.Game
         public bool AreaPointChange(int type, Vector2 posSelect)
         {
             bool isMove = (m_selectedVertex >= 0) ? true : false;
-            if (type == 1)
+            if (type == PointerState.Down)
             {
                 m_selectedVertex = -1;
                 Vector2 gridSize = m_board.m_gridSize;
@@ -138,7 +138,7 @@ namespace Game.Proj.Game
                     }           
                 }
             }
-            else if (type == 2)
+            else if (type == PointerState.Move)
             {
                 // Without a vertex picked at type 1, move and release do nothing.
                 if (m_selectedVertex < 0) return isMove;
@@ -148,7 +148,7 @@ namespace Game.Proj.Game
                     m_polyMesh.UpdateVertex(m_selectedVertex, posSelect);
                 }
             }
-            else if (type == 3)
+            else if (type == PointerState.Up)
             {
                 if (m_selectedVertex < 0) return isMove;
 
@@ -172,7 +172,7 @@ namespace Game.Proj.Game
         {
             if (m_polyMesh != null)
             {
-                if (action == 1)
+                if (action == PointerState.Down)
                 {
                     m_areaPosTmp = m_polyMesh.transform.localPosition;
                 }
@@ -185,7 +185,7 @@ namespace Game.Proj.Game
                 }
 
                 //mask move fix to grid pos
-                if (action == 3)
+                if (action == PointerState.Up)
                 {
                     if (m_board != null)
                     {
