@@ -323,13 +323,13 @@ namespace Game.Proj.Game
             {
                 for (int j = 0; j < m_board.m_gridCnt.y; ++j)
                 {
-                    Vector3 LDPostion;
-                    m_board.GridIndexToBoardPosition(i, j, out LDPostion);
+                    Vector3 cellPos;
+                    m_board.GridIndexToBoardPosition(i, j, out cellPos);
                     GameObject back = GameObject.Instantiate(m_backPrefabe);
                     back.transform.SetParent(this.transform, false);
                     m_backGrids.Add(back);
-                    LDPostion.z = back.transform.localPosition.z;
-                    back.transform.localPosition = LDPostion;
+                    cellPos.z = back.transform.localPosition.z;
+                    back.transform.localPosition = cellPos;
                 }
             }
         }
@@ -437,16 +437,16 @@ namespace Game.Proj.Game
                 List<GameObject> sp = new List<GameObject>();
                 for (int j = 0; j < m_board.m_gridCnt.y; ++j)
                 {
-                    GameObject lnObj = GameObject.Instantiate(this.m_gridPrefabe);
-                    lnObj.transform.SetParent(this.transform, false);
-                    sp.Add(lnObj);
-                    lnObj.transform.localScale = new Vector3(gridScale, gridScale, 1);
-                    float z = lnObj.transform.localPosition.z;
+                    GameObject gridObj = GameObject.Instantiate(this.m_gridPrefabe);
+                    gridObj.transform.SetParent(this.transform, false);
+                    sp.Add(gridObj);
+                    gridObj.transform.localScale = new Vector3(gridScale, gridScale, 1);
+                    float z = gridObj.transform.localPosition.z;
 
-                    Vector3 LDPostion;
-                    m_board.GridIndexToBoardPosition(i, j, out LDPostion);
-                    LDPostion.z = z;
-                    lnObj.transform.localPosition = LDPostion;
+                    Vector3 cellPos;
+                    m_board.GridIndexToBoardPosition(i, j, out cellPos);
+                    cellPos.z = z;
+                    gridObj.transform.localPosition = cellPos;
                 }
                 m_gridSpritesSelect.Add(sp);
             }
