@@ -83,13 +83,13 @@ namespace Game.Proj.Game
             Vector3 gridPos;
             Vector2 toGrid;
 
-            Vector3 calTher = gridInfo.GetGridPos();
+            Vector3 fromPos = gridInfo.GetGridPos();
             if (useOrign)
             {
-                calTher = gridInfo.GetOrignPos();
+                fromPos = gridInfo.GetOrignPos();
             }
 
-            bool result = CheckPointToBoard(calTher, out gridPos, out toGrid);
+            bool result = CheckPointToBoard(fromPos, out gridPos, out toGrid);
 
             if (result)
             {
@@ -207,11 +207,8 @@ namespace Game.Proj.Game
 
         public void GetLDPosition(out Vector2 LDPosition)
         {
-            Vector2 _ldPos;
-            _ldPos.x = (float)System.Math.Round(-m_gridSize.x * m_gridCnt.x * 0.5f, 3);
-            _ldPos.y = (float)System.Math.Round(-m_gridSize.y * m_gridCnt.y * 0.5f, 3);
-
-            LDPosition = _ldPos;
+            LDPosition.x = (float)System.Math.Round(-m_gridSize.x * m_gridCnt.x * 0.5f, 3);
+            LDPosition.y = (float)System.Math.Round(-m_gridSize.y * m_gridCnt.y * 0.5f, 3);
         }
 
         public void SelectGrid(Vector3 touchPosition, out GameObject selectedGrid)
@@ -247,13 +244,13 @@ namespace Game.Proj.Game
                 List<T> rows = new List<T>();
                 for(int j = 0; j < row; j++)
                 {
-                    GameObject gameObject = GameObject.Instantiate(grid);
-                    gameObject.transform.SetParent(parantTran, false);
-                    gameObject.transform.localPosition = new Vector3(initX + i * colW, initY + j * rowH, zOrder);
-                    gameObject.transform.localScale = new Vector3(scale, scale, 1);
-                    gameObject.name = string.Format("{0}", i * 100 + j);
+                    GameObject gridObject = GameObject.Instantiate(grid);
+                    gridObject.transform.SetParent(parantTran, false);
+                    gridObject.transform.localPosition = new Vector3(initX + i * colW, initY + j * rowH, zOrder);
+                    gridObject.transform.localScale = new Vector3(scale, scale, 1);
+                    gridObject.name = string.Format("{0}", i * 100 + j);
                     
-                    rows.Add(gameObject.GetComponent<T>());
+                    rows.Add(gridObject.GetComponent<T>());
                 }
                 sptVector.Add(rows);
             }
@@ -262,22 +259,19 @@ namespace Game.Proj.Game
 
         public void GetMatchScale(float viewX, float viewY, out float scale)
         {
-            float scaleX = 1f;
             float viewRatio = viewY / viewX;
 
             // If the view is taller than the board, width limits the fit. Otherwise height does.
             if (viewRatio > (m_gridCnt.y * m_gridSize.y) / (m_gridCnt.x * m_gridSize.x))
             {
                 //宽屏的情况
-                scaleX = viewX / (m_gridCnt.x * m_gridSize.x);
+                scale = viewX / (m_gridCnt.x * m_gridSize.x);
             }
             else
             {
                 //长屏
-                scaleX = viewY / (m_gridCnt.y * m_gridSize.y);
+                scale = viewY / (m_gridCnt.y * m_gridSize.y);
             }
-
-            scale = scaleX;
         }
 
     }

@@ -346,10 +346,10 @@ namespace Game.Proj.Game
 						} 
 						if (rangeDis != 0) {
 							m_gridYRange = m_lastMoveStep;
-							Vector3 kk;
-							m_board.GridIndexToBoardPosition ((int)m_gridYRange.x, (int)m_gridYRange.y, out kk);
+							Vector3 markerPos;
+							m_board.GridIndexToBoardPosition ((int)m_gridYRange.x, (int)m_gridYRange.y, out markerPos);
 							if (m_circle2) {
-								m_circle2.transform.localPosition = kk;
+								m_circle2.transform.localPosition = markerPos;
 							}
 						}
 
@@ -535,9 +535,6 @@ namespace Game.Proj.Game
 					m_lastMoveStep.y = t_gridy;
 					//检查移动
 					if (Mathf.Abs (p.x - m_touchPointBegin.x) > 0.1f || Mathf.Abs (p.y - m_touchPointBegin.y) > 0.1f) {
-						Vector2 s;
-						s.x = p.x;
-						s.y = p.y;
 						m_isMove = true;
 						//改变线条的大小
 						List<Line> resGrid;
@@ -545,19 +542,19 @@ namespace Game.Proj.Game
 						Debug.Log ("BaseTargetsBoard::lineArea move:[" + p.x + "," + p.y + "] findeRes:" + findRes + " selCnt:" + resGrid.Count);
 						if (findRes) {
 							for (int i = 0; i < resGrid.Count; i++) {
-								resGrid [i].MoveLineDot (s, false);
+								resGrid [i].MoveLineDot (p, false);
 								if (resGrid [i].m_selectDot == 1 && resGrid [i].m_sptXDot1 != null) {
-									resGrid [i].m_sptXDot1.transform.localPosition = s;
+									resGrid [i].m_sptXDot1.transform.localPosition = p;
 									resGrid [i].m_sptXDot1.SetActive (true);
 								}
 								if (resGrid [i].m_selectDot == 2 && resGrid [i].m_sptXDot2 != null) {
-									resGrid [i].m_sptXDot2.transform.localPosition = s;
+									resGrid [i].m_sptXDot2.transform.localPosition = p;
 									resGrid [i].m_sptXDot2.SetActive (true);
 								}
 
 							}
 							if (m_lineSpritesCol [(int)m_touchGridPos.x] [(int)m_touchGridPos.y] != null) {
-								m_lineSpritesCol [(int)m_touchGridPos.x] [(int)m_touchGridPos.y].transform.localPosition = s;
+								m_lineSpritesCol [(int)m_touchGridPos.x] [(int)m_touchGridPos.y].transform.localPosition = p;
 								m_lineSpritesCol [(int)m_touchGridPos.x] [(int)m_touchGridPos.y].SetActive (true);
 							}
 							// A drag cancels any half-chosen new segment and hides the selection
@@ -623,10 +620,10 @@ namespace Game.Proj.Game
 									p1.y = gm.y;
 									m_circle2.transform.localPosition = p1;
 								}
-								Vector2 gmo;
-								gmo.x = t_gridx;
-								gmo.y = t_gridy;
-								lineArea_operateLine (m_gridXRange, gmo);
+								Vector2 releaseGrid;
+								releaseGrid.x = t_gridx;
+								releaseGrid.y = t_gridy;
+								lineArea_operateLine (m_gridXRange, releaseGrid);
 								m_gridXRange.x = -1;
 							}
 						}
@@ -641,10 +638,10 @@ namespace Game.Proj.Game
 						for (int i = 0; i < m_tmpGridIndex.Count; i++) {
 							if (m_tmpGridIndex [i].x == t_gridx && m_tmpGridIndex [i].y == t_gridy) {
 								t_canchangeDirection = true;
-								Vector3 n4st;
-								m_board.GridIndexToBoardPosition ((int)m_touchGridPos.x, (int)m_touchGridPos.y, out n4st);
-								p1.x = n4st.x;
-								p1.y = n4st.y;
+								Vector3 startPos;
+								m_board.GridIndexToBoardPosition ((int)m_touchGridPos.x, (int)m_touchGridPos.y, out startPos);
+								p1.x = startPos.x;
+								p1.y = startPos.y;
 								break;
 							}
 						}

@@ -68,7 +68,7 @@ namespace Game.Proj.Game
         /// </summary>
         protected List<List<int>> m_gridStateInfo = null;//格子状态信息
 
-        protected List<GameObject> m_lineAreaLines = null;//背景图片格子
+        protected List<GameObject> m_backGrids = null;//背景图片格子
 
         protected List<List<GameObject>> m_gridSpritesSelect = null;//格子选中特效管理
 
@@ -94,7 +94,7 @@ namespace Game.Proj.Game
         /// <summary>
         /// 0 means the drag axis is not chosen yet, 1 means the X axis, and 2 means the Y axis.
         /// </summary>
-        protected int m_searchMaxIndex = 0;//检测方向
+        protected int m_searchAxis = 0;//检测方向
 
         /// <summary>
         /// A cell packed as x*10+y, the same packing used for m_innerHeader.
@@ -315,21 +315,21 @@ namespace Game.Proj.Game
             {
                 throw new Exception("m_backPrefabe == null");
             }
-            if (m_lineAreaLines == null)
+            if (m_backGrids == null)
             {
-                m_lineAreaLines = new List<GameObject>();
+                m_backGrids = new List<GameObject>();
             }
             for (int i = 0; i < m_board.m_gridCnt.x; ++i)
             {
                 for (int j = 0; j < m_board.m_gridCnt.y; ++j)
                 {
-                    Vector3 LDPostion;
-                    m_board.GridIndexToBoardPosition(i, j, out LDPostion);
+                    Vector3 cellPos;
+                    m_board.GridIndexToBoardPosition(i, j, out cellPos);
                     GameObject back = GameObject.Instantiate(m_backPrefabe);
                     back.transform.SetParent(this.transform, false);
-                    m_lineAreaLines.Add(back);
-                    LDPostion.z = back.transform.localPosition.z;
-                    back.transform.localPosition = LDPostion;
+                    m_backGrids.Add(back);
+                    cellPos.z = back.transform.localPosition.z;
+                    back.transform.localPosition = cellPos;
                 }
             }
         }
@@ -437,16 +437,16 @@ namespace Game.Proj.Game
                 List<GameObject> sp = new List<GameObject>();
                 for (int j = 0; j < m_board.m_gridCnt.y; ++j)
                 {
-                    GameObject lnObj = GameObject.Instantiate(this.m_gridPrefabe);
-                    lnObj.transform.SetParent(this.transform, false);
-                    sp.Add(lnObj);
-                    lnObj.transform.localScale = new Vector3(gridScale, gridScale, 1);
-                    float z = lnObj.transform.localPosition.z;
+                    GameObject gridObj = GameObject.Instantiate(this.m_gridPrefabe);
+                    gridObj.transform.SetParent(this.transform, false);
+                    sp.Add(gridObj);
+                    gridObj.transform.localScale = new Vector3(gridScale, gridScale, 1);
+                    float z = gridObj.transform.localPosition.z;
 
-                    Vector3 LDPostion;
-                    m_board.GridIndexToBoardPosition(i, j, out LDPostion);
-                    LDPostion.z = z;
-                    lnObj.transform.localPosition = LDPostion;
+                    Vector3 cellPos;
+                    m_board.GridIndexToBoardPosition(i, j, out cellPos);
+                    cellPos.z = z;
+                    gridObj.transform.localPosition = cellPos;
                 }
                 m_gridSpritesSelect.Add(sp);
             }
@@ -614,7 +614,7 @@ namespace Game.Proj.Game
                 m_touchGridBegin.x = gridX;
                 m_touchGridBegin.y = gridY;
                 m_isTouch = true;
-                m_searchMaxIndex = 0;
+                m_searchAxis = 0;
                 if (m_gridInnerInfo[gridX][gridY] != null)
                 {
                     if (m_gridInnerInfo[gridX][gridY].IsTouchHeader())
@@ -630,7 +630,7 @@ namespace Game.Proj.Game
                         if (m_gridInnerInfo[gridX][gridY].m_innerHeader >= 0)
                         {
                             // This unpacks x*10+y. For example, 34 gives the cell (3,4).
-                            int headerX = (int)Mathf.FloorToInt(m_gridInnerInfo[gridX][gridY].m_innerHeader * 1.0f / 10);
+                            int headerX = Mathf.FloorToInt(m_gridInnerInfo[gridX][gridY].m_innerHeader * 1.0f / 10);
                             int headerY = m_gridInnerInfo[gridX][gridY].m_innerHeader % 10;
                             if (headerX >= 0 && headerX < m_board.m_gridCnt.x && headerY >= 0 && headerY < m_board.m_gridCnt.y)
                             {
@@ -696,11 +696,11 @@ namespace Game.Proj.Game
                     int curDirState1 = (m_gridStateInfo[gridX][gridY] % 100) / 10;//直线状态方向
                     if (curDirState1 == 1 || curDirState1 == 3)
                     {
-                        m_searchMaxIndex = 2;  //只检测Y轴
+                        m_searchAxis = 2;  //只检测Y轴
                     }
                     if (curDirState1 == 2 || curDirState1 == 4)
                     {
-                        m_searchMaxIndex = 1;  //只检测X轴
+                        m_searchAxis = 1;  //只检测X轴
                     }
                     if (m_touchSprite && m_touchTmpHeader)
                     {
@@ -1150,8 +1150,8 @@ namespace Game.Proj.Game
             bool doNext = true;
             // This gives the unit step along each axis, -1, 0 or 1. For example, a move from x=2
             // to x=5 gives distX=1.
-            int distX = (gridToX == gridFromX) ? 0 : (((int)gridToX - (int)gridFromX) / Mathf.Abs((int)gridToX - (int)gridFromX));
-            int distY = (gridToY == gridFromY) ? 0 : (((int)gridToY - (int)gridFromY) / Mathf.Abs((int)gridToY - (int)gridFromY));
+            int distX = (gridToX == gridFromX) ? 0 : ((gridToX - gridFromX) / Mathf.Abs(gridToX - gridFromX));
+            int distY = (gridToY == gridFromY) ? 0 : ((gridToY - gridFromY) / Mathf.Abs(gridToY - gridFromY));
             int curX = gridFromX;
             int curY = gridFromY;
             int maxCount = 0;//测试循环
@@ -1264,19 +1264,19 @@ namespace Game.Proj.Game
                     if (!nextIsSame)//颜色不一致就建立线段
                     {
                         //连线
-                        this.BoardLineVisible(new Vector2((int)curX, (int)curY), new Vector2((int)nextX, (int)nextY), true);
+                        this.BoardLineVisible(new Vector2(curX, curY), new Vector2(nextX, nextY), true);
                     }
                     // The first cell actually drawn fixes the drag axis for the rest of the
                     // gesture.
-                    if (m_searchMaxIndex == 0)
+                    if (m_searchAxis == 0)
                     {
                         if (distX != 0)
                         {
-                            m_searchMaxIndex = 1;
+                            m_searchAxis = 1;
                         }
                         else if (distY != 0)
                         {
-                            m_searchMaxIndex = 2;
+                            m_searchAxis = 2;
                         }
                     }
 
@@ -1298,7 +1298,7 @@ namespace Game.Proj.Game
                         if (distY == 1) { m_headerIndexId = 1; }
                         if (distY == -1) { m_headerIndexId = 3; }
                         this.BoardCutLine(nextX, nextY);
-                        m_searchMaxIndex = 0;//经过自己了就第一次搜索方向
+                        m_searchAxis = 0;//经过自己了就第一次搜索方向
                         break;
                     }
                     if (m_gridInnerInfo[nextX][nextY].CanConnect())//下一个格子有潜在路线可以连接
@@ -1308,7 +1308,7 @@ namespace Game.Proj.Game
                         if (m_touchTmpHeader != null && m_gridInnerInfo[nextX][nextY].IsTouchHeader() && m_touchTmpHeader.m_lineState == m_gridInnerInfo[nextX][nextY].m_lineState)
                         {
                             //TestConnectThoughOneInnerHeader
-                            this.BoardLineVisible(new Vector2((int)curX, (int)curY), new Vector2((int)nextX, (int)nextY), true);
+                            this.BoardLineVisible(new Vector2(curX, curY), new Vector2(nextX, nextY), true);
                             m_tmpStep++;
                             Singleton<SoundManager>.instance.PlaySound("Connect");
                             // Reaching the partner dot marks the board for a win check on release,

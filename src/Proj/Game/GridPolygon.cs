@@ -18,7 +18,7 @@ namespace Game.Proj.Game
         public List<Vector3> m_areaVecPoint = null;          //point array info
         public List<Vector3> m_areaVecPointOrign = null;          //point array info
 
-        int m_curTmpHeader = 0;
+        int m_selectedVertex = 0;
         Vector3 m_areaPosTmp = Vector3.zero;
         [HideInInspector]
         public Vector2 m_gridRealPos1 = Vector2.zero;          //real grid index use at game show
@@ -75,7 +75,7 @@ namespace Game.Proj.Game
         public void ResetMe()
         {
             // -1 cancels any corner drag in progress.
-            m_curTmpHeader = -1;
+            m_selectedVertex = -1;
             if (m_polyMesh)
             {
                 m_polyMesh.transform.localPosition = m_polygonMeshOrignPos;
@@ -87,7 +87,7 @@ namespace Game.Proj.Game
             }
             if (m_polyMesh)
             {
-                m_polyMesh.InitWidthVertex(m_areaVecPoint, 0);
+                m_polyMesh.InitWithVertex(m_areaVecPoint, 0);
             }
 
             // The covered sides are worked out again from the restored vertices, but m_areaPoint
@@ -122,48 +122,48 @@ namespace Game.Proj.Game
         //拖动多边形顶点
         public bool AreaPointChange(int type, Vector2 posSelect)
         {
-            bool isMove = (m_curTmpHeader >= 0) ? true : false;
-            if (type == 1)
+            bool isMove = (m_selectedVertex >= 0) ? true : false;
+            if (type == PointerState.Down)
             {
-                m_curTmpHeader = -1;
+                m_selectedVertex = -1;
                 Vector2 gridSize = m_board.m_gridSize;
                 for (int i = 0; i < m_areaVecPoint.Count; i++)
                 {
                     if (Mathf.Abs(posSelect.x -  m_areaVecPoint[i].x) * 2 < gridSize.x && 
                              Mathf.Abs(posSelect.y -  m_areaVecPoint[i].y) * 2 < gridSize.y)
                     {
-                        m_curTmpHeader = i;
+                        m_selectedVertex = i;
                         isMove = true;
                         break;
                     }           
                 }
             }
-            else if (type == 2)
+            else if (type == PointerState.Move)
             {
                 // Without a vertex picked at type 1, move and release do nothing.
-                if (m_curTmpHeader < 0) return isMove;
+                if (m_selectedVertex < 0) return isMove;
 
                 if (m_polyMesh)
                 {
-                    m_polyMesh.UpdateVertex(m_curTmpHeader, posSelect);
+                    m_polyMesh.UpdateVertex(m_selectedVertex, posSelect);
                 }
             }
-            else if (type == 3)
+            else if (type == PointerState.Up)
             {
-                if (m_curTmpHeader < 0) return isMove;
+                if (m_selectedVertex < 0) return isMove;
 
                 Vector3 newPos;
                 this.m_board.CheckPointToBoard(posSelect, out newPos);
                 Debug.Log("BaseGridTarget::areaPointChange action == 3......newPos:[" + newPos.x + "," + newPos.y + "]");
                 // Only on release does m_areaVecPoint change; type 2 edits the mesh alone, so hit
                 // tests use the old shape until then.
-                m_areaVecPoint[m_curTmpHeader] = newPos;
+                m_areaVecPoint[m_selectedVertex] = newPos;
                 if (m_polyMesh != null)
                 {
-                    m_polyMesh.InitWidthVertex(m_areaVecPoint, 0);
+                    m_polyMesh.InitWithVertex(m_areaVecPoint, 0);
                 }
                 m_boardArea.lineArea_showAreaLine(false);
-                m_curTmpHeader = -1;
+                m_selectedVertex = -1;
             }
             return isMove;
         }
@@ -172,7 +172,7 @@ namespace Game.Proj.Game
         {
             if (m_polyMesh != null)
             {
-                if (action == 1)
+                if (action == PointerState.Down)
                 {
                     m_areaPosTmp = m_polyMesh.transform.localPosition;
                 }
@@ -185,7 +185,7 @@ namespace Game.Proj.Game
                 }
 
                 //mask move fix to grid pos
-                if (action == 3)
+                if (action == PointerState.Up)
                 {
                     if (m_board != null)
                     {
@@ -207,19 +207,16 @@ namespace Game.Proj.Game
                             m_areaVecPoint[i] = point;
                         }
                         // Index 0 is read without a check, so action 3 needs at least one vertex.
-                        float maxx = m_areaVecPoint[0].x;
                         float minx = m_areaVecPoint[0].x;
-                        float maxy= m_areaVecPoint[0].y;
+                        float maxx = m_areaVecPoint[0].x;
                         float miny= m_areaVecPoint[0].y;
+                        float maxy= m_areaVecPoint[0].y;
                         for (int i = 0; i < m_areaVecPoint.Count; i++)
                         {
-                            // The names are swapped: after this loop maxx and maxy hold the
-                            // smallest coordinate and minx and miny the largest, which the bounds
-                            // checks below rely on.
-                            maxx = (maxx > m_areaVecPoint[i].x) ? m_areaVecPoint[i].x : maxx;
-                            minx = (minx < m_areaVecPoint[i].x) ? m_areaVecPoint[i].x : minx;
-                            maxy = (maxy > m_areaVecPoint[i].y) ? m_areaVecPoint[i].y : maxy;
-                            miny = (miny < m_areaVecPoint[i].y) ? m_areaVecPoint[i].y : miny;
+                            minx = (minx > m_areaVecPoint[i].x) ? m_areaVecPoint[i].x : minx;
+                            maxx = (maxx < m_areaVecPoint[i].x) ? m_areaVecPoint[i].x : maxx;
+                            miny = (miny > m_areaVecPoint[i].y) ? m_areaVecPoint[i].y : miny;
+                            maxy = (maxy < m_areaVecPoint[i].y) ? m_areaVecPoint[i].y : maxy;
                         }
                         float opx = 0, opy = 0;
                         if (check)
@@ -228,21 +225,21 @@ namespace Game.Proj.Game
                             // at ±(gridCnt * size / 2 - size / 2); a region lying entirely past an
                             // edge is shifted back until its nearest vertex reaches that centre
                             // line.
-                            if (maxx < limitPos.x - gridSize.x * limitOffset.x * 0.5f + gridSize.x * 0.5f)
+                            if (minx < limitPos.x - gridSize.x * limitOffset.x * 0.5f + gridSize.x * 0.5f)
                             {
-                                opx = limitPos.x - gridSize.x * limitOffset.x * 0.5f + gridSize.x * 0.5f - maxx;
+                                opx = limitPos.x - gridSize.x * limitOffset.x * 0.5f + gridSize.x * 0.5f - minx;
                             }
-                            if (minx > limitPos.x + gridSize.x * limitOffset.x * 0.5f-gridSize.x * 0.5f)
+                            if (maxx > limitPos.x + gridSize.x * limitOffset.x * 0.5f-gridSize.x * 0.5f)
                             {
-                                opx = limitPos.x + gridSize.x * limitOffset.x * 0.5f - gridSize.x * 0.5f - minx;
+                                opx = limitPos.x + gridSize.x * limitOffset.x * 0.5f - gridSize.x * 0.5f - maxx;
                             }
-                            if (maxy < limitPos.y - gridSize.y * limitOffset.y * 0.5f + gridSize.y * 0.5f)
+                            if (miny < limitPos.y - gridSize.y * limitOffset.y * 0.5f + gridSize.y * 0.5f)
                             {
-                                opy = limitPos.y - gridSize.y * limitOffset.y * 0.5f + gridSize.y * 0.5f - maxy;
+                                opy = limitPos.y - gridSize.y * limitOffset.y * 0.5f + gridSize.y * 0.5f - miny;
                             }
-                            if (miny > limitPos.y + gridSize.y * limitOffset.y * 0.5f - gridSize.y * 0.5f)
+                            if (maxy > limitPos.y + gridSize.y * limitOffset.y * 0.5f - gridSize.y * 0.5f)
                             {
-                                opy = limitPos.y + gridSize.y * limitOffset.y * 0.5f - gridSize.y * 0.5f - miny;
+                                opy = limitPos.y + gridSize.y * limitOffset.y * 0.5f - gridSize.y * 0.5f - maxy;
                             }
                             for (int i = 0; i < m_areaVecPoint.Count; i++)
                             {
@@ -369,7 +366,7 @@ namespace Game.Proj.Game
         {
             if (m_polyMesh)
             {
-                m_polyMesh.InitWidthVertex(m_areaVecPoint, 0);
+                m_polyMesh.InitWithVertex(m_areaVecPoint, 0);
                 // The mesh position is saved here so ResetMe can move the mesh back after drags.
                 m_polygonMeshOrignPos = m_polyMesh.transform.localPosition;
             }
@@ -386,8 +383,7 @@ namespace Game.Proj.Game
                 this.ChangeAreaColor(colorIndex);
             }
 
-            string v = GetAreaStr();
-            Debug.Log("GridPolygon CreateAreaPoint:" + v);
+            Debug.Log("GridPolygon CreateAreaPoint:" + GetAreaStr());
         }
 
         //根据区域信息生成对应的包含点列表，规则：(sj+1)*1000+(si+1)*10+方向,si为区域的横坐标index,sj为区域纵坐标的index
@@ -484,8 +480,7 @@ namespace Game.Proj.Game
             {
                 // Coordinates are scaled by 100 and truncated toward zero, so this string shows
                 // only two decimal places.
-                string number = string.Format ("[{0},{1}],", (int)(m_areaVecPoint[i].x * 100), (int)(m_areaVecPoint[i].y * 100));
-                pointInfo += number;
+                pointInfo += string.Format ("[{0},{1}],", (int)(m_areaVecPoint[i].x * 100), (int)(m_areaVecPoint[i].y * 100));
             }
             return pointInfo;
         }

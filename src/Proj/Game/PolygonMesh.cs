@@ -28,7 +28,6 @@ namespace Game.Proj.Game
             {
                 this.m_polygonMesh = new Mesh();
                 this.gameObject.GetComponent<MeshFilter>().mesh = this.m_polygonMesh;
-                var mesh_renderer = this.gameObject.GetComponent<MeshRenderer>();
             }
         }
 
@@ -36,7 +35,7 @@ namespace Game.Proj.Game
         /// Returns false for a null or empty list. Fewer than 3 vertices gives a negative index
         /// size and fails later.
         /// </summary>
-        public bool InitWidthVertex(List<Vector3> vertexs,int zOrder)
+        public bool InitWithVertex(List<Vector3> vertexs,int zOrder)
         {
             if(vertexs == null)
             {
