@@ -45,18 +45,18 @@ namespace Game.Proj.UI
         protected virtual void Awake()
         {
             Debug.Log("UIViewMenu Awake......注册通用按钮点击");
-            EventCenter.AddListener<int>(503, LeftMenuEvent);
-            EventCenter.AddListener<int>(506, RightMenuEvent);
-            EventCenter.AddListener<GameObject, int>(501, MenuGridRefresh);
-            EventCenter.AddListener<GameObject, int>(502, MenuTimesAndStarRefresh);
+            EventCenter.AddListener<int>((int)EventDefine.EventMenuLeftMenu, LeftMenuEvent);
+            EventCenter.AddListener<int>((int)EventDefine.EventMenuRigthMenu, RightMenuEvent);
+            EventCenter.AddListener<GameObject, int>((int)EventDefine.EventLevelGridRefresh, MenuGridRefresh);
+            EventCenter.AddListener<GameObject, int>((int)EventDefine.EventLevelTimesStarRefresh, MenuTimesAndStarRefresh);
         }
 
         protected virtual void OnDestroy()
         {
-            EventCenter.RemoveListener<int>(503, LeftMenuEvent);
-            EventCenter.RemoveListener<int>(506, RightMenuEvent);
-            EventCenter.RemoveListener<GameObject, int>(501, MenuGridRefresh);
-            EventCenter.RemoveListener<GameObject, int>(502, MenuTimesAndStarRefresh);
+            EventCenter.RemoveListener<int>((int)EventDefine.EventMenuLeftMenu, LeftMenuEvent);
+            EventCenter.RemoveListener<int>((int)EventDefine.EventMenuRigthMenu, RightMenuEvent);
+            EventCenter.RemoveListener<GameObject, int>((int)EventDefine.EventLevelGridRefresh, MenuGridRefresh);
+            EventCenter.RemoveListener<GameObject, int>((int)EventDefine.EventLevelTimesStarRefresh, MenuTimesAndStarRefresh);
         }
         /// <summary>
         /// The order matters: the left list must be built before LeftMenuEvent, which indexes
@@ -85,7 +85,7 @@ namespace Game.Proj.UI
                 // above.
                 LeftMenuEvent(gameChapter.chapterId);
             }
-            EventCenter.Broadcast<AnimationGroup>(999, AnimationGroup.StartEnter);
+            EventCenter.Broadcast<AnimationGroup>((int)EventDefine.EventAnimationGroup, AnimationGroup.StartEnter);
             m_firstInit = false;
         }
 
@@ -331,7 +331,7 @@ namespace Game.Proj.UI
                     int maxRowIndex = Mathf.FloorToInt(maxLevel / 4.0f);
                     int chapterLevelRow = Mathf.CeilToInt(gameChapter.chapterLevelCnt / 4.0f);
                     m_maxPassLevel = maxLevel;
-                    helper.prepareToShow(chapterLevelRow, maxRowIndex, 501);
+                    helper.prepareToShow(chapterLevelRow, maxRowIndex, (int)EventDefine.EventLevelGridRefresh);
                     helper.RollScrollviewAnimation(-80, 0.5f, true);
                 }
             } // 正常关卡双列
@@ -347,7 +347,7 @@ namespace Game.Proj.UI
                     int maxRowIndex = Mathf.FloorToInt(maxLevel / 2.0f);
                     int chapterLevelRow = Mathf.CeilToInt(gameChapter.chapterLevelCnt / 2.0f);
                     m_maxPassLevel = maxLevel;
-                    helper.prepareToShow(chapterLevelRow, maxRowIndex, 501);
+                    helper.prepareToShow(chapterLevelRow, maxRowIndex, (int)EventDefine.EventLevelGridRefresh);
                     helper.RollScrollviewAnimation(-80, 0.5f, true);
                 }
             } // 次数星星关卡
@@ -361,7 +361,7 @@ namespace Game.Proj.UI
                     m_maxPassLevel = maxLevel;
                     // In this layout each cell is one level, so the counts are passed as they are,
                     // not as rows.
-                    helper.prepareToShow(gameChapter.chapterLevelCnt, maxLevel, 502);
+                    helper.prepareToShow(gameChapter.chapterLevelCnt, maxLevel, (int)EventDefine.EventLevelTimesStarRefresh);
                     helper.RollScrollviewAnimation(-80, 0.5f, true);
                 }
             }

@@ -18,12 +18,12 @@ namespace Game.Proj.UI
         public EndlessStyle m_endlessStype;
         private void Awake()
         {
-            EventCenter.AddListener<int>(602, MenuClick);
+            EventCenter.AddListener<int>((int)EventDefine.EventGridClick, MenuClick);
         }
         private void OnDestroy()
         {
             Debug.Log("MenuLevelEndless OnDestroy......");
-            EventCenter.RemoveListener<int>(602, MenuClick);
+            EventCenter.RemoveListener<int>((int)EventDefine.EventGridClick, MenuClick);
         }
 
         /// <summary>

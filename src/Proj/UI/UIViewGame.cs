@@ -33,23 +33,23 @@ namespace Game.Proj.UI
         private GameTranLayerState m_gameState;
         protected virtual void Awake()
         {
-            EventCenter.AddListener<CommonEventEnum>(101, CommonEvent);
-            EventCenter.AddListener<GameTranLayerState>(601, ShowOperLayer);
-            EventCenter.AddListener(605, GameNextLevel);
-            EventCenter.AddListener(611, GameLastLevel);
-            EventCenter.AddListener(609, RefreshCoin);
-            EventCenter.AddListener(612, RefreshVideoUI);
+            EventCenter.AddListener<CommonEventEnum>((int)EventDefine.EventCommon, CommonEvent);
+            EventCenter.AddListener<GameTranLayerState>((int)EventDefine.EventShowOperLayer, ShowOperLayer);
+            EventCenter.AddListener((int)EventDefine.EventGameNext, GameNextLevel);
+            EventCenter.AddListener((int)EventDefine.EventGameLast, GameLastLevel);
+            EventCenter.AddListener((int)EventDefine.EventRefreshCoin, RefreshCoin);
+            EventCenter.AddListener((int)EventDefine.EventRewardVideoOn, RefreshVideoUI);
 
         }
         protected virtual void OnDestroy()
         {
             Debug.Log("UIViewGame1 OnDestroy......");
-            EventCenter.RemoveListener<CommonEventEnum>(101, CommonEvent);
-            EventCenter.RemoveListener<GameTranLayerState>(601, ShowOperLayer);
-            EventCenter.RemoveListener(605, GameNextLevel);
-            EventCenter.RemoveListener(611, GameLastLevel);
-            EventCenter.RemoveListener(609, RefreshCoin);
-            EventCenter.RemoveListener(612, RefreshVideoUI);
+            EventCenter.RemoveListener<CommonEventEnum>((int)EventDefine.EventCommon, CommonEvent);
+            EventCenter.RemoveListener<GameTranLayerState>((int)EventDefine.EventShowOperLayer, ShowOperLayer);
+            EventCenter.RemoveListener((int)EventDefine.EventGameNext, GameNextLevel);
+            EventCenter.RemoveListener((int)EventDefine.EventGameLast, GameLastLevel);
+            EventCenter.RemoveListener((int)EventDefine.EventRefreshCoin, RefreshCoin);
+            EventCenter.RemoveListener((int)EventDefine.EventRewardVideoOn, RefreshVideoUI);
         }
         // Use this for initialization
         protected virtual void Start()
@@ -80,7 +80,7 @@ namespace Game.Proj.UI
                     middleOperation.SetActive(false);
                 }
                 RefreshVideoUI();
-                EventCenter.Broadcast<AnimationGroup>(999, AnimationGroup.GameEnter);
+                EventCenter.Broadcast<AnimationGroup>((int)EventDefine.EventAnimationGroup, AnimationGroup.GameEnter);
             }
         }
         private void GameLastLevel()
@@ -183,7 +183,7 @@ namespace Game.Proj.UI
             {
                 if (Singleton<ShareHelper>.instance)
                 {
-                    EventCenter.Broadcast(603);
+                    EventCenter.Broadcast((int)EventDefine.EventGameReset);
                     if (Application.platform == RuntimePlatform.IPhonePlayer)
                     {
                         Singleton<ShareHelper>.instance.ShareScreenShoot(0.5f);

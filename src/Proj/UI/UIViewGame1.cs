@@ -21,14 +21,14 @@ namespace Game.Proj.UI
 
             // The listener is removed in OnDestroy with the same signature, so a destroyed view is
             // never called back on 607.
-            EventCenter.AddListener<int, Vector3>(607, ShowFinger);
+            EventCenter.AddListener<int, Vector3>((int)EventDefine.EventGameShowHint, ShowFinger);
         }
 
         protected override void OnDestroy()
         {
             base.OnDestroy();
 
-            EventCenter.RemoveListener<int, Vector3>(607, ShowFinger);
+            EventCenter.RemoveListener<int, Vector3>((int)EventDefine.EventGameShowHint, ShowFinger);
         }
 
         public override void ShowOperLayer(GameTranLayerState gameTranLayerState)
@@ -65,7 +65,7 @@ namespace Game.Proj.UI
                 }
                 // Both result branches use the same 0.8 second delay before the ad update.
                 UpdateAdDelay(AdParam.eGameAdWin, 0.8f);
-                EventCenter.Broadcast(999, AnimationGroup.GameWin);
+                EventCenter.Broadcast((int)EventDefine.EventAnimationGroup, AnimationGroup.GameWin);
             }
             else if (GameTranLayerState.eTranGameOver == gameTranLayerState)
             {
@@ -91,7 +91,7 @@ namespace Game.Proj.UI
                     }
                 }
                 UpdateAdDelay(AdParam.eGameAdFail, 0.8f);
-                EventCenter.Broadcast(999, AnimationGroup.GameOver);
+                EventCenter.Broadcast((int)EventDefine.EventAnimationGroup, AnimationGroup.GameOver);
             }
         }
 

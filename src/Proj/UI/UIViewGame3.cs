@@ -37,7 +37,7 @@ namespace Game.Proj.UI
                     }
                 }
                 UpdateAdDelay(AdParam.eGameAdWin, 0.8f);
-                EventCenter.Broadcast(999, AnimationGroup.GameWin);
+                EventCenter.Broadcast((int)EventDefine.EventAnimationGroup, AnimationGroup.GameWin);
             }
         }
     }

@@ -24,19 +24,19 @@ namespace Game.Proj.UI
         {
             // Each listener added here has a matching removal in OnDestroy with the same generic
             // signature; an unmatched pair would leave a dead callback.
-            EventCenter.AddListener<CommonEventEnum>(101, CommonEvent);
-            EventCenter.AddListener<GameTranLayerState>(601, ShowOperLayer);
-            EventCenter.AddListener<int, int>(618, ShowScore);
-            EventCenter.AddListener<int>(622, ShowAdHint);
+            EventCenter.AddListener<CommonEventEnum>((int)EventDefine.EventCommon, CommonEvent);
+            EventCenter.AddListener<GameTranLayerState>((int)EventDefine.EventShowOperLayer, ShowOperLayer);
+            EventCenter.AddListener<int, int>((int)EventDefine.EventShowEndlessScore, ShowScore);
+            EventCenter.AddListener<int>((int)EventDefine.EventShowAdHint, ShowAdHint);
         }
 
         protected virtual void OnDestroy()
         {
             Debug.Log("UIViewGame1 OnDestroy......");
-            EventCenter.RemoveListener<CommonEventEnum>(101, CommonEvent);
-            EventCenter.RemoveListener<GameTranLayerState>(601, ShowOperLayer);
-            EventCenter.RemoveListener<int, int>(618, ShowScore);
-            EventCenter.RemoveListener<int>(622, ShowAdHint);
+            EventCenter.RemoveListener<CommonEventEnum>((int)EventDefine.EventCommon, CommonEvent);
+            EventCenter.RemoveListener<GameTranLayerState>((int)EventDefine.EventShowOperLayer, ShowOperLayer);
+            EventCenter.RemoveListener<int, int>((int)EventDefine.EventShowEndlessScore, ShowScore);
+            EventCenter.RemoveListener<int>((int)EventDefine.EventShowAdHint, ShowAdHint);
         }
 
         /// <summary>

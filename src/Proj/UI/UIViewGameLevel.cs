@@ -25,23 +25,23 @@ namespace Game.Proj.UI
 
         protected virtual void Awake()
         {
-            EventCenter.AddListener<CommonEventEnum>(101, CommonEvent);
-            EventCenter.AddListener<GameTranLayerState>(601, ShowOperLayer);
-            EventCenter.AddListener<int>(619, ShowProgress);
+            EventCenter.AddListener<CommonEventEnum>((int)EventDefine.EventCommon, CommonEvent);
+            EventCenter.AddListener<GameTranLayerState>((int)EventDefine.EventShowOperLayer, ShowOperLayer);
+            EventCenter.AddListener<int>((int)EventDefine.EventLevelProgress, ShowProgress);
             // 605 takes no arguments, so it must be added and removed through the non-generic
             // overload.
-            EventCenter.AddListener(605, GameNextLevel);
-            EventCenter.AddListener<int>(622, ShowAdHint);
+            EventCenter.AddListener((int)EventDefine.EventGameNext, GameNextLevel);
+            EventCenter.AddListener<int>((int)EventDefine.EventShowAdHint, ShowAdHint);
         }
 
         protected virtual void OnDestroy()
         {
             Debug.Log("UIViewGame1 OnDestroy......");
-            EventCenter.RemoveListener<CommonEventEnum>(101, CommonEvent);
-            EventCenter.RemoveListener<GameTranLayerState>(601, ShowOperLayer);
-            EventCenter.RemoveListener<int>(619, ShowProgress);
-            EventCenter.RemoveListener(605, GameNextLevel);
-            EventCenter.RemoveListener<int>(622, ShowAdHint);
+            EventCenter.RemoveListener<CommonEventEnum>((int)EventDefine.EventCommon, CommonEvent);
+            EventCenter.RemoveListener<GameTranLayerState>((int)EventDefine.EventShowOperLayer, ShowOperLayer);
+            EventCenter.RemoveListener<int>((int)EventDefine.EventLevelProgress, ShowProgress);
+            EventCenter.RemoveListener((int)EventDefine.EventGameNext, GameNextLevel);
+            EventCenter.RemoveListener<int>((int)EventDefine.EventShowAdHint, ShowAdHint);
         }
 
         /// <summary>

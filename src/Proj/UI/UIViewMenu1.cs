@@ -23,18 +23,18 @@ namespace Game.Proj.UI
         void Awake()
         {
             Debug.Log("UIViewMenu Awake......注册通用按钮点击");
-            EventCenter.AddListener<CommonEventEnum>(101, CommonEvent);
-            EventCenter.AddListener<int>(602, EventGridClick);
+            EventCenter.AddListener<CommonEventEnum>((int)EventDefine.EventCommon, CommonEvent);
+            EventCenter.AddListener<int>((int)EventDefine.EventGridClick, EventGridClick);
 
-            EventCenter.AddListener<GameObject, int>(501, MenuGridRefresh);
+            EventCenter.AddListener<GameObject, int>((int)EventDefine.EventLevelGridRefresh, MenuGridRefresh);
         }
 
         private void OnDestroy()
         {
-            EventCenter.RemoveListener<CommonEventEnum>(101, CommonEvent);
-            EventCenter.RemoveListener<int>(602, EventGridClick);
+            EventCenter.RemoveListener<CommonEventEnum>((int)EventDefine.EventCommon, CommonEvent);
+            EventCenter.RemoveListener<int>((int)EventDefine.EventGridClick, EventGridClick);
 
-            EventCenter.RemoveListener<GameObject, int>(501, MenuGridRefresh);
+            EventCenter.RemoveListener<GameObject, int>((int)EventDefine.EventLevelGridRefresh, MenuGridRefresh);
         }
 
 
@@ -45,7 +45,7 @@ namespace Game.Proj.UI
             gameInfomation = DataManager.GetInstance().currentGameInfomation;
             InitTopHeader();
             InitMenu();
-            EventCenter.Broadcast(999, AnimationGroup.StartEnter);
+            EventCenter.Broadcast((int)EventDefine.EventAnimationGroup, AnimationGroup.StartEnter);
         }
 
         private void InitTopHeader()
