@@ -102,16 +102,16 @@ namespace Game.Proj
                 Text text = tranTime.GetComponent<Text>();
                 if (text)
                 {
-                    int iValue = 0;
+                    int times = 0;
                     // isOpen is always true here because locked cards returned earlier.
                     if (isOpen)
                     {
                         if (detailData != null)
-                            iValue = detailData.times;
+                            times = detailData.times;
                     }
                     // The time is printed as a raw integer followed by the localized "ms" suffix,
                     // e.g. 1530 becomes "1530" plus that suffix; with no save data it reads 0.
-                    text.text = string.Format("{0}", (iValue));
+                    text.text = string.Format("{0}", times);
                     // Assumes the "ms" language entry exists; its value is used without a null
                     // check.
                     LanguageParam languageParam = Singleton<LanguageInfo>.instance.getInfo("ms");

@@ -299,8 +299,8 @@ namespace Game.Proj.UI
             if (m_chapterText)
             {
                 string chapterName;
-                int chapterOrder;
-                gameChapter.getChapterName(out chapterName, out chapterOrder);
+                int fontSize;
+                gameChapter.getChapterName(out chapterName, out fontSize);
                 m_chapterText.text = chapterName;
                 m_chapterText.gameObject.GetComponent<Animation>().Play("Scale");
             }

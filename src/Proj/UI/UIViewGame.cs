@@ -150,10 +150,10 @@ namespace Game.Proj.UI
         {
             if (levelText)
             {
-                int chapterIndex = DataManager.GetInstance().currentGameChapter.chapterId;
+                int chapterId = DataManager.GetInstance().currentGameChapter.chapterId;
                 // Header reads chapter-level, using the chapter id's last two digits, e.g. id 103
                 // at level 7 shows "3-7".
-                string infoStr = string.Format("{0}", chapterIndex % 100);
+                string infoStr = string.Format("{0}", chapterId % 100);
                 infoStr += "-";
                 int chapterLevelIndex = DataManager.GetInstance().currentLevelIndex;
                 infoStr += string.Format("{0}", chapterLevelIndex);

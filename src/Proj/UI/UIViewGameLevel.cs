@@ -153,13 +153,13 @@ namespace Game.Proj.UI
             {
                 // Every level in a chapter uses the same scene; the level is chosen by
                 // currentLevelIndex, which is set before the load.
-                string nextMapName = gameChapter.gameScene;
+                string sceneName = gameChapter.gameScene;
                 DataManager.GetInstance().currentLevelIndex = currentLevelIndex;
                 if (Singleton<ReviewHelper>.instance)
                 {
                     Singleton<ReviewHelper>.instance.DoReview(true);
                 }
-                DoLoadNext(nextMapName);
+                DoLoadNext(sceneName);
             }
             else
             {
