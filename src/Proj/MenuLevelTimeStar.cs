@@ -22,10 +22,9 @@ namespace Game.Proj
         /// </summary>
         public void RefreshGridInfo(int cellIndex, GameChapter gameChapter, int maxPassLevel, EventDefine eventDefine)
         {
-            int chapterid = cellIndex;
             // Unlike MenuLevelGrid, here the card is open when its 0-based index is at most
             // maxPassLevel, so with maxPassLevel 0 card 0 is open.
-            bool isOpen = chapterid > maxPassLevel ? false : true;
+            bool isOpen = cellIndex > maxPassLevel ? false : true;
             Transform tranLeveIndex = transform.Find("LeveIndex");
             if (tranLeveIndex)
             {
@@ -125,7 +124,7 @@ namespace Game.Proj
                 buttonClick.eventType = EventDefine.EventMenuRigthMenu;
                 // The event id is 1-based and always above 0, so ButtonClick sends it as an int
                 // payload.
-                buttonClick.eventIdExt = chapterid + 1;
+                buttonClick.eventIdExt = cellIndex + 1;
             }
 
         }
