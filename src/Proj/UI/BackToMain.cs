@@ -35,7 +35,7 @@ namespace Game.Proj.UI
             // here.
             if (clickIndex == 99) // 点击了返回
             {
-                UnityEngine.SceneManagement.SceneManager.LoadScene("Main");
+                SceneManager.LoadScene("Main");
             }
         }
     }

@@ -1,5 +1,6 @@
 using Game.Base;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Game.Proj.Manager;
 
 namespace Game.Proj.UI
@@ -20,7 +21,7 @@ namespace Game.Proj.UI
 
         public string soundName = "Button";
 
-        public override void OnPointerClick(UnityEngine.EventSystems.PointerEventData eventData)
+        public override void OnPointerClick(PointerEventData eventData)
         {
             // The base click handling is skipped too when touch is disabled.
             if (!m_canTouch) return;
