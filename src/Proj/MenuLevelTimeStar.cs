@@ -33,7 +33,7 @@ namespace Game.Proj
                 {
                     text.gameObject.SetActive(isOpen);
                     if (isOpen)
-                        text.text = string.Format("{0}", (cellIndex + 1));
+                        text.text = string.Format("{0}", cellIndex + 1);
                 }
             }
             Transform tranLock = transform.Find("Lock");

@@ -246,7 +246,7 @@ namespace Game.Proj.UI
         public virtual void LeftMenuEvent(int eventId)
         {
             Debug.Log("UIViewMenu LeftMenuEvent:" + eventId.ToString());
-            int chapterIndex = (eventId % 100 - 1);
+            int chapterIndex = eventId % 100 - 1;
             // 某关卡锁掉点击无效
             if (m_menuChapters[chapterIndex].IsLock())
             {
@@ -270,7 +270,7 @@ namespace Game.Proj.UI
             }
             // The selection is saved before the chapter lookup, so a missing chapter id still
             // becomes the remembered choice.
-            m_leftMenuIndex = (eventId % 100);
+            m_leftMenuIndex = eventId % 100;
             SetLastLeftMenuClickIndex(eventId % 100);
             if (m_leftScrollViewHelper && m_menuChapters.Count > 0)
             {
@@ -399,7 +399,7 @@ namespace Game.Proj.UI
             int chapterIndex = 1;
             if (PlantformHelper.HasKey(strKey))
             {
-                chapterIndex = (int)PlantformHelper.GetInt(strKey);
+                chapterIndex = PlantformHelper.GetInt(strKey);
             }
             else
             {
