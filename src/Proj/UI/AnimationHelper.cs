@@ -10,7 +10,7 @@ using Game.Proj.Manager;
 namespace Game.Proj.UI
 {
     /// <summary>
-    /// Plays the named clip that matches an AnimationGroup broadcast on EventAnimation;
+    /// Plays the named clip that matches an AnimationGroup broadcast on EventAnimationGroup;
     /// animationGroup and animationName are parallel lists that must be the same length.
     /// </summary>
     public class AnimationHelper : MonoBehaviour
