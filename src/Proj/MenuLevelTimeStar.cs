@@ -22,10 +22,9 @@ namespace Game.Proj
         /// </summary>
         public void RefreshGridInfo(int cellIndex, GameChapter gameChapter, int maxPassLevel, EventDefine eventDefine)
         {
-            int chapterid = cellIndex;
             // Unlike MenuLevelGrid, here the card is open when its 0-based index is at most
             // maxPassLevel, so with maxPassLevel 0 card 0 is open.
-            bool isOpen = chapterid > maxPassLevel ? false : true;
+            bool isOpen = cellIndex > maxPassLevel ? false : true;
             Transform tranLeveIndex = transform.Find("LeveIndex");
             if (tranLeveIndex)
             {
@@ -34,7 +33,7 @@ namespace Game.Proj
                 {
                     text.gameObject.SetActive(isOpen);
                     if (isOpen)
-                        text.text = string.Format("{0}", (cellIndex + 1));
+                        text.text = string.Format("{0}", cellIndex + 1);
                 }
             }
             Transform tranLock = transform.Find("Lock");
@@ -102,16 +101,16 @@ namespace Game.Proj
                 Text text = tranTime.GetComponent<Text>();
                 if (text)
                 {
-                    int iValue = 0;
+                    int times = 0;
                     // isOpen is always true here because locked cards returned earlier.
                     if (isOpen)
                     {
                         if (detailData != null)
-                            iValue = detailData.times;
+                            times = detailData.times;
                     }
                     // The time is printed as a raw integer followed by the localized "ms" suffix,
                     // e.g. 1530 becomes "1530" plus that suffix; with no save data it reads 0.
-                    text.text = string.Format("{0}", (iValue));
+                    text.text = string.Format("{0}", times);
                     // Assumes the "ms" language entry exists; its value is used without a null
                     // check.
                     LanguageParam languageParam = Singleton<LanguageInfo>.instance.getInfo("ms");
@@ -125,7 +124,7 @@ namespace Game.Proj
                 buttonClick.eventType = EventDefine.EventMenuRigthMenu;
                 // The event id is 1-based and always above 0, so ButtonClick sends it as an int
                 // payload.
-                buttonClick.eventIdExt = chapterid + 1;
+                buttonClick.eventIdExt = cellIndex + 1;
             }
 
         }
