@@ -89,10 +89,10 @@ namespace Game.Proj.Manager {
             // empty.
             if (levelMapInfo != null && boardScpt != null)
             {
-                string path = levelMapInfo.GetAttribute("map");
-                if (path.Length > 0)
+                string mapInfo = levelMapInfo.GetAttribute("map");
+                if (mapInfo.Length > 0)
                 {
-                    this.UpZipMap(path, boardScpt, 0);
+                    this.UpZipMap(mapInfo, boardScpt, 0);
                 }
             }
         }
@@ -137,26 +137,26 @@ namespace Game.Proj.Manager {
         }
 
         /// <summary>
-        /// Each piece takes four characters: column, row, type and subtype, each decoded by
-        /// GetStrToPos. "1223" gives one piece with column, row, type and subtype from '1', '2',
+        /// Each piece takes four characters: type, column, row and rotation, each decoded by
+        /// GetStrToPos. "1223" gives one piece with type, column, row and rotation from '1', '2',
         /// '2' and '3'.
         /// </summary>
         private void UpZipMap(string mapInfo, MovePipeBoard boardObj, int addY)
         {
             string subInfo = mapInfo;
-            int posX = 0, posY = 0, gridType = 0, gridSubType = 0;
+            int typeId = 0, gridIndexX = 0, gridIndexY = 0, rotateFactor = 0;
             // Four characters per piece; the string length must be a multiple of this, or
             // Substring throws on the final piece.
             int delta = 4;
 
             while (subInfo.Length > 0)
             {
-                MapManager.GetInstance().GetStrToPos(subInfo.Substring(0, 1), out posX);
-                MapManager.GetInstance().GetStrToPos(subInfo.Substring(1, 1), out posY);
-                MapManager.GetInstance().GetStrToPos(subInfo.Substring(2, 1), out gridType);
-                MapManager.GetInstance().GetStrToPos(subInfo.Substring(3, 1), out gridSubType);
+                MapManager.GetInstance().GetStrToPos(subInfo.Substring(0, 1), out typeId);
+                MapManager.GetInstance().GetStrToPos(subInfo.Substring(1, 1), out gridIndexX);
+                MapManager.GetInstance().GetStrToPos(subInfo.Substring(2, 1), out gridIndexY);
+                MapManager.GetInstance().GetStrToPos(subInfo.Substring(3, 1), out rotateFactor);
                 // Passes false for every piece, the same for the whole string.
-                boardObj.CreateMovePipe(posX, posY, gridType, gridSubType, false);
+                boardObj.CreateMovePipe(typeId, gridIndexX, gridIndexY, rotateFactor, false);
 
                 // Drops the piece just read; the loop ends when the string is empty.
                 subInfo = subInfo.Substring(delta, subInfo.Length - delta);
