@@ -939,7 +939,7 @@ namespace Game.Proj.Game
                 return false;
             }
 
-            bool movePipeFail = false;
+            bool headerPassed = false;
             bool bResultWin = true;
 
             //clear 1 check flag
@@ -961,22 +961,21 @@ namespace Game.Proj.Game
 
             for (int movePath = 0; movePath < this.m_gridHeader.Count; ++movePath)
             {
-                // Header keys pack x*10+y, so the quotient is the x index despite the local name;
-                // e.g. key 34 gives heightIndex 3 (x) and widthIndex 4 (y), which is why the
-                // lookup below indexes [heightIndex][widthIndex].
-                int heightIndex = UnityEngine.Mathf.FloorToInt(this.m_gridHeader[movePath] / 10f);
-                int widthIndex = this.m_gridHeader[movePath] % 10;
+                // Header keys pack x*10+y, so the quotient is the x index; e.g. key 34 gives
+                // widthIndex 3 (x) and heightIndex 4 (y).
+                int widthIndex = Mathf.FloorToInt(this.m_gridHeader[movePath] / 10f);
+                int heightIndex = this.m_gridHeader[movePath] % 10;
 
-                if (this.m_gridInnerInfo[heightIndex][widthIndex] == null)
+                if (this.m_gridInnerInfo[widthIndex][heightIndex] == null)
                 {
                     continue;
                 }
 
                 // CheckInfo mode 6 appears to skip headers already covered. Only the remaining
                 // ones are walked, and any one that fails clears bResultWin.
-                if(!this.m_gridInnerInfo[heightIndex][widthIndex].CheckInfo(6,0))
+                if(!this.m_gridInnerInfo[widthIndex][heightIndex].CheckInfo(6,0))
                 {
-                    movePipeFail = true;
+                    headerPassed = true;
 
                     int fromPort = -1;
                     
@@ -986,21 +985,21 @@ namespace Game.Proj.Game
                     m_exitNoConnect = false;
 
                     m_tmpCurCheckHeader = this.m_gridHeader[movePath];
-                    Debug.Log("XXXXXX  check path from header[" + heightIndex.ToString() + "," + widthIndex.ToString() + "]");
-                    m_touchTmpHeader = this.m_gridInnerInfo[heightIndex][widthIndex];
+                    Debug.Log("XXXXXX  check path from header[" + widthIndex.ToString() + "," + heightIndex.ToString() + "]");
+                    m_touchTmpHeader = this.m_gridInnerInfo[widthIndex][heightIndex];
                     // The recursion's return value is overruled by the two flags below. A header
                     // passes only if the walk reached an exit and never hit a gap or the board
                     // edge.
-                    movePipeFail = this.CheckGridPath(heightIndex, widthIndex, fromPort, p_length);
+                    headerPassed = this.CheckGridPath(widthIndex, heightIndex, fromPort, p_length);
                     if (!m_exitEnd)
                     {
                         Debug.Log("check path m_exitEnd == false");
-                        movePipeFail = false;
+                        headerPassed = false;
                     }
                     if (m_exitNoConnect)
                     {
                         Debug.Log("check path m_exitNoConnect == true");
-                        movePipeFail = false;
+                        headerPassed = false;
                     }
 
                     if(!m_exitNoConnect && m_exitEnd)
@@ -1021,7 +1020,7 @@ namespace Game.Proj.Game
                     }
                     
 
-                    if (!movePipeFail)
+                    if (!headerPassed)
                     {
                         bResultWin = false;
                     }
