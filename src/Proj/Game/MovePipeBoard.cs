@@ -316,16 +316,16 @@ namespace Game.Proj.Game
             Vector2 touchPosition;
             int index_x;
             int index_y;
-            Vector3 touchGridPos;
-            Vector2 normalizedPosition;
-            bool findAnswer = this.m_board.TouchBoard(pointerActionInfo, out touchPosition, out touchGridPos, out index_x, out index_y, out normalizedPosition);
+            Vector3 boardPos;
+            Vector2 gridPos;
+            bool isTouchBoard = this.m_board.TouchBoard(pointerActionInfo, out touchPosition, out boardPos, out index_x, out index_y, out gridPos);
 
-            Debug.Log("MovePipeBoard [" + index_x.ToString() + "," + index_y.ToString() + "]......res:" + findAnswer.ToString());
+            Debug.Log("MovePipeBoard [" + index_x.ToString() + "," + index_y.ToString() + "]......res:" + isTouchBoard.ToString());
 
             touchPosition.x -= this.transform.localPosition.x;
             touchPosition.y -= this.transform.localPosition.y;
 
-            if (findAnswer)
+            if (isTouchBoard)
             {
                 if (action == 1)
                 {
@@ -334,7 +334,7 @@ namespace Game.Proj.Game
                     this.m_touchGridBegin.x = index_x;
                     this.m_touchGridBegin.y = index_y;
                     this.m_touchPointBegin = touchPosition;
-                    this.m_touchGridPos = normalizedPosition; ;
+                    this.m_touchGridPos = gridPos; ;
 
                     m_isTouch = false;
                     // Only movable tiles that are not already mid-move can be grabbed. Touches
@@ -1110,13 +1110,13 @@ namespace Game.Proj.Game
             }
 
             Vector2 touchPosition;
-            Vector3 touchGridPos;
+            Vector3 boardPos;
             int index_x;
             int index_y;
-            Vector2 normalizedPosition;
-            bool findAnswer = this.m_board.TouchBoard(pointerActionInfo, out touchPosition, out touchGridPos, out index_x, out index_y, out normalizedPosition);
+            Vector2 gridPos;
+            bool isTouchBoard = this.m_board.TouchBoard(pointerActionInfo, out touchPosition, out boardPos, out index_x, out index_y, out gridPos);
 
-            Debug.Log("PipeBoard PressedEdite [" + index_x.ToString() + "," + index_y.ToString() + "]......res:" + findAnswer.ToString());
+            Debug.Log("PipeBoard PressedEdite [" + index_x.ToString() + "," + index_y.ToString() + "]......res:" + isTouchBoard.ToString());
 
             touchPosition.x -= this.transform.localPosition.x;
             touchPosition.y -= this.transform.localPosition.y;
@@ -1124,7 +1124,7 @@ namespace Game.Proj.Game
             this.m_editeSelectGrid = null;
             m_isEditMove = false;
 
-            if (findAnswer)
+            if (isTouchBoard)
             {
                 this.m_board.SelectGrid(touchPosition, out m_editeSelectGrid);
                 if (this.m_editeSelectGrid != null)
@@ -1147,18 +1147,18 @@ namespace Game.Proj.Game
             }
 
             Vector2 touchPosition;
-            Vector3 touchGridPos;
+            Vector3 boardPos;
             int index_x;
             int index_y;
-            Vector2 normalizedPosition;
-            bool findAnswer = this.m_board.TouchBoard(pointerActionInfo, out touchPosition, out touchGridPos, out index_x, out index_y, out normalizedPosition);
+            Vector2 gridPos;
+            bool isTouchBoard = this.m_board.TouchBoard(pointerActionInfo, out touchPosition, out boardPos, out index_x, out index_y, out gridPos);
 
-            Debug.Log("PipeBoard DraggedEdite [" + index_x.ToString() + "," + index_y.ToString() + "]......res:" + findAnswer.ToString());
+            Debug.Log("PipeBoard DraggedEdite [" + index_x.ToString() + "," + index_y.ToString() + "]......res:" + isTouchBoard.ToString());
 
             touchPosition.x -= this.transform.localPosition.x;
             touchPosition.y -= this.transform.localPosition.y;
 
-            if (findAnswer)
+            if (isTouchBoard)
             {
                 if(this.m_editeSelectGrid)
                 {
@@ -1190,18 +1190,18 @@ namespace Game.Proj.Game
             }
 
             Vector2 touchPosition;
-            Vector3 touchGridPos;
+            Vector3 boardPos;
             int index_x;
             int index_y;
-            Vector2 normalizedPosition;
-            bool findAnswer = this.m_board.TouchBoard(pointerActionInfo, out touchPosition, out touchGridPos, out index_x, out index_y, out normalizedPosition);
+            Vector2 gridPos;
+            bool isTouchBoard = this.m_board.TouchBoard(pointerActionInfo, out touchPosition, out boardPos, out index_x, out index_y, out gridPos);
 
             touchPosition.x -= this.transform.localPosition.x;
             touchPosition.y -= this.transform.localPosition.y;
 
-            Debug.Log("PipeBoard ReleasedEdite [" + index_x.ToString() + "," + index_y.ToString() + "]......res:" + findAnswer.ToString());
+            Debug.Log("PipeBoard ReleasedEdite [" + index_x.ToString() + "," + index_y.ToString() + "]......res:" + isTouchBoard.ToString());
 
-            if (findAnswer)
+            if (isTouchBoard)
             {
                 // A dragged tile leaves its old cell, start entry and hint entry, and is
                 // registered again at its new spot. A plain click either deletes (id 114 or right
