@@ -358,7 +358,7 @@ namespace Game.Proj.Game
                     if(m_isTouch && this.m_touchGridIndexX >= 0 && this.m_touchGridIndexY >= 0)
                     {
                         // Once the finger passes m_maxMoveDist along either axis, the tile snaps
-                        // one cell along the dominant axis. BoardSliceGrid clears m_isTouch, so a
+                        // one cell along the dominant axis. BoardSlideGrid clears m_isTouch, so a
                         // single press moves a tile at most one cell.
                         if (Mathf.Abs(touchPosition.x - this.m_touchPointBegin.x) > this.m_maxMoveDist || Mathf.Abs(touchPosition.y - this.m_touchPointBegin.y) > this.m_maxMoveDist)
                         {
@@ -371,7 +371,7 @@ namespace Game.Proj.Game
                                     // The last argument is the move direction handed to
                                     // MovePipe.MoveToGrid: 4 right, 2 left, 3 up (y+1), 1 down
                                     // (y-1).
-                                    this.BoardSliceGrid(this.m_touchGridIndexX, this.m_touchGridIndexY, this.m_touchGridIndexX + 1, this.m_touchGridIndexY, 4);
+                                    this.BoardSlideGrid(this.m_touchGridIndexX, this.m_touchGridIndexY, this.m_touchGridIndexX + 1, this.m_touchGridIndexY, 4);
 
                                     if (this.m_isHintShow)
                                     {
@@ -383,7 +383,7 @@ namespace Game.Proj.Game
                                 {
                                     Debug.Log("BaseTargetsBoard::rollball left touchmove[" + this.m_touchPointBegin.x.ToString() + "," + this.m_touchPointBegin.y.ToString() + "]point[" + touchPosition.x.ToString() + "," + touchPosition.y.ToString() + "] from:[" + this.m_touchGridIndexX.ToString() + "," + this.m_touchGridIndexY.ToString() + "]");
 
-                                    this.BoardSliceGrid(this.m_touchGridIndexX, this.m_touchGridIndexY, this.m_touchGridIndexX - 1, this.m_touchGridIndexY, 2);
+                                    this.BoardSlideGrid(this.m_touchGridIndexX, this.m_touchGridIndexY, this.m_touchGridIndexX - 1, this.m_touchGridIndexY, 2);
 
                                     if (this.m_isHintShow)
                                     {
@@ -398,7 +398,7 @@ namespace Game.Proj.Game
                                 {
                                     Debug.Log("BaseTargetsBoard::rollball up touchmove[" + this.m_touchPointBegin.x.ToString() + "," + this.m_touchPointBegin.y.ToString() + "] point[" + touchPosition.x.ToString() + "," + touchPosition.y.ToString() + "] from:[" + this.m_touchGridIndexX.ToString() + "," + this.m_touchGridIndexY.ToString() + "]");
 
-                                    this.BoardSliceGrid(this.m_touchGridIndexX, this.m_touchGridIndexY, this.m_touchGridIndexX, this.m_touchGridIndexY + 1, 3);
+                                    this.BoardSlideGrid(this.m_touchGridIndexX, this.m_touchGridIndexY, this.m_touchGridIndexX, this.m_touchGridIndexY + 1, 3);
 
                                     if (this.m_isHintShow)
                                     {
@@ -409,7 +409,7 @@ namespace Game.Proj.Game
                                 {
                                     Debug.Log("BaseTargetsBoard::rollball down touchmove[" + this.m_touchPointBegin.x.ToString() + "," + this.m_touchPointBegin.y.ToString() + "] point[" + touchPosition.x.ToString() + "," + touchPosition.y.ToString() + "] from:[" + this.m_touchGridIndexX.ToString() + "," + this.m_touchGridIndexY.ToString() + "]");
 
-                                    this.BoardSliceGrid(this.m_touchGridIndexX, this.m_touchGridIndexY, this.m_touchGridIndexX, this.m_touchGridIndexY - 1, 1);
+                                    this.BoardSlideGrid(this.m_touchGridIndexX, this.m_touchGridIndexY, this.m_touchGridIndexX, this.m_touchGridIndexY - 1, 1);
 
                                     if (this.m_isHintShow)
                                     {
@@ -508,7 +508,7 @@ namespace Game.Proj.Game
             }
             
             // On release the tile snaps to the centre of the cell it visually covers. The grid
-            // table is not changed here, since only BoardSliceGrid moves table entries.
+            // table is not changed here, since only BoardSlideGrid moves table entries.
             if(action == 3)
             {
                 if (this.m_isTouch && this.m_touchGridIndexX >= 0 && this.m_touchGridIndexY >= 0)
@@ -698,7 +698,7 @@ namespace Game.Proj.Game
             return bValid;
         }
 
-        private bool BoardSliceGrid(int gridFromX, int gridFromY, int gridToX, int gridToY,int direct)
+        private bool BoardSlideGrid(int gridFromX, int gridFromY, int gridToX, int gridToY,int direct)
         {
             // The target must be on the board and empty, and the source must hold a tile. On
             // success, ownership moves to the target cell and the source is cleared.
