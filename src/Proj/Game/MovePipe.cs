@@ -612,10 +612,9 @@ namespace Game.Proj.Game {
                 m_isRollBall = 0;
             }
             // 计算圆心位置
-            float edge_x = 1;
-            edge_x = transform.localScale.x;
-            var gridSizeX = m_gridInfo.m_gridSize.x * edge_x;
-            var gridSizeY = m_gridInfo.m_gridSize.y * edge_x;
+            float gridScale = transform.localScale.x;
+            var gridSizeX = m_gridInfo.m_gridSize.x * gridScale;
+            var gridSizeY = m_gridInfo.m_gridSize.y * gridScale;
 
             var cup_x = gridSizeX * 0.5f * Mathf.Cos(m_rollCurAngle);
             var cup_y = gridSizeY * 0.5f * Mathf.Sin(m_rollCurAngle);
