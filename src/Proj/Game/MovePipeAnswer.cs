@@ -1,3 +1,6 @@
+using Game.Base;
+using Game.Proj.Manager;
+
 namespace Game.Proj.Game {
     using UnityEngine;
 
@@ -21,7 +24,7 @@ namespace Game.Proj.Game {
 
         // 编辑器里摆放时候用到
         public void EditorRotatePipe() {
-            global::Game.Base.Singleton<global::Game.Proj.Manager.SoundManager>.instance.PlaySound("Grid");
+            Singleton<SoundManager>.instance.PlaySound("Grid");
             // Cycles the factor 1→2→3→4→1, and maps 0 to 1.
             m_tmpRotateFactor = m_tmpRotateFactor % 4;
             m_tmpRotateFactor = m_tmpRotateFactor + 1;

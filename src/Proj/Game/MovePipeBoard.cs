@@ -142,7 +142,7 @@ namespace Game.Proj.Game
         {
             // The state is held at eTranEnter during the reset, so touches are ignored until the
             // board is rebuilt. It switches to eTranWaiteAnswer at the end.
-            Manager.MapBoard.instanceMe().m_gameState = GameTranLayerState.eTranEnter;
+            MapBoard.instanceMe().m_gameState = GameTranLayerState.eTranEnter;
 
             this.m_isOnHint = false;
 
@@ -163,7 +163,7 @@ namespace Game.Proj.Game
 
             ShowAnswer(false);
 
-            Manager.MapBoard.instanceMe().m_gameState = GameTranLayerState.eTranWaiteAnswer;
+            MapBoard.instanceMe().m_gameState = GameTranLayerState.eTranWaiteAnswer;
         }
         /// <summary>
         /// Builds the table once as gridCnt.x columns by gridCnt.y rows; later calls only null the
@@ -276,7 +276,7 @@ namespace Game.Proj.Game
 
         public void Pressed(PointerActionInfo pointerActionInfo)
         {
-            if(Manager.MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
+            if(MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
             {
                 return;
             }
@@ -284,7 +284,7 @@ namespace Game.Proj.Game
         }
         public void Dragged(PointerActionInfo pointerActionInfo)
         {
-            if (Manager.MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
+            if (MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
             {
                 return;
             }
@@ -292,7 +292,7 @@ namespace Game.Proj.Game
         }
         public void Released(PointerActionInfo pointerActionInfo)
         {
-            if (Manager.MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
+            if (MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
             {
                 return;
             }
@@ -580,7 +580,7 @@ namespace Game.Proj.Game
 
             if(MovePipeCheckBoardState())
             {
-                Manager.MapBoard.instanceMe().gameState = GameTranLayerState.eTranGameWaitChange;
+                MapBoard.instanceMe().gameState = GameTranLayerState.eTranGameWaitChange;
                 // Starts the roll along the path just built. Later steps are expected to come back
                 // through RollBallAction as each tile finishes.
                 RollBallAction(-1);
@@ -614,7 +614,7 @@ namespace Game.Proj.Game
             {
                 return;
             }
-            if (Manager.MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
+            if (MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
             {
                 return;
             }
