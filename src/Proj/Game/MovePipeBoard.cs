@@ -255,7 +255,7 @@ namespace Game.Proj.Game
                             m_rollBallGrid = rb;
                             // The ball is pushed to z -4 and hint tiles to z -3, so they draw over
                             // the pipes at z -1 in the editor.
-                            Vector4 pos = rb.transform.localPosition;
+                            Vector3 pos = rb.transform.localPosition;
                             pos.z = -4.0f;
                             rb.transform.localPosition = pos;
                         }
@@ -265,7 +265,7 @@ namespace Game.Proj.Game
                             mpa.gridIndex = gridInfo.gridIndex;
                             m_gridVector.Add(mpa);
 
-                            Vector4 pos = mpa.transform.localPosition;
+                            Vector3 pos = mpa.transform.localPosition;
                             pos.z = -3.0f;
                             mpa.transform.localPosition = pos;
                         }
@@ -334,7 +334,7 @@ namespace Game.Proj.Game
                     this.m_touchGridBegin.x = index_x;
                     this.m_touchGridBegin.y = index_y;
                     this.m_touchPointBegin = touchPosition;
-                    this.m_touchGridPos = gridPos; ;
+                    this.m_touchGridPos = gridPos;
 
                     m_isTouch = false;
                     // Only movable tiles that are not already mid-move can be grabbed. Touches
@@ -1314,17 +1314,17 @@ namespace Game.Proj.Game
                 Transform grid = base.transform.GetChild(i);
                 if(grid.GetComponent<MovePipe>())
                 {
-                    gridType = (GridType10211)grid.GetComponent<MovePipe>().m_gridType;
+                    gridType = grid.GetComponent<MovePipe>().m_gridType;
                     rotateFactor = grid.GetComponent<MovePipe>().m_tmpRotateFactor;
                 }
                 if(grid.GetComponent<MovePipeAnswer>())
                 {
-                    gridType = (GridType10211)grid.GetComponent<MovePipeAnswer>().m_gridType;
+                    gridType = grid.GetComponent<MovePipeAnswer>().m_gridType;
                     rotateFactor = grid.GetComponent<MovePipeAnswer>().m_tmpRotateFactor;
                 }
                 if (grid.GetComponent<RollBall>())
                 {
-                    gridType = (GridType10211)grid.GetComponent<RollBall>().m_gridType;
+                    gridType = grid.GetComponent<RollBall>().m_gridType;
                     rotateFactor = 1;
                 }
 
