@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Game.Base;
 using Game.Proj.Manager;
+using Game.Proj.UI;
 
 namespace Game.Proj.Game
 {
@@ -623,7 +624,7 @@ namespace Game.Proj.Game
             {
                 DataManager.GetInstance().doHint();
             }
-            EventCenter.Broadcast(609);
+            EventCenter.Broadcast((int)EventDefine.EventRefreshCoin);
         }
 
         public void MoveBall(Vector3 pos,bool playsound)
@@ -1049,7 +1050,7 @@ namespace Game.Proj.Game
 
                 // Type ids 1-7 are pipes, 8 is the ball and 9-11 are hint tiles. Each group is
                 // placed at its own z layer.
-                if (typeId >= 1 && typeId <= 7)
+                if (typeId >= (int)GridType10211.PMSight && typeId <= (int)GridType10211.PSBend)
                 {
                     MovePipe mp = GridShow.GetComponent<MovePipe>();
                     if (mp)
@@ -1065,7 +1066,7 @@ namespace Game.Proj.Game
                         GridShow.GetComponent<GridInfo>().SetGridPos(pos);
                     }
                 }
-                if (typeId >= 9 && typeId <= 11)
+                if (typeId >= (int)GridType10211.AnswerSight && typeId <= (int)GridType10211.AnswerHeader)
                 {
                     MovePipeAnswer mpa = GridShow.GetComponent<MovePipeAnswer>();
                     if(mpa)
@@ -1080,7 +1081,7 @@ namespace Game.Proj.Game
                     }
                 }
 
-                if (typeId == 8)
+                if (typeId == (int)GridType10211.RollBall)
                 {
                     Vector3 pos;
                     this.m_board.GridIndexToBoardPosition(gridIndexX, gridIndexY, out pos);
