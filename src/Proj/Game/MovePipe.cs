@@ -619,8 +619,8 @@ namespace Game.Proj.Game {
             var gridSizeX = m_gridInfo.m_gridSize.x * gridScale;
             var gridSizeY = m_gridInfo.m_gridSize.y * gridScale;
 
-            var cup_x = gridSizeX * 0.5f * Mathf.Cos(m_rollCurAngle);
-            var cup_y = gridSizeY * 0.5f * Mathf.Sin(m_rollCurAngle);
+            var arc_x = gridSizeX * 0.5f * Mathf.Cos(m_rollCurAngle);
+            var arc_y = gridSizeY * 0.5f * Mathf.Sin(m_rollCurAngle);
 
             var ballPos = rollBall.transform.localPosition;
             // Swapping cos and sin reverses the direction along the same arc. For 1→2 at angle 0
@@ -628,43 +628,43 @@ namespace Game.Proj.Game {
             // degrees at (corner.x, corner.y + r), the left edge midpoint.
             if (m_rollPoartInfo.x == 1 && m_rollPoartInfo.y == 2)
             {
-                ballPos.x = pipePos.x - gridSizeX * 0.5f + cup_x;
-                ballPos.y = pipePos.y - gridSizeY * 0.5f + cup_y;
+                ballPos.x = pipePos.x - gridSizeX * 0.5f + arc_x;
+                ballPos.y = pipePos.y - gridSizeY * 0.5f + arc_y;
             }
             if (m_rollPoartInfo.x == 2 && m_rollPoartInfo.y == 1)
             {
-                ballPos.x = pipePos.x - gridSizeX * 0.5f + cup_y;
-                ballPos.y = pipePos.y - gridSizeY * 0.5f + cup_x;
+                ballPos.x = pipePos.x - gridSizeX * 0.5f + arc_y;
+                ballPos.y = pipePos.y - gridSizeY * 0.5f + arc_x;
             }
             if (m_rollPoartInfo.x == 1 && m_rollPoartInfo.y == 4)
             {
-                ballPos.x = pipePos.x + gridSizeX * 0.5f - cup_x;
-                ballPos.y = pipePos.y - gridSizeY * 0.5f + cup_y;
+                ballPos.x = pipePos.x + gridSizeX * 0.5f - arc_x;
+                ballPos.y = pipePos.y - gridSizeY * 0.5f + arc_y;
             }
             if (m_rollPoartInfo.x == 4 && m_rollPoartInfo.y == 1)
             {
-                ballPos.x = pipePos.x + gridSizeX * 0.5f - cup_y;
-                ballPos.y = pipePos.y - gridSizeY * 0.5f + cup_x;
+                ballPos.x = pipePos.x + gridSizeX * 0.5f - arc_y;
+                ballPos.y = pipePos.y - gridSizeY * 0.5f + arc_x;
             }
             if (m_rollPoartInfo.x == 2 && m_rollPoartInfo.y == 3)
             {
-                ballPos.x = pipePos.x - gridSizeX * 0.5f + cup_y;
-                ballPos.y = pipePos.y + gridSizeY * 0.5f - cup_x;
+                ballPos.x = pipePos.x - gridSizeX * 0.5f + arc_y;
+                ballPos.y = pipePos.y + gridSizeY * 0.5f - arc_x;
             }
             if (m_rollPoartInfo.x == 3 && m_rollPoartInfo.y == 2)
             {
-                ballPos.x = pipePos.x - gridSizeX * 0.5f + cup_x;
-                ballPos.y = pipePos.y + gridSizeY * 0.5f - cup_y;
+                ballPos.x = pipePos.x - gridSizeX * 0.5f + arc_x;
+                ballPos.y = pipePos.y + gridSizeY * 0.5f - arc_y;
             }
             if (m_rollPoartInfo.x == 4 && m_rollPoartInfo.y == 3)
             {
-                ballPos.x = pipePos.x + gridSizeX * 0.5f - cup_y;
-                ballPos.y = pipePos.y + gridSizeY * 0.5f - cup_x;
+                ballPos.x = pipePos.x + gridSizeX * 0.5f - arc_y;
+                ballPos.y = pipePos.y + gridSizeY * 0.5f - arc_x;
             }
             if (m_rollPoartInfo.x == 3 && m_rollPoartInfo.y == 4)
             {
-                ballPos.x = pipePos.x + gridSizeX * 0.5f - cup_x;
-                ballPos.y = pipePos.y + gridSizeY * 0.5f - cup_y;
+                ballPos.x = pipePos.x + gridSizeX * 0.5f - arc_x;
+                ballPos.y = pipePos.y + gridSizeY * 0.5f - arc_y;
             }
 
             var isSound = false;
