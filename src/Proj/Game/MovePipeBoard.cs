@@ -1305,8 +1305,8 @@ namespace Game.Proj.Game
         /// </summary>
         public void GetMapInfo(out  string mapInfo)
         {
-            string levelInfoTitle = "";
-            string levelInfoConnect = "";
+            string retMapInfo = "";
+            string fieldInfo = "";
             for (int i = 0; i < base.transform.childCount; ++i)
             {
                 GridType10211 gridType = GridType10211.NoType;
@@ -1331,21 +1331,21 @@ namespace Game.Proj.Game
 
                 string simpleMapID;
                 Map10211.Mapinstance().m_typeToSimpleMapId.TryGetValue(gridType, out simpleMapID);
-                levelInfoTitle += simpleMapID;
+                retMapInfo += simpleMapID;
 
                 GridInfo info = grid.GetComponent<GridInfo>();
                 if (info)
                 {
-                    MapManager.GetInstance().GetPosToStr((int)info.gridIndex.x, out levelInfoConnect);
-                    levelInfoTitle += levelInfoConnect;
-                    MapManager.GetInstance().GetPosToStr((int)info.gridIndex.y, out levelInfoConnect);
-                    levelInfoTitle += levelInfoConnect;
+                    MapManager.GetInstance().GetPosToStr((int)info.gridIndex.x, out fieldInfo);
+                    retMapInfo += fieldInfo;
+                    MapManager.GetInstance().GetPosToStr((int)info.gridIndex.y, out fieldInfo);
+                    retMapInfo += fieldInfo;
                 }
-                levelInfoConnect = "";
-                levelInfoConnect += rotateFactor.ToString();
-                levelInfoTitle += levelInfoConnect;
+                fieldInfo = "";
+                fieldInfo += rotateFactor.ToString();
+                retMapInfo += fieldInfo;
             }
-            mapInfo = levelInfoTitle;
+            mapInfo = retMapInfo;
         }
         #endregion
     }
