@@ -1,3 +1,6 @@
+using Game.Base;
+using Game.Proj.Manager;
+
 namespace Game.Proj.Game {
     using UnityEngine;
     using System.Collections.Generic;
@@ -516,7 +519,7 @@ namespace Game.Proj.Game {
             // When a slide finishes, a sound plays and the board checks its state. This happens on
             // the same frame the position is clamped.
             if (!m_isMoveStateTmp) {
-                global::Game.Base.Singleton<global::Game.Proj.Manager.SoundManager>.instance.PlaySound("Grid");
+                Singleton<SoundManager>.instance.PlaySound("Grid");
                 if (movePipeBoard) {
                     movePipeBoard.CheckBoardState();
                 }
@@ -612,13 +615,12 @@ namespace Game.Proj.Game {
                 m_isRollBall = 0;
             }
             // 计算圆心位置
-            float edge_x = 1;
-            edge_x = transform.localScale.x;
-            var gridSizeX = m_gridInfo.m_gridSize.x * edge_x;
-            var gridSizeY = m_gridInfo.m_gridSize.y * edge_x;
+            float gridScale = transform.localScale.x;
+            var gridSizeX = m_gridInfo.m_gridSize.x * gridScale;
+            var gridSizeY = m_gridInfo.m_gridSize.y * gridScale;
 
-            var cup_x = gridSizeX * 0.5f * Mathf.Cos(m_rollCurAngle);
-            var cup_y = gridSizeY * 0.5f * Mathf.Sin(m_rollCurAngle);
+            var arc_x = gridSizeX * 0.5f * Mathf.Cos(m_rollCurAngle);
+            var arc_y = gridSizeY * 0.5f * Mathf.Sin(m_rollCurAngle);
 
             var ballPos = rollBall.transform.localPosition;
             // Swapping cos and sin reverses the direction along the same arc. For 1→2 at angle 0
@@ -626,43 +628,43 @@ namespace Game.Proj.Game {
             // degrees at (corner.x, corner.y + r), the left edge midpoint.
             if (m_rollPoartInfo.x == 1 && m_rollPoartInfo.y == 2)
             {
-                ballPos.x = pipePos.x - gridSizeX * 0.5f + cup_x;
-                ballPos.y = pipePos.y - gridSizeY * 0.5f + cup_y;
+                ballPos.x = pipePos.x - gridSizeX * 0.5f + arc_x;
+                ballPos.y = pipePos.y - gridSizeY * 0.5f + arc_y;
             }
             if (m_rollPoartInfo.x == 2 && m_rollPoartInfo.y == 1)
             {
-                ballPos.x = pipePos.x - gridSizeX * 0.5f + cup_y;
-                ballPos.y = pipePos.y - gridSizeY * 0.5f + cup_x;
+                ballPos.x = pipePos.x - gridSizeX * 0.5f + arc_y;
+                ballPos.y = pipePos.y - gridSizeY * 0.5f + arc_x;
             }
             if (m_rollPoartInfo.x == 1 && m_rollPoartInfo.y == 4)
             {
-                ballPos.x = pipePos.x + gridSizeX * 0.5f - cup_x;
-                ballPos.y = pipePos.y - gridSizeY * 0.5f + cup_y;
+                ballPos.x = pipePos.x + gridSizeX * 0.5f - arc_x;
+                ballPos.y = pipePos.y - gridSizeY * 0.5f + arc_y;
             }
             if (m_rollPoartInfo.x == 4 && m_rollPoartInfo.y == 1)
             {
-                ballPos.x = pipePos.x + gridSizeX * 0.5f - cup_y;
-                ballPos.y = pipePos.y - gridSizeY * 0.5f + cup_x;
+                ballPos.x = pipePos.x + gridSizeX * 0.5f - arc_y;
+                ballPos.y = pipePos.y - gridSizeY * 0.5f + arc_x;
             }
             if (m_rollPoartInfo.x == 2 && m_rollPoartInfo.y == 3)
             {
-                ballPos.x = pipePos.x - gridSizeX * 0.5f + cup_y;
-                ballPos.y = pipePos.y + gridSizeY * 0.5f - cup_x;
+                ballPos.x = pipePos.x - gridSizeX * 0.5f + arc_y;
+                ballPos.y = pipePos.y + gridSizeY * 0.5f - arc_x;
             }
             if (m_rollPoartInfo.x == 3 && m_rollPoartInfo.y == 2)
             {
-                ballPos.x = pipePos.x - gridSizeX * 0.5f + cup_x;
-                ballPos.y = pipePos.y + gridSizeY * 0.5f - cup_y;
+                ballPos.x = pipePos.x - gridSizeX * 0.5f + arc_x;
+                ballPos.y = pipePos.y + gridSizeY * 0.5f - arc_y;
             }
             if (m_rollPoartInfo.x == 4 && m_rollPoartInfo.y == 3)
             {
-                ballPos.x = pipePos.x + gridSizeX * 0.5f - cup_y;
-                ballPos.y = pipePos.y + gridSizeY * 0.5f - cup_x;
+                ballPos.x = pipePos.x + gridSizeX * 0.5f - arc_y;
+                ballPos.y = pipePos.y + gridSizeY * 0.5f - arc_x;
             }
             if (m_rollPoartInfo.x == 3 && m_rollPoartInfo.y == 4)
             {
-                ballPos.x = pipePos.x + gridSizeX * 0.5f - cup_x;
-                ballPos.y = pipePos.y + gridSizeY * 0.5f - cup_y;
+                ballPos.x = pipePos.x + gridSizeX * 0.5f - arc_x;
+                ballPos.y = pipePos.y + gridSizeY * 0.5f - arc_y;
             }
 
             var isSound = false;
@@ -684,7 +686,7 @@ namespace Game.Proj.Game {
 
         // 编辑器里摆放时候用到
         public void EditorRotatePipe() {
-            global::Game.Base.Singleton<global::Game.Proj.Manager.SoundManager>.instance.PlaySound("Grid");
+            Singleton<SoundManager>.instance.PlaySound("Grid");
             // Cycles the factor 1→2→3→4→1, and maps 0 to 1.
             m_tmpRotateFactor = m_tmpRotateFactor % 4;
             m_tmpRotateFactor = m_tmpRotateFactor + 1;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Game.Base;
 using Game.Proj.Manager;
+using Game.Proj.UI;
 
 namespace Game.Proj.Game
 {
@@ -142,7 +143,7 @@ namespace Game.Proj.Game
         {
             // The state is held at eTranEnter during the reset, so touches are ignored until the
             // board is rebuilt. It switches to eTranWaiteAnswer at the end.
-            Manager.MapBoard.instanceMe().m_gameState = GameTranLayerState.eTranEnter;
+            MapBoard.instanceMe().m_gameState = GameTranLayerState.eTranEnter;
 
             this.m_isOnHint = false;
 
@@ -163,7 +164,7 @@ namespace Game.Proj.Game
 
             ShowAnswer(false);
 
-            Manager.MapBoard.instanceMe().m_gameState = GameTranLayerState.eTranWaiteAnswer;
+            MapBoard.instanceMe().m_gameState = GameTranLayerState.eTranWaiteAnswer;
         }
         /// <summary>
         /// Builds the table once as gridCnt.x columns by gridCnt.y rows; later calls only null the
@@ -255,7 +256,7 @@ namespace Game.Proj.Game
                             m_rollBallGrid = rb;
                             // The ball is pushed to z -4 and hint tiles to z -3, so they draw over
                             // the pipes at z -1 in the editor.
-                            Vector4 pos = rb.transform.localPosition;
+                            Vector3 pos = rb.transform.localPosition;
                             pos.z = -4.0f;
                             rb.transform.localPosition = pos;
                         }
@@ -265,7 +266,7 @@ namespace Game.Proj.Game
                             mpa.gridIndex = gridInfo.gridIndex;
                             m_gridVector.Add(mpa);
 
-                            Vector4 pos = mpa.transform.localPosition;
+                            Vector3 pos = mpa.transform.localPosition;
                             pos.z = -3.0f;
                             mpa.transform.localPosition = pos;
                         }
@@ -276,7 +277,7 @@ namespace Game.Proj.Game
 
         public void Pressed(PointerActionInfo pointerActionInfo)
         {
-            if(Manager.MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
+            if(MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
             {
                 return;
             }
@@ -284,7 +285,7 @@ namespace Game.Proj.Game
         }
         public void Dragged(PointerActionInfo pointerActionInfo)
         {
-            if (Manager.MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
+            if (MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
             {
                 return;
             }
@@ -292,7 +293,7 @@ namespace Game.Proj.Game
         }
         public void Released(PointerActionInfo pointerActionInfo)
         {
-            if (Manager.MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
+            if (MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
             {
                 return;
             }
@@ -316,16 +317,16 @@ namespace Game.Proj.Game
             Vector2 touchPosition;
             int index_x;
             int index_y;
-            Vector3 touchGridPos;
-            Vector2 normalizedPosition;
-            bool findAnswer = this.m_board.TouchBoard(pointerActionInfo, out touchPosition, out touchGridPos, out index_x, out index_y, out normalizedPosition);
+            Vector3 boardPos;
+            Vector2 gridPos;
+            bool isTouchBoard = this.m_board.TouchBoard(pointerActionInfo, out touchPosition, out boardPos, out index_x, out index_y, out gridPos);
 
-            Debug.Log("MovePipeBoard [" + index_x.ToString() + "," + index_y.ToString() + "]......res:" + findAnswer.ToString());
+            Debug.Log("MovePipeBoard [" + index_x.ToString() + "," + index_y.ToString() + "]......res:" + isTouchBoard.ToString());
 
             touchPosition.x -= this.transform.localPosition.x;
             touchPosition.y -= this.transform.localPosition.y;
 
-            if (findAnswer)
+            if (isTouchBoard)
             {
                 if (action == 1)
                 {
@@ -334,7 +335,7 @@ namespace Game.Proj.Game
                     this.m_touchGridBegin.x = index_x;
                     this.m_touchGridBegin.y = index_y;
                     this.m_touchPointBegin = touchPosition;
-                    this.m_touchGridPos = normalizedPosition; ;
+                    this.m_touchGridPos = gridPos;
 
                     m_isTouch = false;
                     // Only movable tiles that are not already mid-move can be grabbed. Touches
@@ -358,7 +359,7 @@ namespace Game.Proj.Game
                     if(m_isTouch && this.m_touchGridIndexX >= 0 && this.m_touchGridIndexY >= 0)
                     {
                         // Once the finger passes m_maxMoveDist along either axis, the tile snaps
-                        // one cell along the dominant axis. BoardSliceGrid clears m_isTouch, so a
+                        // one cell along the dominant axis. BoardSlideGrid clears m_isTouch, so a
                         // single press moves a tile at most one cell.
                         if (Mathf.Abs(touchPosition.x - this.m_touchPointBegin.x) > this.m_maxMoveDist || Mathf.Abs(touchPosition.y - this.m_touchPointBegin.y) > this.m_maxMoveDist)
                         {
@@ -371,7 +372,7 @@ namespace Game.Proj.Game
                                     // The last argument is the move direction handed to
                                     // MovePipe.MoveToGrid: 4 right, 2 left, 3 up (y+1), 1 down
                                     // (y-1).
-                                    this.BoardSliceGrid(this.m_touchGridIndexX, this.m_touchGridIndexY, this.m_touchGridIndexX + 1, this.m_touchGridIndexY, 4);
+                                    this.BoardSlideGrid(this.m_touchGridIndexX, this.m_touchGridIndexY, this.m_touchGridIndexX + 1, this.m_touchGridIndexY, 4);
 
                                     if (this.m_isHintShow)
                                     {
@@ -383,7 +384,7 @@ namespace Game.Proj.Game
                                 {
                                     Debug.Log("BaseTargetsBoard::rollball left touchmove[" + this.m_touchPointBegin.x.ToString() + "," + this.m_touchPointBegin.y.ToString() + "]point[" + touchPosition.x.ToString() + "," + touchPosition.y.ToString() + "] from:[" + this.m_touchGridIndexX.ToString() + "," + this.m_touchGridIndexY.ToString() + "]");
 
-                                    this.BoardSliceGrid(this.m_touchGridIndexX, this.m_touchGridIndexY, this.m_touchGridIndexX - 1, this.m_touchGridIndexY, 2);
+                                    this.BoardSlideGrid(this.m_touchGridIndexX, this.m_touchGridIndexY, this.m_touchGridIndexX - 1, this.m_touchGridIndexY, 2);
 
                                     if (this.m_isHintShow)
                                     {
@@ -398,7 +399,7 @@ namespace Game.Proj.Game
                                 {
                                     Debug.Log("BaseTargetsBoard::rollball up touchmove[" + this.m_touchPointBegin.x.ToString() + "," + this.m_touchPointBegin.y.ToString() + "] point[" + touchPosition.x.ToString() + "," + touchPosition.y.ToString() + "] from:[" + this.m_touchGridIndexX.ToString() + "," + this.m_touchGridIndexY.ToString() + "]");
 
-                                    this.BoardSliceGrid(this.m_touchGridIndexX, this.m_touchGridIndexY, this.m_touchGridIndexX, this.m_touchGridIndexY + 1, 3);
+                                    this.BoardSlideGrid(this.m_touchGridIndexX, this.m_touchGridIndexY, this.m_touchGridIndexX, this.m_touchGridIndexY + 1, 3);
 
                                     if (this.m_isHintShow)
                                     {
@@ -409,7 +410,7 @@ namespace Game.Proj.Game
                                 {
                                     Debug.Log("BaseTargetsBoard::rollball down touchmove[" + this.m_touchPointBegin.x.ToString() + "," + this.m_touchPointBegin.y.ToString() + "] point[" + touchPosition.x.ToString() + "," + touchPosition.y.ToString() + "] from:[" + this.m_touchGridIndexX.ToString() + "," + this.m_touchGridIndexY.ToString() + "]");
 
-                                    this.BoardSliceGrid(this.m_touchGridIndexX, this.m_touchGridIndexY, this.m_touchGridIndexX, this.m_touchGridIndexY - 1, 1);
+                                    this.BoardSlideGrid(this.m_touchGridIndexX, this.m_touchGridIndexY, this.m_touchGridIndexX, this.m_touchGridIndexY - 1, 1);
 
                                     if (this.m_isHintShow)
                                     {
@@ -508,7 +509,7 @@ namespace Game.Proj.Game
             }
             
             // On release the tile snaps to the centre of the cell it visually covers. The grid
-            // table is not changed here, since only BoardSliceGrid moves table entries.
+            // table is not changed here, since only BoardSlideGrid moves table entries.
             if(action == 3)
             {
                 if (this.m_isTouch && this.m_touchGridIndexX >= 0 && this.m_touchGridIndexY >= 0)
@@ -580,7 +581,7 @@ namespace Game.Proj.Game
 
             if(MovePipeCheckBoardState())
             {
-                Manager.MapBoard.instanceMe().gameState = GameTranLayerState.eTranGameWaitChange;
+                MapBoard.instanceMe().gameState = GameTranLayerState.eTranGameWaitChange;
                 // Starts the roll along the path just built. Later steps are expected to come back
                 // through RollBallAction as each tile finishes.
                 RollBallAction(-1);
@@ -614,7 +615,7 @@ namespace Game.Proj.Game
             {
                 return;
             }
-            if (Manager.MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
+            if (MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
             {
                 return;
             }
@@ -623,7 +624,7 @@ namespace Game.Proj.Game
             {
                 DataManager.GetInstance().doHint();
             }
-            EventCenter.Broadcast(609);
+            EventCenter.Broadcast((int)EventDefine.EventRefreshCoin);
         }
 
         public void MoveBall(Vector3 pos,bool playsound)
@@ -698,7 +699,7 @@ namespace Game.Proj.Game
             return bValid;
         }
 
-        private bool BoardSliceGrid(int gridFromX, int gridFromY, int gridToX, int gridToY,int direct)
+        private bool BoardSlideGrid(int gridFromX, int gridFromY, int gridToX, int gridToY,int direct)
         {
             // The target must be on the board and empty, and the source must hold a tile. On
             // success, ownership moves to the target cell and the source is cleared.
@@ -939,7 +940,7 @@ namespace Game.Proj.Game
                 return false;
             }
 
-            bool movePipeFail = false;
+            bool headerPassed = false;
             bool bResultWin = true;
 
             //clear 1 check flag
@@ -961,22 +962,21 @@ namespace Game.Proj.Game
 
             for (int movePath = 0; movePath < this.m_gridHeader.Count; ++movePath)
             {
-                // Header keys pack x*10+y, so the quotient is the x index despite the local name;
-                // e.g. key 34 gives heightIndex 3 (x) and widthIndex 4 (y), which is why the
-                // lookup below indexes [heightIndex][widthIndex].
-                int heightIndex = UnityEngine.Mathf.FloorToInt(this.m_gridHeader[movePath] / 10f);
-                int widthIndex = this.m_gridHeader[movePath] % 10;
+                // Header keys pack x*10+y, so the quotient is the x index; e.g. key 34 gives
+                // widthIndex 3 (x) and heightIndex 4 (y).
+                int widthIndex = Mathf.FloorToInt(this.m_gridHeader[movePath] / 10f);
+                int heightIndex = this.m_gridHeader[movePath] % 10;
 
-                if (this.m_gridInnerInfo[heightIndex][widthIndex] == null)
+                if (this.m_gridInnerInfo[widthIndex][heightIndex] == null)
                 {
                     continue;
                 }
 
                 // CheckInfo mode 6 appears to skip headers already covered. Only the remaining
                 // ones are walked, and any one that fails clears bResultWin.
-                if(!this.m_gridInnerInfo[heightIndex][widthIndex].CheckInfo(6,0))
+                if(!this.m_gridInnerInfo[widthIndex][heightIndex].CheckInfo(6,0))
                 {
-                    movePipeFail = true;
+                    headerPassed = true;
 
                     int fromPort = -1;
                     
@@ -986,21 +986,21 @@ namespace Game.Proj.Game
                     m_exitNoConnect = false;
 
                     m_tmpCurCheckHeader = this.m_gridHeader[movePath];
-                    Debug.Log("XXXXXX  check path from header[" + heightIndex.ToString() + "," + widthIndex.ToString() + "]");
-                    m_touchTmpHeader = this.m_gridInnerInfo[heightIndex][widthIndex];
+                    Debug.Log("XXXXXX  check path from header[" + widthIndex.ToString() + "," + heightIndex.ToString() + "]");
+                    m_touchTmpHeader = this.m_gridInnerInfo[widthIndex][heightIndex];
                     // The recursion's return value is overruled by the two flags below. A header
                     // passes only if the walk reached an exit and never hit a gap or the board
                     // edge.
-                    movePipeFail = this.CheckGridPath(heightIndex, widthIndex, fromPort, p_length);
+                    headerPassed = this.CheckGridPath(widthIndex, heightIndex, fromPort, p_length);
                     if (!m_exitEnd)
                     {
                         Debug.Log("check path m_exitEnd == false");
-                        movePipeFail = false;
+                        headerPassed = false;
                     }
                     if (m_exitNoConnect)
                     {
                         Debug.Log("check path m_exitNoConnect == true");
-                        movePipeFail = false;
+                        headerPassed = false;
                     }
 
                     if(!m_exitNoConnect && m_exitEnd)
@@ -1021,7 +1021,7 @@ namespace Game.Proj.Game
                     }
                     
 
-                    if (!movePipeFail)
+                    if (!headerPassed)
                     {
                         bResultWin = false;
                     }
@@ -1050,7 +1050,7 @@ namespace Game.Proj.Game
 
                 // Type ids 1-7 are pipes, 8 is the ball and 9-11 are hint tiles. Each group is
                 // placed at its own z layer.
-                if (typeId >= 1 && typeId <= 7)
+                if (typeId >= (int)GridType10211.PMSight && typeId <= (int)GridType10211.PSBend)
                 {
                     MovePipe mp = GridShow.GetComponent<MovePipe>();
                     if (mp)
@@ -1066,7 +1066,7 @@ namespace Game.Proj.Game
                         GridShow.GetComponent<GridInfo>().SetGridPos(pos);
                     }
                 }
-                if (typeId >= 9 && typeId <= 11)
+                if (typeId >= (int)GridType10211.AnswerSight && typeId <= (int)GridType10211.AnswerHeader)
                 {
                     MovePipeAnswer mpa = GridShow.GetComponent<MovePipeAnswer>();
                     if(mpa)
@@ -1081,7 +1081,7 @@ namespace Game.Proj.Game
                     }
                 }
 
-                if (typeId == 8)
+                if (typeId == (int)GridType10211.RollBall)
                 {
                     Vector3 pos;
                     this.m_board.GridIndexToBoardPosition(gridIndexX, gridIndexY, out pos);
@@ -1111,13 +1111,13 @@ namespace Game.Proj.Game
             }
 
             Vector2 touchPosition;
-            Vector3 touchGridPos;
+            Vector3 boardPos;
             int index_x;
             int index_y;
-            Vector2 normalizedPosition;
-            bool findAnswer = this.m_board.TouchBoard(pointerActionInfo, out touchPosition, out touchGridPos, out index_x, out index_y, out normalizedPosition);
+            Vector2 gridPos;
+            bool isTouchBoard = this.m_board.TouchBoard(pointerActionInfo, out touchPosition, out boardPos, out index_x, out index_y, out gridPos);
 
-            Debug.Log("PipeBoard PressedEdite [" + index_x.ToString() + "," + index_y.ToString() + "]......res:" + findAnswer.ToString());
+            Debug.Log("PipeBoard PressedEdite [" + index_x.ToString() + "," + index_y.ToString() + "]......res:" + isTouchBoard.ToString());
 
             touchPosition.x -= this.transform.localPosition.x;
             touchPosition.y -= this.transform.localPosition.y;
@@ -1125,7 +1125,7 @@ namespace Game.Proj.Game
             this.m_editeSelectGrid = null;
             m_isEditMove = false;
 
-            if (findAnswer)
+            if (isTouchBoard)
             {
                 this.m_board.SelectGrid(touchPosition, out m_editeSelectGrid);
                 if (this.m_editeSelectGrid != null)
@@ -1148,18 +1148,18 @@ namespace Game.Proj.Game
             }
 
             Vector2 touchPosition;
-            Vector3 touchGridPos;
+            Vector3 boardPos;
             int index_x;
             int index_y;
-            Vector2 normalizedPosition;
-            bool findAnswer = this.m_board.TouchBoard(pointerActionInfo, out touchPosition, out touchGridPos, out index_x, out index_y, out normalizedPosition);
+            Vector2 gridPos;
+            bool isTouchBoard = this.m_board.TouchBoard(pointerActionInfo, out touchPosition, out boardPos, out index_x, out index_y, out gridPos);
 
-            Debug.Log("PipeBoard DraggedEdite [" + index_x.ToString() + "," + index_y.ToString() + "]......res:" + findAnswer.ToString());
+            Debug.Log("PipeBoard DraggedEdite [" + index_x.ToString() + "," + index_y.ToString() + "]......res:" + isTouchBoard.ToString());
 
             touchPosition.x -= this.transform.localPosition.x;
             touchPosition.y -= this.transform.localPosition.y;
 
-            if (findAnswer)
+            if (isTouchBoard)
             {
                 if(this.m_editeSelectGrid)
                 {
@@ -1191,18 +1191,18 @@ namespace Game.Proj.Game
             }
 
             Vector2 touchPosition;
-            Vector3 touchGridPos;
+            Vector3 boardPos;
             int index_x;
             int index_y;
-            Vector2 normalizedPosition;
-            bool findAnswer = this.m_board.TouchBoard(pointerActionInfo, out touchPosition, out touchGridPos, out index_x, out index_y, out normalizedPosition);
+            Vector2 gridPos;
+            bool isTouchBoard = this.m_board.TouchBoard(pointerActionInfo, out touchPosition, out boardPos, out index_x, out index_y, out gridPos);
 
             touchPosition.x -= this.transform.localPosition.x;
             touchPosition.y -= this.transform.localPosition.y;
 
-            Debug.Log("PipeBoard ReleasedEdite [" + index_x.ToString() + "," + index_y.ToString() + "]......res:" + findAnswer.ToString());
+            Debug.Log("PipeBoard ReleasedEdite [" + index_x.ToString() + "," + index_y.ToString() + "]......res:" + isTouchBoard.ToString());
 
-            if (findAnswer)
+            if (isTouchBoard)
             {
                 // A dragged tile leaves its old cell, start entry and hint entry, and is
                 // registered again at its new spot. A plain click either deletes (id 114 or right
@@ -1305,8 +1305,8 @@ namespace Game.Proj.Game
         /// </summary>
         public void GetMapInfo(out  string mapInfo)
         {
-            string levelInfoTitle = "";
-            string levelInfoConnect = "";
+            string retMapInfo = "";
+            string fieldInfo = "";
             for (int i = 0; i < base.transform.childCount; ++i)
             {
                 GridType10211 gridType = GridType10211.NoType;
@@ -1315,37 +1315,37 @@ namespace Game.Proj.Game
                 Transform grid = base.transform.GetChild(i);
                 if(grid.GetComponent<MovePipe>())
                 {
-                    gridType = (GridType10211)grid.GetComponent<MovePipe>().m_gridType;
+                    gridType = grid.GetComponent<MovePipe>().m_gridType;
                     rotateFactor = grid.GetComponent<MovePipe>().m_tmpRotateFactor;
                 }
                 if(grid.GetComponent<MovePipeAnswer>())
                 {
-                    gridType = (GridType10211)grid.GetComponent<MovePipeAnswer>().m_gridType;
+                    gridType = grid.GetComponent<MovePipeAnswer>().m_gridType;
                     rotateFactor = grid.GetComponent<MovePipeAnswer>().m_tmpRotateFactor;
                 }
                 if (grid.GetComponent<RollBall>())
                 {
-                    gridType = (GridType10211)grid.GetComponent<RollBall>().m_gridType;
+                    gridType = grid.GetComponent<RollBall>().m_gridType;
                     rotateFactor = 1;
                 }
 
                 string simpleMapID;
                 Map10211.Mapinstance().m_typeToSimpleMapId.TryGetValue(gridType, out simpleMapID);
-                levelInfoTitle += simpleMapID;
+                retMapInfo += simpleMapID;
 
                 GridInfo info = grid.GetComponent<GridInfo>();
                 if (info)
                 {
-                    MapManager.GetInstance().GetPosToStr((int)info.gridIndex.x, out levelInfoConnect);
-                    levelInfoTitle += levelInfoConnect;
-                    MapManager.GetInstance().GetPosToStr((int)info.gridIndex.y, out levelInfoConnect);
-                    levelInfoTitle += levelInfoConnect;
+                    MapManager.GetInstance().GetPosToStr((int)info.gridIndex.x, out fieldInfo);
+                    retMapInfo += fieldInfo;
+                    MapManager.GetInstance().GetPosToStr((int)info.gridIndex.y, out fieldInfo);
+                    retMapInfo += fieldInfo;
                 }
-                levelInfoConnect = "";
-                levelInfoConnect += rotateFactor.ToString();
-                levelInfoTitle += levelInfoConnect;
+                fieldInfo = "";
+                fieldInfo += rotateFactor.ToString();
+                retMapInfo += fieldInfo;
             }
-            mapInfo = levelInfoTitle;
+            mapInfo = retMapInfo;
         }
         #endregion
     }
