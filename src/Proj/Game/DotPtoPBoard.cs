@@ -1,0 +1,339 @@
+namespace Game.Proj.Game
+{
+    public class DotPtoPBoard : global::Game.Proj.Game.DotLineBoard
+    {
+        private UnityEngine.GameObject m_editeSelectGrid;
+        private bool m_isEditMove;
+        private UnityEngine.Vector2 m_selectGridOrignIndex;
+        protected override void Awake()
+        {
+            base.Awake();
+            global::Game.Proj.Data.GameInfomation gameInfo = global::Game.Proj.Manager.DataManager.GetInstance().currentGameInfomation;
+            m_linePrefabe = global::Game.Proj.Manager.ResManager.GetInstance().LoadRes<UnityEngine.GameObject>("G10210/Prefabs/DotLine.prefab", gameInfo.GetBunndleName(), 0);
+            m_touchPrefabe = global::Game.Proj.Manager.ResManager.GetInstance().LoadRes<UnityEngine.GameObject>("G10210/Prefabs/DotTouch.prefab", gameInfo.GetBunndleName(), 0);
+        }
+        /// <summary>
+        /// Line and touch objects are built before base.Start runs, so the base start logic already
+        /// finds them.
+        /// </summary>
+        protected override void Start()
+        {
+            BoardLineCreate();
+            BoardTouchCreate();
+            base.Start();
+        }
+        /// <summary>
+        /// The editor handlers are subscribed only when an edit item exists. RemoveTouch applies
+        /// the same test, so both calls must see the same edit item for the handlers to be removed.
+        /// </summary>
+        protected override void AddTouch()
+        {
+            base.AddTouch();
+            if (EditItem.Editinstance() != null)
+            {
+                global::Game.Base.Singleton<global::Game.Base.InputController>.instance.pressed += PressedEdite;
+                global::Game.Base.Singleton<global::Game.Base.InputController>.instance.dragged += DraggedEdite;
+                global::Game.Base.Singleton<global::Game.Base.InputController>.instance.released += ReleasedEdite;
+            }
+        }
+        protected override void RemoveTouch()
+        {
+            base.RemoveTouch();
+            if (EditItem.Editinstance() != null)
+            {
+                global::Game.Base.Singleton<global::Game.Base.InputController>.instance.pressed -= PressedEdite;
+                global::Game.Base.Singleton<global::Game.Base.InputController>.instance.dragged -= DraggedEdite;
+                global::Game.Base.Singleton<global::Game.Base.InputController>.instance.released -= ReleasedEdite;
+            }
+        }
+        public void CreateDotLine(int typeId, int gridIndexX, int gridIndexY, bool doConnect)
+        {
+            UnityEngine.GameObject prefab = null;
+            global::Game.Proj.Manager.MapBoard.instanceMe().GetGridPrefabe(typeId, out prefab);
+            UnityEngine.Vector3 position = UnityEngine.Vector3.zero;
+            if (prefab)
+            {
+                UnityEngine.GameObject dot = UnityEngine.Object.Instantiate(prefab);
+                dot.transform.SetParent(transform, false);
+                m_board.GridIndexToBoardPosition(gridIndexX, gridIndexY, out position);
+                // Placed dots sit at z -2.
+                position.z = -2f;
+                dot.transform.localPosition = position;
+                if (doConnect)
+                {
+                    DoConnectGridToBoard(dot.transform);
+                }
+            }
+        }
+        public void PressedEdite(global::Game.Base.PointerActionInfo pointerActionInfo)
+        {
+            if (pointerActionInfo.startedOverUI)
+            {
+                return;
+            }
+            if (EditItem.Editinstance() == null)
+            {
+                return;
+            }
+            UnityEngine.Vector2 touchPosition = UnityEngine.Vector2.zero;
+            UnityEngine.Vector3 worldPosition = UnityEngine.Vector3.zero;
+            int gridIndexX = 0;
+            int gridIndexY = 0;
+            UnityEngine.Vector2 gridPosition = UnityEngine.Vector2.zero;
+            if (EditItem.Editinstance().IsEditeModel())
+            {
+                bool isOnBoard = m_board.TouchBoard(pointerActionInfo, out touchPosition, out worldPosition, out gridIndexX, out gridIndexY, out gridPosition);
+                UnityEngine.Debug.Log("PipeBoard PressedEdite [" + gridIndexX + "," + gridIndexY + "]......res:" + isOnBoard);
+                // Touch positions come in board space and are shifted by this board's local offset
+                // so they match the dots' local positions. The same shift is applied in the drag
+                // and release handlers.
+                touchPosition.x -= transform.localPosition.x;
+                touchPosition.y -= transform.localPosition.y;
+                // Each press clears the previous selection, so a drag only moves a dot picked by
+                // this press.
+                m_editeSelectGrid = null;
+                m_isEditMove = false;
+                if (isOnBoard)
+                {
+                    m_board.SelectGrid(touchPosition, out m_editeSelectGrid);
+                    if (m_editeSelectGrid != null)
+                    {
+                        m_selectGridOrignIndex.x = gridIndexX;
+                        m_selectGridOrignIndex.y = gridIndexY;
+                    }
+                }
+            }
+        }
+        public void DraggedEdite(global::Game.Base.PointerActionInfo pointerActionInfo)
+        {
+            if (pointerActionInfo.startedOverUI)
+            {
+                return;
+            }
+            if (EditItem.Editinstance() == null)
+            {
+                return;
+            }
+            UnityEngine.Vector2 touchPosition = UnityEngine.Vector2.zero;
+            UnityEngine.Vector3 worldPosition = UnityEngine.Vector3.zero;
+            int gridIndexX = 0;
+            int gridIndexY = 0;
+            UnityEngine.Vector2 gridPosition = UnityEngine.Vector2.zero;
+            if (EditItem.Editinstance().IsEditeModel())
+            {
+                bool isOnBoard = m_board.TouchBoard(pointerActionInfo, out touchPosition, out worldPosition, out gridIndexX, out gridIndexY, out gridPosition);
+                UnityEngine.Debug.Log("PipeBoard DraggedEdite [" + gridIndexX + "," + gridIndexY + "]......res:" + isOnBoard);
+                touchPosition.x -= transform.localPosition.x;
+                touchPosition.y -= transform.localPosition.y;
+                if (isOnBoard && m_editeSelectGrid)
+                {
+                    UnityEngine.Vector3 position = touchPosition;
+                    // While being dragged, the dot sits at z -1 rather than the -2 used for placed
+                    // dots.
+                    position.z = -1f;
+                    m_editeSelectGrid.transform.localPosition = position;
+                    m_isEditMove = true;
+                }
+            }
+        }
+        public void ReleasedEdite(global::Game.Base.PointerActionInfo pointerActionInfo)
+        {
+            if (pointerActionInfo.startedOverUI)
+            {
+                return;
+            }
+            if (EditItem.Editinstance() == null)
+            {
+                return;
+            }
+            UnityEngine.Vector2 touchPosition = UnityEngine.Vector2.zero;
+            UnityEngine.Vector3 worldPosition = UnityEngine.Vector3.zero;
+            int gridIndexX = 0;
+            int gridIndexY = 0;
+            UnityEngine.Vector2 gridPosition = UnityEngine.Vector2.zero;
+            UnityEngine.GameObject selectedGrid = null;
+            UnityEngine.Vector3 originPosition = UnityEngine.Vector3.zero;
+            if (EditItem.Editinstance().IsEditeModel())
+            {
+                bool isOnBoard = m_board.TouchBoard(pointerActionInfo, out touchPosition, out worldPosition, out gridIndexX, out gridIndexY, out gridPosition);
+                touchPosition.x -= transform.localPosition.x;
+                touchPosition.y -= transform.localPosition.y;
+                UnityEngine.Debug.Log("PipeBoard ReleasedEdite [" + gridIndexX + "," + gridIndexY + "]......res:" + isOnBoard);
+                if (isOnBoard)
+                {
+                    // A dot that was dragged is snapped onto the cell under the release point, and
+                    // no dot is created or deleted on the same release.
+                    if (m_isEditMove)
+                    {
+                        DoConnectGridToBoard(m_editeSelectGrid.transform);
+                        return;
+                    }
+                    bool isRightClick = false;
+                    // The right mouse button deletes in any tool, and the cast expects a mouse
+                    // pointer whenever a mouse is present.
+                    if (UnityEngine.Input.mousePresent && ((global::Game.Base.MouseButtonInfo)pointerActionInfo).mouseButtonId == 1)
+                    {
+                        isRightClick = true;
+                    }
+                    m_board.SelectGrid(touchPosition, out selectedGrid);
+                    // Edit tool id 114 deletes the dot under the pointer. Any other id is used as
+                    // the dot type to create at the touched cell.
+                    if (EditItem.Editinstance().PrefabeId == 114 || isRightClick)
+                    {
+                        if (selectedGrid != null)
+                        {
+                            UnityEngine.Object.Destroy(selectedGrid);
+                        }
+                    }
+                    else
+                    {
+                        CreateDotLine(EditItem.Editinstance().PrefabeId, gridIndexX, gridIndexY, true);
+                    }
+                }
+                else
+                {
+                    // A drag released off the board puts the dot back on the cell recorded at
+                    // press time.
+                    if (m_isEditMove)
+                    {
+                        m_board.GridIndexToBoardPosition((int)m_selectGridOrignIndex.x, (int)m_selectGridOrignIndex.y, out originPosition);
+                        m_editeSelectGrid.transform.localPosition = originPosition;
+                    }
+                    m_editeSelectGrid = null;
+                }
+            }
+        }
+        /// <summary>
+        /// Writes one entry per child that has a DotHeader, in child order, in the same
+        /// three-character layout that UpZipMap reads. A dot type missing from m_typeToSimpleMapId
+        /// appends nothing, and a dot without GridInfo writes only its type. Either case breaks the
+        /// three-character spacing for every entry after it.
+        /// </summary>
+        public void GetMapInfo(out string mapInfo)
+        {
+            string result = "";
+            string posText = "";
+            for (int i = 0; i < transform.childCount; i++)
+            {
+                UnityEngine.Transform child = transform.GetChild(i);
+                DotHeader header = child.GetComponent<DotHeader>();
+                if (header)
+                {
+                    string typeText;
+                    global::Game.Proj.Manager.Map10210.Mapinstance().m_typeToSimpleMapId.TryGetValue(header.m_gridType, out typeText);
+                    result += typeText;
+                    GridInfo gridInfo = child.GetComponent<GridInfo>();
+                    if (gridInfo)
+                    {
+                        global::Game.Proj.Manager.MapManager.GetInstance().GetPosToStr((int)gridInfo.gridIndex.x, out posText);
+                        result += posText;
+                        global::Game.Proj.Manager.MapManager.GetInstance().GetPosToStr((int)gridInfo.gridIndex.y, out posText);
+                        result += posText;
+                    }
+                }
+            }
+            mapInfo = result;
+        }
+        /// <summary>
+        /// Writes one objectTag digit per line, all row lines first and then all column lines.
+        /// HintAnswer reads them in that same order, so the two loops must keep this sequence.
+        /// </summary>
+        public void GetAnswerInfo(out string answerInfo)
+        {
+            string result = "";
+            for (int row = 0; row < m_lineSpritesRow.Count; row++)
+            {
+                for (int col = 0; col < m_lineSpritesRow[row].Count; col++)
+                {
+                    result += m_lineSpritesRow[row][col].GetComponent<global::Game.Base.ObjectTag>().objectTag.ToString();
+                }
+            }
+            for (int row = 0; row < m_lineSpritesCol.Count; row++)
+            {
+                for (int col = 0; col < m_lineSpritesCol[row].Count; col++)
+                {
+                    result += m_lineSpritesCol[row][col].GetComponent<global::Game.Base.ObjectTag>().objectTag.ToString();
+                }
+            }
+            answerInfo = result;
+        }
+        public void HintAnswer(string answerInfo)
+        {
+            // The flag is set only after the game state check, so a call made while not playing
+            // does not block a later hint on this board.
+            if (m_isOnHint)
+            {
+                return;
+            }
+            if (global::Game.Proj.Manager.MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
+            {
+                return;
+            }
+            m_isOnHint = true;
+            // Each row line links two horizontally neighbouring dots, so a board with gridCnt x by
+            // y has (x-1)*y of them; for 5 by 5 that is 4*5 = 20 characters at the start of the
+            // answer.
+            int rowLength = (int)((m_board.m_gridCnt.x - 1f) * m_board.m_gridCnt.y);
+            string part = answerInfo.Substring(0, rowLength);
+            int index = 0;
+            for (int row = 0; row < m_lineSpritesRow.Count; row++)
+            {
+                for (int col = 0; col < m_lineSpritesRow[row].Count; col++)
+                {
+                    // Lines past the end of the part are skipped and stay as they were, but the
+                    // index still advances to keep the lines and the characters aligned.
+                    if (index < part.Length)
+                    {
+                        // Each line takes one decimal digit: 0 hides it and resets its colour to
+                        // white. 1 up to m_gridVector.Count-1 shows it in that dot's colour.
+                        // Larger digits leave the line untouched, and a non-digit makes int.Parse
+                        // throw.
+                        int colorId = int.Parse(part.Substring(index, 1));
+                        if (colorId == 0)
+                        {
+                            m_lineSpritesRow[row][col].SetActive(false);
+                            m_lineSpritesRow[row][col].GetComponent<UnityEngine.SpriteRenderer>().color = UnityEngine.Color.white;
+                        }
+                        if (colorId > 0 && colorId < m_gridVector.Count)
+                        {
+                            m_lineSpritesRow[row][col].SetActive(true);
+                            m_lineSpritesRow[row][col].GetComponent<UnityEngine.SpriteRenderer>().color = m_gridVector[colorId].GetComponent<UnityEngine.SpriteRenderer>().color;
+                        }
+                    }
+                    index++;
+                }
+            }
+            // The column lines follow the row lines and number x*(y-1), which is also 20 for a 5
+            // by 5 board, so that answer holds 40 characters. A shorter answer string makes
+            // Substring throw.
+            part = answerInfo.Substring(rowLength, (int)(m_board.m_gridCnt.x * (m_board.m_gridCnt.y - 1f)));
+            index = 0;
+            for (int row = 0; row < m_lineSpritesCol.Count; row++)
+            {
+                for (int col = 0; col < m_lineSpritesCol[row].Count; col++)
+                {
+                    if (index < part.Length)
+                    {
+                        int colorId = int.Parse(part.Substring(index, 1));
+                        if (colorId == 0)
+                        {
+                            m_lineSpritesCol[row][col].SetActive(false);
+                            m_lineSpritesCol[row][col].GetComponent<UnityEngine.SpriteRenderer>().color = UnityEngine.Color.white;
+                        }
+                        if (colorId > 0 && colorId < m_gridVector.Count)
+                        {
+                            m_lineSpritesCol[row][col].SetActive(true);
+                            m_lineSpritesCol[row][col].GetComponent<UnityEngine.SpriteRenderer>().color = m_gridVector[colorId].GetComponent<UnityEngine.SpriteRenderer>().color;
+                        }
+                    }
+                    index++;
+                }
+            }
+            // The board state check and the hint bookkeeping run only after every line shows the
+            // answer colours.
+            DotLineDots_checkBoardState(true);
+            global::Game.Proj.Manager.DataManager.GetInstance().doHint();
+            global::Game.Base.EventCenter.Broadcast(609);
+        }
+    }
+}
