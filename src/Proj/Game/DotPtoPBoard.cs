@@ -1,16 +1,21 @@
+using UnityEngine;
+using Game.Base;
+using Game.Proj.Data;
+using Game.Proj.Manager;
+
 namespace Game.Proj.Game
 {
-    public class DotPtoPBoard : global::Game.Proj.Game.DotLineBoard
+    public class DotPtoPBoard : DotLineBoard
     {
-        private UnityEngine.GameObject m_editeSelectGrid;
+        private GameObject m_editeSelectGrid;
         private bool m_isEditMove;
-        private UnityEngine.Vector2 m_selectGridOrignIndex;
+        private Vector2 m_selectGridOrignIndex;
         protected override void Awake()
         {
             base.Awake();
-            global::Game.Proj.Data.GameInfomation gameInfo = global::Game.Proj.Manager.DataManager.GetInstance().currentGameInfomation;
-            m_linePrefabe = global::Game.Proj.Manager.ResManager.GetInstance().LoadRes<UnityEngine.GameObject>("G10210/Prefabs/DotLine.prefab", gameInfo.GetBunndleName(), 0);
-            m_touchPrefabe = global::Game.Proj.Manager.ResManager.GetInstance().LoadRes<UnityEngine.GameObject>("G10210/Prefabs/DotTouch.prefab", gameInfo.GetBunndleName(), 0);
+            GameInfomation gameInfo = DataManager.GetInstance().currentGameInfomation;
+            m_linePrefabe = ResManager.GetInstance().LoadRes<GameObject>("G10210/Prefabs/DotLine.prefab", gameInfo.GetBunndleName(), 0);
+            m_touchPrefabe = ResManager.GetInstance().LoadRes<GameObject>("G10210/Prefabs/DotTouch.prefab", gameInfo.GetBunndleName(), 0);
         }
         /// <summary>
         /// Line and touch objects are built before base.Start runs, so the base start logic already
@@ -31,9 +36,9 @@ namespace Game.Proj.Game
             base.AddTouch();
             if (EditItem.Editinstance() != null)
             {
-                global::Game.Base.Singleton<global::Game.Base.InputController>.instance.pressed += PressedEdite;
-                global::Game.Base.Singleton<global::Game.Base.InputController>.instance.dragged += DraggedEdite;
-                global::Game.Base.Singleton<global::Game.Base.InputController>.instance.released += ReleasedEdite;
+                Singleton<InputController>.instance.pressed += PressedEdite;
+                Singleton<InputController>.instance.dragged += DraggedEdite;
+                Singleton<InputController>.instance.released += ReleasedEdite;
             }
         }
         protected override void RemoveTouch()
@@ -41,19 +46,19 @@ namespace Game.Proj.Game
             base.RemoveTouch();
             if (EditItem.Editinstance() != null)
             {
-                global::Game.Base.Singleton<global::Game.Base.InputController>.instance.pressed -= PressedEdite;
-                global::Game.Base.Singleton<global::Game.Base.InputController>.instance.dragged -= DraggedEdite;
-                global::Game.Base.Singleton<global::Game.Base.InputController>.instance.released -= ReleasedEdite;
+                Singleton<InputController>.instance.pressed -= PressedEdite;
+                Singleton<InputController>.instance.dragged -= DraggedEdite;
+                Singleton<InputController>.instance.released -= ReleasedEdite;
             }
         }
         public void CreateDotLine(int typeId, int gridIndexX, int gridIndexY, bool doConnect)
         {
-            UnityEngine.GameObject prefab = null;
-            global::Game.Proj.Manager.MapBoard.instanceMe().GetGridPrefabe(typeId, out prefab);
-            UnityEngine.Vector3 position = UnityEngine.Vector3.zero;
+            GameObject prefab = null;
+            MapBoard.instanceMe().GetGridPrefabe(typeId, out prefab);
+            Vector3 position = Vector3.zero;
             if (prefab)
             {
-                UnityEngine.GameObject dot = UnityEngine.Object.Instantiate(prefab);
+                GameObject dot = Object.Instantiate(prefab);
                 dot.transform.SetParent(transform, false);
                 m_board.GridIndexToBoardPosition(gridIndexX, gridIndexY, out position);
                 // Placed dots sit at z -2.
@@ -65,7 +70,7 @@ namespace Game.Proj.Game
                 }
             }
         }
-        public void PressedEdite(global::Game.Base.PointerActionInfo pointerActionInfo)
+        public void PressedEdite(PointerActionInfo pointerActionInfo)
         {
             if (pointerActionInfo.startedOverUI)
             {
@@ -75,15 +80,15 @@ namespace Game.Proj.Game
             {
                 return;
             }
-            UnityEngine.Vector2 touchPosition = UnityEngine.Vector2.zero;
-            UnityEngine.Vector3 worldPosition = UnityEngine.Vector3.zero;
+            Vector2 touchPosition = Vector2.zero;
+            Vector3 worldPosition = Vector3.zero;
             int gridIndexX = 0;
             int gridIndexY = 0;
-            UnityEngine.Vector2 gridPosition = UnityEngine.Vector2.zero;
+            Vector2 gridPosition = Vector2.zero;
             if (EditItem.Editinstance().IsEditeModel())
             {
                 bool isOnBoard = m_board.TouchBoard(pointerActionInfo, out touchPosition, out worldPosition, out gridIndexX, out gridIndexY, out gridPosition);
-                UnityEngine.Debug.Log("PipeBoard PressedEdite [" + gridIndexX + "," + gridIndexY + "]......res:" + isOnBoard);
+                Debug.Log("PipeBoard PressedEdite [" + gridIndexX + "," + gridIndexY + "]......res:" + isOnBoard);
                 // Touch positions come in board space and are shifted by this board's local offset
                 // so they match the dots' local positions. The same shift is applied in the drag
                 // and release handlers.
@@ -104,7 +109,7 @@ namespace Game.Proj.Game
                 }
             }
         }
-        public void DraggedEdite(global::Game.Base.PointerActionInfo pointerActionInfo)
+        public void DraggedEdite(PointerActionInfo pointerActionInfo)
         {
             if (pointerActionInfo.startedOverUI)
             {
@@ -114,20 +119,20 @@ namespace Game.Proj.Game
             {
                 return;
             }
-            UnityEngine.Vector2 touchPosition = UnityEngine.Vector2.zero;
-            UnityEngine.Vector3 worldPosition = UnityEngine.Vector3.zero;
+            Vector2 touchPosition = Vector2.zero;
+            Vector3 worldPosition = Vector3.zero;
             int gridIndexX = 0;
             int gridIndexY = 0;
-            UnityEngine.Vector2 gridPosition = UnityEngine.Vector2.zero;
+            Vector2 gridPosition = Vector2.zero;
             if (EditItem.Editinstance().IsEditeModel())
             {
                 bool isOnBoard = m_board.TouchBoard(pointerActionInfo, out touchPosition, out worldPosition, out gridIndexX, out gridIndexY, out gridPosition);
-                UnityEngine.Debug.Log("PipeBoard DraggedEdite [" + gridIndexX + "," + gridIndexY + "]......res:" + isOnBoard);
+                Debug.Log("PipeBoard DraggedEdite [" + gridIndexX + "," + gridIndexY + "]......res:" + isOnBoard);
                 touchPosition.x -= transform.localPosition.x;
                 touchPosition.y -= transform.localPosition.y;
                 if (isOnBoard && m_editeSelectGrid)
                 {
-                    UnityEngine.Vector3 position = touchPosition;
+                    Vector3 position = touchPosition;
                     // While being dragged, the dot sits at z -1 rather than the -2 used for placed
                     // dots.
                     position.z = -1f;
@@ -136,7 +141,7 @@ namespace Game.Proj.Game
                 }
             }
         }
-        public void ReleasedEdite(global::Game.Base.PointerActionInfo pointerActionInfo)
+        public void ReleasedEdite(PointerActionInfo pointerActionInfo)
         {
             if (pointerActionInfo.startedOverUI)
             {
@@ -146,19 +151,19 @@ namespace Game.Proj.Game
             {
                 return;
             }
-            UnityEngine.Vector2 touchPosition = UnityEngine.Vector2.zero;
-            UnityEngine.Vector3 worldPosition = UnityEngine.Vector3.zero;
+            Vector2 touchPosition = Vector2.zero;
+            Vector3 worldPosition = Vector3.zero;
             int gridIndexX = 0;
             int gridIndexY = 0;
-            UnityEngine.Vector2 gridPosition = UnityEngine.Vector2.zero;
-            UnityEngine.GameObject selectedGrid = null;
-            UnityEngine.Vector3 originPosition = UnityEngine.Vector3.zero;
+            Vector2 gridPosition = Vector2.zero;
+            GameObject selectedGrid = null;
+            Vector3 originPosition = Vector3.zero;
             if (EditItem.Editinstance().IsEditeModel())
             {
                 bool isOnBoard = m_board.TouchBoard(pointerActionInfo, out touchPosition, out worldPosition, out gridIndexX, out gridIndexY, out gridPosition);
                 touchPosition.x -= transform.localPosition.x;
                 touchPosition.y -= transform.localPosition.y;
-                UnityEngine.Debug.Log("PipeBoard ReleasedEdite [" + gridIndexX + "," + gridIndexY + "]......res:" + isOnBoard);
+                Debug.Log("PipeBoard ReleasedEdite [" + gridIndexX + "," + gridIndexY + "]......res:" + isOnBoard);
                 if (isOnBoard)
                 {
                     // A dot that was dragged is snapped onto the cell under the release point, and
@@ -171,7 +176,7 @@ namespace Game.Proj.Game
                     bool isRightClick = false;
                     // The right mouse button deletes in any tool, and the cast expects a mouse
                     // pointer whenever a mouse is present.
-                    if (UnityEngine.Input.mousePresent && ((global::Game.Base.MouseButtonInfo)pointerActionInfo).mouseButtonId == 1)
+                    if (Input.mousePresent && ((MouseButtonInfo)pointerActionInfo).mouseButtonId == 1)
                     {
                         isRightClick = true;
                     }
@@ -182,7 +187,7 @@ namespace Game.Proj.Game
                     {
                         if (selectedGrid != null)
                         {
-                            UnityEngine.Object.Destroy(selectedGrid);
+                            Object.Destroy(selectedGrid);
                         }
                     }
                     else
@@ -215,19 +220,19 @@ namespace Game.Proj.Game
             string posText = "";
             for (int i = 0; i < transform.childCount; i++)
             {
-                UnityEngine.Transform child = transform.GetChild(i);
+                Transform child = transform.GetChild(i);
                 DotHeader header = child.GetComponent<DotHeader>();
                 if (header)
                 {
                     string typeText;
-                    global::Game.Proj.Manager.Map10210.Mapinstance().m_typeToSimpleMapId.TryGetValue(header.m_gridType, out typeText);
+                    Map10210.Mapinstance().m_typeToSimpleMapId.TryGetValue(header.m_gridType, out typeText);
                     result += typeText;
                     GridInfo gridInfo = child.GetComponent<GridInfo>();
                     if (gridInfo)
                     {
-                        global::Game.Proj.Manager.MapManager.GetInstance().GetPosToStr((int)gridInfo.gridIndex.x, out posText);
+                        MapManager.GetInstance().GetPosToStr((int)gridInfo.gridIndex.x, out posText);
                         result += posText;
-                        global::Game.Proj.Manager.MapManager.GetInstance().GetPosToStr((int)gridInfo.gridIndex.y, out posText);
+                        MapManager.GetInstance().GetPosToStr((int)gridInfo.gridIndex.y, out posText);
                         result += posText;
                     }
                 }
@@ -245,14 +250,14 @@ namespace Game.Proj.Game
             {
                 for (int col = 0; col < m_lineSpritesRow[row].Count; col++)
                 {
-                    result += m_lineSpritesRow[row][col].GetComponent<global::Game.Base.ObjectTag>().objectTag.ToString();
+                    result += m_lineSpritesRow[row][col].GetComponent<ObjectTag>().objectTag.ToString();
                 }
             }
             for (int row = 0; row < m_lineSpritesCol.Count; row++)
             {
                 for (int col = 0; col < m_lineSpritesCol[row].Count; col++)
                 {
-                    result += m_lineSpritesCol[row][col].GetComponent<global::Game.Base.ObjectTag>().objectTag.ToString();
+                    result += m_lineSpritesCol[row][col].GetComponent<ObjectTag>().objectTag.ToString();
                 }
             }
             answerInfo = result;
@@ -265,7 +270,7 @@ namespace Game.Proj.Game
             {
                 return;
             }
-            if (global::Game.Proj.Manager.MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
+            if (MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
             {
                 return;
             }
@@ -292,12 +297,12 @@ namespace Game.Proj.Game
                         if (colorId == 0)
                         {
                             m_lineSpritesRow[row][col].SetActive(false);
-                            m_lineSpritesRow[row][col].GetComponent<UnityEngine.SpriteRenderer>().color = UnityEngine.Color.white;
+                            m_lineSpritesRow[row][col].GetComponent<SpriteRenderer>().color = Color.white;
                         }
                         if (colorId > 0 && colorId < m_gridVector.Count)
                         {
                             m_lineSpritesRow[row][col].SetActive(true);
-                            m_lineSpritesRow[row][col].GetComponent<UnityEngine.SpriteRenderer>().color = m_gridVector[colorId].GetComponent<UnityEngine.SpriteRenderer>().color;
+                            m_lineSpritesRow[row][col].GetComponent<SpriteRenderer>().color = m_gridVector[colorId].GetComponent<SpriteRenderer>().color;
                         }
                     }
                     index++;
@@ -318,12 +323,12 @@ namespace Game.Proj.Game
                         if (colorId == 0)
                         {
                             m_lineSpritesCol[row][col].SetActive(false);
-                            m_lineSpritesCol[row][col].GetComponent<UnityEngine.SpriteRenderer>().color = UnityEngine.Color.white;
+                            m_lineSpritesCol[row][col].GetComponent<SpriteRenderer>().color = Color.white;
                         }
                         if (colorId > 0 && colorId < m_gridVector.Count)
                         {
                             m_lineSpritesCol[row][col].SetActive(true);
-                            m_lineSpritesCol[row][col].GetComponent<UnityEngine.SpriteRenderer>().color = m_gridVector[colorId].GetComponent<UnityEngine.SpriteRenderer>().color;
+                            m_lineSpritesCol[row][col].GetComponent<SpriteRenderer>().color = m_gridVector[colorId].GetComponent<SpriteRenderer>().color;
                         }
                     }
                     index++;
@@ -332,8 +337,8 @@ namespace Game.Proj.Game
             // The board state check and the hint bookkeeping run only after every line shows the
             // answer colours.
             DotLineDots_checkBoardState(true);
-            global::Game.Proj.Manager.DataManager.GetInstance().doHint();
-            global::Game.Base.EventCenter.Broadcast(609);
+            DataManager.GetInstance().doHint();
+            EventCenter.Broadcast(609);
         }
     }
 }

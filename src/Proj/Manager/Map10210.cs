@@ -1,21 +1,27 @@
+using System.Collections.Generic;
+using System.Xml;
+using UnityEngine;
+using Game.Base;
+using Game.Proj.Game;
+
 namespace Game.Proj.Manager
 {
     public class Map10210 : MapBoard
     {
-        public System.Collections.Generic.Dictionary<global::Game.Proj.Game.GridType10210, string> m_typeToSimpleMapId;
+        public Dictionary<GridType10210, string> m_typeToSimpleMapId;
         /// <summary>
         /// The shared MapHelper singleton is cast to this class, so the cast throws when the active
         /// map is of another type.
         /// </summary>
-        public static global::Game.Proj.Manager.Map10210 Mapinstance()
+        public static Map10210 Mapinstance()
         {
-            return (Map10210)(object)global::Game.Base.Singleton<MapHelper>.instance;
+            return (Map10210)Singleton<MapHelper>.instance;
         }
         protected override void Awake()
         {
             base.Awake();
             prefabHeaderPath = "G10210/Prefabs/";
-            m_prefabeDic = new System.Collections.Generic.Dictionary<string, UnityEngine.GameObject>();
+            m_prefabeDic = new Dictionary<string, GameObject>();
             LoadPrefab("10210_1", "G10210/Prefabs/DotHeader1.prefab");
             LoadPrefab("10210_2", "G10210/Prefabs/DotHeader2.prefab");
             LoadPrefab("10210_3", "G10210/Prefabs/DotHeader3.prefab");
@@ -31,27 +37,27 @@ namespace Game.Proj.Manager
             LoadPrefab("8_8", "G10210/Prefabs/BoardDotLine8_8.prefab");
             // Dot types are written as the single digits 1 to 9. These are the type characters
             // UpZipMap parses back with int.Parse.
-            m_typeToSimpleMapId = new System.Collections.Generic.Dictionary<global::Game.Proj.Game.GridType10210, string>();
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader1, "1");
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader2, "2");
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader3, "3");
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader4, "4");
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader5, "5");
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader6, "6");
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader7, "7");
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader8, "8");
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader9, "9");
+            m_typeToSimpleMapId = new Dictionary<GridType10210, string>();
+            m_typeToSimpleMapId.Add(GridType10210.DotHeader1, "1");
+            m_typeToSimpleMapId.Add(GridType10210.DotHeader2, "2");
+            m_typeToSimpleMapId.Add(GridType10210.DotHeader3, "3");
+            m_typeToSimpleMapId.Add(GridType10210.DotHeader4, "4");
+            m_typeToSimpleMapId.Add(GridType10210.DotHeader5, "5");
+            m_typeToSimpleMapId.Add(GridType10210.DotHeader6, "6");
+            m_typeToSimpleMapId.Add(GridType10210.DotHeader7, "7");
+            m_typeToSimpleMapId.Add(GridType10210.DotHeader8, "8");
+            m_typeToSimpleMapId.Add(GridType10210.DotHeader9, "9");
         }
         public override void LoadMap()
         {
-            UnityEngine.Debug.Log("Map10210 loadMap()......");
+            Debug.Log("Map10210 loadMap()......");
             LoadEdit(Mapinstance(), "");
-            UnityEngine.GameObject boardObject = null;
+            GameObject boardObject = null;
             // The board object is read right after loading, so LoadBoard must set it, or
             // GetComponent fails on null.
             LoadBoard("BoardDotLines", out boardObject);
-            System.Xml.XmlElement levelInfo = MapManager.GetInstance().GetLevelMapInfo();
-            global::Game.Proj.Game.DotPtoPBoard board = boardObject.GetComponent<global::Game.Proj.Game.DotPtoPBoard>();
+            XmlElement levelInfo = MapManager.GetInstance().GetLevelMapInfo();
+            DotPtoPBoard board = boardObject.GetComponent<DotPtoPBoard>();
             if (levelInfo != null && board != null)
             {
                 string mapInfo = levelInfo.GetAttribute("map");
@@ -64,7 +70,7 @@ namespace Game.Proj.Manager
         }
         public override void ResetMap()
         {
-            global::Game.Proj.Game.DotPtoPBoard board = GetComponentInChildren<global::Game.Proj.Game.DotPtoPBoard>();
+            DotPtoPBoard board = GetComponentInChildren<DotPtoPBoard>();
             if (board)
             {
                 board.ResetMe();
@@ -72,9 +78,9 @@ namespace Game.Proj.Manager
         }
         public override void SaveMap()
         {
-            UnityEngine.Debug.Log("Map10210 saveMap()......");
+            Debug.Log("Map10210 saveMap()......");
             string mapInfo = "";
-            global::Game.Proj.Game.DotPtoPBoard board = GetComponentInChildren<global::Game.Proj.Game.DotPtoPBoard>();
+            DotPtoPBoard board = GetComponentInChildren<DotPtoPBoard>();
             if (board)
             {
                 board.GetMapInfo(out mapInfo);
@@ -83,9 +89,9 @@ namespace Game.Proj.Manager
         }
         public override void SaveAnswer()
         {
-            UnityEngine.Debug.Log("Map10210 SaveAnswer()......");
+            Debug.Log("Map10210 SaveAnswer()......");
             string answerInfo = "";
-            global::Game.Proj.Game.DotPtoPBoard board = GetComponentInChildren<global::Game.Proj.Game.DotPtoPBoard>();
+            DotPtoPBoard board = GetComponentInChildren<DotPtoPBoard>();
             if (board)
             {
                 board.GetAnswerInfo(out answerInfo);
@@ -94,9 +100,9 @@ namespace Game.Proj.Manager
         }
         public override void HintAnswer()
         {
-            UnityEngine.Debug.Log("Map10210 HintAnswer()......");
-            System.Xml.XmlElement answerElement = AnswerManager.GetInstance().GetLevelMapInfo();
-            global::Game.Proj.Game.DotPtoPBoard board = GetComponentInChildren<global::Game.Proj.Game.DotPtoPBoard>();
+            Debug.Log("Map10210 HintAnswer()......");
+            XmlElement answerElement = AnswerManager.GetInstance().GetLevelMapInfo();
+            DotPtoPBoard board = GetComponentInChildren<DotPtoPBoard>();
             // No hint is shown without a board and a stored answer for the level.
             if (board && answerElement != null)
             {
@@ -110,7 +116,7 @@ namespace Game.Proj.Manager
         /// multiple of three makes Substring throw on the last entry, and an empty string creates
         /// no dots.
         /// </summary>
-        private void UpZipMap(string mapInfo, global::Game.Proj.Game.DotPtoPBoard boardObj, int addY)
+        private void UpZipMap(string mapInfo, DotPtoPBoard boardObj, int addY)
         {
             string rest = mapInfo;
             int typeId;
