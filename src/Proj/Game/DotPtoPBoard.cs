@@ -2,6 +2,7 @@ using UnityEngine;
 using Game.Base;
 using Game.Proj.Data;
 using Game.Proj.Manager;
+using Game.Proj.UI;
 
 namespace Game.Proj.Game
 {
@@ -338,7 +339,7 @@ namespace Game.Proj.Game
             // answer colours.
             DotLineDots_checkBoardState(true);
             DataManager.GetInstance().doHint();
-            EventCenter.Broadcast(609);
+            EventCenter.Broadcast((int)EventDefine.EventRefreshCoin);
         }
     }
 }
