@@ -2,7 +2,6 @@ using Game.Base;
 using Game.Proj.Data;
 using Game.Proj.Manager;
 using System.Collections.Generic;
-using System.Diagnostics;
 using UnityEngine;
 
 namespace Game.Proj.Game
@@ -41,7 +40,7 @@ namespace Game.Proj.Game
         protected override void OnDestroy()
         {
             base.OnDestroy();
-            UnityEngine.Debug.Log("GamesManagerB OnDestroy()......");
+            Debug.Log("GamesManagerB OnDestroy()......");
         }
 
         /// <summary>
@@ -75,12 +74,12 @@ namespace Game.Proj.Game
                     gamePrefabPath += DataManager.GetInstance().currentGameChapter.prefabId;
                     gamePrefabPath += ".prefab";
                 }
-                UnityEngine.Debug.Log("GameManager loadGame" + gamePrefabPath);
+                Debug.Log("GameManager loadGame" + gamePrefabPath);
 
                 // The prefab is loaded from the bundle named in the game's configuration. A null
                 // result leaves the scene without a game object.
                 GameObject gamePrefab = ResManager.GetInstance().LoadRes<GameObject>(gamePrefabPath, gameInfomation.GetBunndleName(), 0);
-                UnityEngine.Debug.Log("GameManager loadGame obj:" + gamePrefab);
+                Debug.Log("GameManager loadGame obj:" + gamePrefab);
                 if (gamePrefab)
                 {
                     gameItem = GameObject.Instantiate(gamePrefab) as GameObject;
@@ -113,17 +112,17 @@ namespace Game.Proj.Game
 
         void Start()
         {
-            UnityEngine.Debug.Log("GamesManagerB Start()......");
+            Debug.Log("GamesManagerB Start()......");
 
             loadGame();
 
-            UnityEngine.Debug.Log("GamesManagerB Start()......end");
+            Debug.Log("GamesManagerB Start()......end");
         }
 
         protected override void OnDestroy()
         {
             base.OnDestroy();
-            UnityEngine.Debug.Log("GamesManagerB OnDestroy()......");
+            Debug.Log("GamesManagerB OnDestroy()......");
         }
 
         /// <summary>
@@ -144,7 +143,7 @@ namespace Game.Proj.Game
 
             if (DataManager.GetInstance().loadModel == MapLoadType.Prefabe)
             {
-                UnityEngine.Debug.Log("GamesManagerB loadGame MapLoadType.Prefabe......");
+                Debug.Log("GamesManagerB loadGame MapLoadType.Prefabe......");
                 // Path is "Prefabs/GLevel/{gameId}/{chapterId}_{levelIndex}.prefab". For example,
                 // gameId 10005, chapter 1000502 and level 3 give
                 // "Prefabs/GLevel/10005/1000502_3.prefab".
@@ -168,14 +167,14 @@ namespace Game.Proj.Game
                         gameMap.transform.localPosition = new Vector3(0f, 0f, 0f);
                     }
                 }
-                UnityEngine.Debug.Log("GamesManagerB loadGame MapLoadType.Prefabe......end");
+                Debug.Log("GamesManagerB loadGame MapLoadType.Prefabe......end");
             }
             
             // Checked as a separate if; only one branch runs because loadModel holds a single
             // value.
             if (DataManager.GetInstance().loadModel == MapLoadType.MapInfoXml)
             {
-                UnityEngine.Debug.Log("GamesManagerB loadGame MapLoadType.MapInfoXml......");
+                Debug.Log("GamesManagerB loadGame MapLoadType.MapInfoXml......");
 
                 string gamePrefabPath = "G";
                 if (GameId_GamePrefabePath.ContainsKey(gameId))
@@ -209,7 +208,7 @@ namespace Game.Proj.Game
                         gameMap.GetComponent<MapHelper>().LoadMap();
                     }
                 }
-                UnityEngine.Debug.Log("GamesManagerB loadGame MapLoadType.MapInfoXml......end");
+                Debug.Log("GamesManagerB loadGame MapLoadType.MapInfoXml......end");
             }
         }
     }
