@@ -519,7 +519,7 @@ namespace Game.Proj.Game {
         /// <param name="gridPos">格子的位置</param>
         public void CreateTarget(Vector3 gridPos, int editModel) {
             if (m_prefabFKPingTu != null && m_gameGrids) {
-                GameObject target = Instantiate(m_prefabFKPingTu) as GameObject;
+                GameObject target = Instantiate(m_prefabFKPingTu);
                 target.transform.SetParent(m_gameGrids.transform, false);
                 Vector3 newPosition = target.transform.localPosition;
                 newPosition.x = gridPos.x;
@@ -534,11 +534,11 @@ namespace Game.Proj.Game {
                 pingtu.m_orignPosition = target.transform.localPosition;
                 // Each tile owns one hint marker and one answer marker. Both start hidden and are
                 // parented under their own roots, so ClearGrids removes them.
-                GameObject hint = Instantiate(m_prefabHint) as GameObject;
+                GameObject hint = Instantiate(m_prefabHint);
                 hint.transform.SetParent(m_gameHints.transform, false);
                 pingtu.m_hintObject = hint;
                 hint.SetActive(false);
-                GameObject hintAnswer = Instantiate(m_prefabHint) as GameObject;
+                GameObject hintAnswer = Instantiate(m_prefabHint);
                 hintAnswer.transform.SetParent(m_gameAnswers.transform, false);
                 pingtu.m_answerObject = hintAnswer;
                 hintAnswer.SetActive(false);

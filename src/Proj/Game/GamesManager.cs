@@ -82,7 +82,7 @@ namespace Game.Proj.Game
                 Debug.Log("GameManager loadGame obj:" + gamePrefab);
                 if (gamePrefab)
                 {
-                    gameItem = GameObject.Instantiate(gamePrefab) as GameObject;
+                    gameItem = GameObject.Instantiate(gamePrefab);
                     if (gameItem)
                     {
                         // worldPositionStays false keeps the prefab's local transform relative to
@@ -160,7 +160,7 @@ namespace Game.Proj.Game
                 {
                     //  先创建地图
                     GameObject gameMap = null;
-                    gameMap = GameObject.Instantiate(gameMapPrefab) as GameObject;
+                    gameMap = GameObject.Instantiate(gameMapPrefab);
                     if (gameMap)
                     {
                         gameMap.transform.SetParent(this.transform, false);
@@ -196,7 +196,7 @@ namespace Game.Proj.Game
                 {
                     //  先创建地图
                     GameObject gameMap = null;
-                    gameMap = GameObject.Instantiate(gamePrefab) as GameObject;
+                    gameMap = GameObject.Instantiate(gamePrefab);
                     if (gameMap)
                     {
                         gameMap.transform.SetParent(this.transform, false);
