@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Game.Base;
 using UnityEngine;
 using Game.Proj.Manager;
+using Game.Proj.UI;
 
 namespace Game.Proj.Game
 {
@@ -31,13 +32,13 @@ namespace Game.Proj.Game
         protected override void Awake()
         {
             base.Awake();
-            EventCenter.AddListener<int>(102, EditEvent);
+            EventCenter.AddListener<int>((int)EventDefine.EventEdit, EditEvent);
         }
 
         protected override void OnDestroy()
         {
             base.OnDestroy();
-            EventCenter.RemoveListener<int>(102, EditEvent);
+            EventCenter.RemoveListener<int>((int)EventDefine.EventEdit, EditEvent);
         }
 
         public void EditEvent(int eventId)

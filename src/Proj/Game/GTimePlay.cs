@@ -29,7 +29,7 @@ namespace Game.Proj.Game
             set
             {
                 this.gameState = value;
-                EventCenter.Broadcast(601,value);
+                EventCenter.Broadcast((int)EventDefine.EventShowOperLayer,value);
             }
         }
         public SlideTime m_answerSlideTime;
@@ -44,15 +44,15 @@ namespace Game.Proj.Game
             Debug.Log("GTimePlay....Awake");
             // Listeners added in Awake are removed in OnDestroy with the same ids and handlers;
             // keep both lists in step or a destroyed object stays subscribed.
-            EventCenter.AddListener<SlideTime>(998,this.SlideChange);
-            EventCenter.AddListener(603,this.ResetLayer);
-            EventCenter.AddListener(606,this.HintGame);
+            EventCenter.AddListener<SlideTime>((int)EventDefine.EventSlideToValue,this.SlideChange);
+            EventCenter.AddListener((int)EventDefine.EventGameReset,this.ResetLayer);
+            EventCenter.AddListener((int)EventDefine.EventGameHint,this.HintGame);
         }
         protected virtual void OnDestroy()
         {
-            EventCenter.RemoveListener<SlideTime>(998,this.SlideChange);
-            EventCenter.RemoveListener(603,this.ResetLayer);
-            EventCenter.RemoveListener(606,this.HintGame);
+            EventCenter.RemoveListener<SlideTime>((int)EventDefine.EventSlideToValue,this.SlideChange);
+            EventCenter.RemoveListener((int)EventDefine.EventGameReset,this.ResetLayer);
+            EventCenter.RemoveListener((int)EventDefine.EventGameHint,this.HintGame);
         }
 
         /// <summary>
@@ -100,7 +100,7 @@ namespace Game.Proj.Game
             this.m_answerTotalTime = 0.0f;
             this.m_rightCount = 0;
             this.ShowOperLayerEnter(GameTranLayerState.eTranEnter);
-            EventCenter.Broadcast<AnimationGroup>(999,AnimationGroup.GameEnter);
+            EventCenter.Broadcast<AnimationGroup>((int)EventDefine.EventAnimationGroup,AnimationGroup.GameEnter);
         }
         /// <summary>
         /// The tag is the int value of a GameTranLayerState and picks the branch in DelayEnd after

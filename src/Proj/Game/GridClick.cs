@@ -1,5 +1,6 @@
 using Game.Base;
 using UnityEngine;
+using Game.Proj.UI;
 
 namespace Game.Proj.Game
 {
@@ -9,7 +10,7 @@ namespace Game.Proj.Game
         {
             Debug.Log("Grid Click......");
             // Needs a collider for OnMouseDown; the tile itself is sent on event 602.
-            EventCenter.Broadcast<GameObject>(602,this.gameObject);
+            EventCenter.Broadcast<GameObject>((int)EventDefine.EventGridClick,this.gameObject);
         }
     }
 }
