@@ -151,7 +151,7 @@ namespace Game.Proj.Game
         /// </summary>
         protected virtual void ShowOperLayerEnter(GameTranLayerState gameTranLayerState)
         {
-            if (gameTranLayerState == 0)
+            if (gameTranLayerState == GameTranLayerState.eTranEnter)
             {
                 this.m_gameState = gameTranLayerState;
                 this.StartCoroutine(this.TriggerWait(0.8f,((int)GameTranLayerState.eTranEnter)));
