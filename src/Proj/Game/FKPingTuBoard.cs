@@ -577,8 +577,8 @@ namespace Game.Proj.Game {
                     // Each tile is tested at its own start position plus the pointer offset, so
                     // the whole group snaps as one shape.
                     m_board.CheckPointToBoard(pointer, out newBoardPos, out gridPos);
-                    tempX = (int)(gridPos.x);
-                    tempY = (int)(gridPos.y);
+                    tempX = (int)gridPos.x;
+                    tempY = (int)gridPos.y;
 
                     //inner logic
                     if (tempX >= 0 && tempX < m_board.m_gridCnt.x && tempY >= 0 && tempY < m_board.m_gridCnt.y) {

@@ -154,7 +154,7 @@ namespace Game.Proj.Game
             if (gameTranLayerState == GameTranLayerState.eTranEnter)
             {
                 this.m_gameState = gameTranLayerState;
-                this.StartCoroutine(this.TriggerWait(0.8f,((int)GameTranLayerState.eTranEnter)));
+                this.StartCoroutine(this.TriggerWait(0.8f,(int)GameTranLayerState.eTranEnter));
             }
         }
 
@@ -214,7 +214,7 @@ namespace Game.Proj.Game
 
                 // The pass transition is delayed 0.5s, and the answer timer is stopped so it
                 // cannot fire TimeOver after a win.
-                StartCoroutine(this.TriggerWait(0.5f,((int)GameTranLayerState.eTranLevelPass)));
+                StartCoroutine(this.TriggerWait(0.5f,(int)GameTranLayerState.eTranLevelPass));
                 this.m_answerSlideTime.StopTime(false);
                 return true;
             }
