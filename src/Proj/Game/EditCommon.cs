@@ -11,7 +11,7 @@ namespace Game.Proj.Game
     {
         public Text gameState;
 
-        protected int gameSate = 1;
+        protected int gameMode = 1;
 
         private bool isShow;
 
@@ -23,14 +23,14 @@ namespace Game.Proj.Game
 
         public virtual void GameStateChange()
         {
-            if (gameSate == 1)
+            if (gameMode == 1)
             {
-                gameSate = 2;
+                gameMode = 2;
                 gameState.text = "编辑";
             }
-            else if (gameSate == 2)
+            else if (gameMode == 2)
             {
-                gameSate = 1;
+                gameMode = 1;
                 gameState.text = "游戏";
             }
         }
@@ -40,7 +40,7 @@ namespace Game.Proj.Game
         /// </summary>
         public bool IsEditeModel()
         {
-            if (gameSate == 1)
+            if (gameMode == 1)
                 return false;
             else
                 return true;

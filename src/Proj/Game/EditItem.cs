@@ -182,7 +182,7 @@ namespace Game.Proj.Game
             if (mapHelper)
             {
                 // mapHelper receives the new state value after the base toggle.
-                mapHelper.GameState(gameSate);
+                mapHelper.GameState(gameMode);
             }
         }
     }
