@@ -104,9 +104,9 @@ namespace Game.Proj.Game
             }
             while(ivnum>0)
             {
-                int m = ivnum%10;
+                int digit = ivnum%10;
                 ivnum/=10;
-                intValue.Add(m);
+                intValue.Add(digit);
             }
             // Digit objects are only ever added, never destroyed, so all are hidden and only the
             // first Count are shown again by SetNumPos.

@@ -78,9 +78,9 @@ namespace Game.Proj.Game
             }
             while(ivnum>0)
             {
-                int m = ivnum%10;
+                int digit = ivnum%10;
                 ivnum/=10;
-                intValue.Add(m);
+                intValue.Add(digit);
             }
             // Renderers are reused and only added, so they are hidden first and the active count
             // is set by SetNumPos.
