@@ -1,148 +1,22 @@
-namespace Game.Proj.Manager
-{
-    public class Map10210 : MapBoard
-    {
-        public System.Collections.Generic.Dictionary<global::Game.Proj.Game.GridType10210, string> m_typeToSimpleMapId;
-        /// <summary>
-        /// The shared MapHelper singleton is cast to this class, so the cast throws when the active
-        /// map is of another type.
-        /// </summary>
-        public static global::Game.Proj.Manager.Map10210 Mapinstance()
-        {
-            return (Map10210)(object)global::Game.Base.Singleton<MapHelper>.instance;
-        }
-        protected override void Awake()
-        {
-            base.Awake();
-            prefabHeaderPath = "G10210/Prefabs/";
-            m_prefabeDic = new System.Collections.Generic.Dictionary<string, UnityEngine.GameObject>();
-            LoadPrefab("10210_1", "G10210/Prefabs/DotHeader1.prefab");
-            LoadPrefab("10210_2", "G10210/Prefabs/DotHeader2.prefab");
-            LoadPrefab("10210_3", "G10210/Prefabs/DotHeader3.prefab");
-            LoadPrefab("10210_4", "G10210/Prefabs/DotHeader4.prefab");
-            LoadPrefab("10210_5", "G10210/Prefabs/DotHeader5.prefab");
-            LoadPrefab("10210_6", "G10210/Prefabs/DotHeader6.prefab");
-            LoadPrefab("10210_7", "G10210/Prefabs/DotHeader7.prefab");
-            LoadPrefab("10210_8", "G10210/Prefabs/DotHeader8.prefab");
-            LoadPrefab("10210_9", "G10210/Prefabs/DotHeader9.prefab");
-            LoadPrefab("5_5", "G10210/Prefabs/BoardDotLine5_5.prefab");
-            LoadPrefab("6_6", "G10210/Prefabs/BoardDotLine6_6.prefab");
-            LoadPrefab("7_7", "G10210/Prefabs/BoardDotLine7_7.prefab");
-            LoadPrefab("8_8", "G10210/Prefabs/BoardDotLine8_8.prefab");
-            // Dot types are written as the single digits 1 to 9. These are the type characters
-            // UpZipMap parses back with int.Parse.
-            m_typeToSimpleMapId = new System.Collections.Generic.Dictionary<global::Game.Proj.Game.GridType10210, string>();
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader1, "1");
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader2, "2");
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader3, "3");
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader4, "4");
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader5, "5");
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader6, "6");
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader7, "7");
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader8, "8");
-            m_typeToSimpleMapId.Add(global::Game.Proj.Game.GridType10210.DotHeader9, "9");
-        }
-        public override void LoadMap()
-        {
-            UnityEngine.Debug.Log("Map10210 loadMap()......");
-            LoadEdit(Mapinstance(), "");
-            UnityEngine.GameObject boardObject = null;
-            // The board object is read right after loading, so LoadBoard must set it, or
-            // GetComponent fails on null.
-            LoadBoard("BoardDotLines", out boardObject);
-            System.Xml.XmlElement levelInfo = MapManager.GetInstance().GetLevelMapInfo();
-            global::Game.Proj.Game.DotPtoPBoard board = boardObject.GetComponent<global::Game.Proj.Game.DotPtoPBoard>();
-            if (levelInfo != null && board != null)
-            {
-                string mapInfo = levelInfo.GetAttribute("map");
-                // An empty map attribute leaves the board without dots.
-                if (mapInfo.Length > 0)
-                {
-                    UpZipMap(mapInfo, board, 0);
-                }
-            }
-        }
-        public override void ResetMap()
-        {
-            global::Game.Proj.Game.DotPtoPBoard board = GetComponentInChildren<global::Game.Proj.Game.DotPtoPBoard>();
-            if (board)
-            {
-                board.ResetMe();
-            }
-        }
-        public override void SaveMap()
-        {
-            UnityEngine.Debug.Log("Map10210 saveMap()......");
-            string mapInfo = "";
-            global::Game.Proj.Game.DotPtoPBoard board = GetComponentInChildren<global::Game.Proj.Game.DotPtoPBoard>();
-            if (board)
-            {
-                board.GetMapInfo(out mapInfo);
-                SaveMapCommon(mapInfo, m_boardMapName);
-            }
-        }
-        public override void SaveAnswer()
-        {
-            UnityEngine.Debug.Log("Map10210 SaveAnswer()......");
-            string answerInfo = "";
-            global::Game.Proj.Game.DotPtoPBoard board = GetComponentInChildren<global::Game.Proj.Game.DotPtoPBoard>();
-            if (board)
-            {
-                board.GetAnswerInfo(out answerInfo);
-                SaveAnswerCommon(answerInfo);
-            }
-        }
-        public override void HintAnswer()
-        {
-            UnityEngine.Debug.Log("Map10210 HintAnswer()......");
-            System.Xml.XmlElement answerElement = AnswerManager.GetInstance().GetLevelMapInfo();
-            global::Game.Proj.Game.DotPtoPBoard board = GetComponentInChildren<global::Game.Proj.Game.DotPtoPBoard>();
-            // No hint is shown without a board and a stored answer for the level.
-            if (board && answerElement != null)
-            {
-                string answerInfo = answerElement.GetAttribute("value");
-                board.HintAnswer(answerInfo);
-            }
-        }
-        /// <summary>
-        /// The map string is a run of three-character entries: a one-digit dot type, then the x and
-        /// y grid positions, each encoded as one character by MapManager. A length that is not a
-        /// multiple of three makes Substring throw on the last entry, and an empty string creates
-        /// no dots.
-        /// </summary>
-        private void UpZipMap(string mapInfo, global::Game.Proj.Game.DotPtoPBoard boardObj, int addY)
-        {
-            string rest = mapInfo;
-            int typeId;
-            int gridIndexX = 0;
-            int gridIndexY = 0;
-            int entryLength = 3;
-            while (rest.Length > 0)
-            {
-                typeId = int.Parse(rest.Substring(0, 1));
-                MapManager.GetInstance().GetStrToPos(rest.Substring(1, 1), out gridIndexX);
-                MapManager.GetInstance().GetStrToPos(rest.Substring(2, 1), out gridIndexY);
-                // Dots loaded from the map are placed without being connected to the board. Only
-                // dots placed in the editor pass true.
-                boardObj.CreateDotLine(typeId, gridIndexX, gridIndexY, false);
-                rest = rest.Substring(entryLength, rest.Length - entryLength);
-            }
-        }
-    }
-}
+using UnityEngine;
+using Game.Base;
+using Game.Proj.Data;
+using Game.Proj.Manager;
+using Game.Proj.UI;
+
 namespace Game.Proj.Game
 {
-    public class DotPtoPBoard : global::Game.Proj.Game.DotLineBoard
+    public class DotPtoPBoard : DotLineBoard
     {
-        private UnityEngine.GameObject m_editeSelectGrid;
+        private GameObject m_editeSelectGrid;
         private bool m_isEditMove;
-        private UnityEngine.Vector2 m_selectGridOrignIndex;
+        private Vector2 m_selectGridOrignIndex;
         protected override void Awake()
         {
             base.Awake();
-            global::Game.Proj.Data.GameInfomation gameInfo = global::Game.Proj.Manager.DataManager.GetInstance().currentGameInfomation;
-            m_linePrefabe = global::Game.Proj.Manager.ResManager.GetInstance().LoadRes<UnityEngine.GameObject>("G10210/Prefabs/DotLine.prefab", gameInfo.GetBunndleName(), 0);
-            m_touchPrefabe = global::Game.Proj.Manager.ResManager.GetInstance().LoadRes<UnityEngine.GameObject>("G10210/Prefabs/DotTouch.prefab", gameInfo.GetBunndleName(), 0);
+            GameInfomation gameInfo = DataManager.GetInstance().currentGameInfomation;
+            m_linePrefabe = ResManager.GetInstance().LoadRes<GameObject>("G10210/Prefabs/DotLine.prefab", gameInfo.GetBunndleName(), 0);
+            m_touchPrefabe = ResManager.GetInstance().LoadRes<GameObject>("G10210/Prefabs/DotTouch.prefab", gameInfo.GetBunndleName(), 0);
         }
         /// <summary>
         /// Line and touch objects are built before base.Start runs, so the base start logic already
@@ -163,9 +37,9 @@ namespace Game.Proj.Game
             base.AddTouch();
             if (EditItem.Editinstance() != null)
             {
-                global::Game.Base.Singleton<global::Game.Base.InputController>.instance.pressed += PressedEdite;
-                global::Game.Base.Singleton<global::Game.Base.InputController>.instance.dragged += DraggedEdite;
-                global::Game.Base.Singleton<global::Game.Base.InputController>.instance.released += ReleasedEdite;
+                Singleton<InputController>.instance.pressed += PressedEdite;
+                Singleton<InputController>.instance.dragged += DraggedEdite;
+                Singleton<InputController>.instance.released += ReleasedEdite;
             }
         }
         protected override void RemoveTouch()
@@ -173,19 +47,19 @@ namespace Game.Proj.Game
             base.RemoveTouch();
             if (EditItem.Editinstance() != null)
             {
-                global::Game.Base.Singleton<global::Game.Base.InputController>.instance.pressed -= PressedEdite;
-                global::Game.Base.Singleton<global::Game.Base.InputController>.instance.dragged -= DraggedEdite;
-                global::Game.Base.Singleton<global::Game.Base.InputController>.instance.released -= ReleasedEdite;
+                Singleton<InputController>.instance.pressed -= PressedEdite;
+                Singleton<InputController>.instance.dragged -= DraggedEdite;
+                Singleton<InputController>.instance.released -= ReleasedEdite;
             }
         }
         public void CreateDotLine(int typeId, int gridIndexX, int gridIndexY, bool doConnect)
         {
-            UnityEngine.GameObject prefab = null;
-            global::Game.Proj.Manager.MapBoard.instanceMe().GetGridPrefabe(typeId, out prefab);
-            UnityEngine.Vector3 position = UnityEngine.Vector3.zero;
+            GameObject prefab = null;
+            MapBoard.instanceMe().GetGridPrefabe(typeId, out prefab);
+            Vector3 position = Vector3.zero;
             if (prefab)
             {
-                UnityEngine.GameObject dot = UnityEngine.Object.Instantiate(prefab);
+                GameObject dot = Object.Instantiate(prefab);
                 dot.transform.SetParent(transform, false);
                 m_board.GridIndexToBoardPosition(gridIndexX, gridIndexY, out position);
                 // Placed dots sit at z -2.
@@ -197,7 +71,7 @@ namespace Game.Proj.Game
                 }
             }
         }
-        public void PressedEdite(global::Game.Base.PointerActionInfo pointerActionInfo)
+        public void PressedEdite(PointerActionInfo pointerActionInfo)
         {
             if (pointerActionInfo.startedOverUI)
             {
@@ -207,15 +81,15 @@ namespace Game.Proj.Game
             {
                 return;
             }
-            UnityEngine.Vector2 touchPosition = UnityEngine.Vector2.zero;
-            UnityEngine.Vector3 worldPosition = UnityEngine.Vector3.zero;
+            Vector2 touchPosition = Vector2.zero;
+            Vector3 worldPosition = Vector3.zero;
             int gridIndexX = 0;
             int gridIndexY = 0;
-            UnityEngine.Vector2 gridPosition = UnityEngine.Vector2.zero;
+            Vector2 gridPosition = Vector2.zero;
             if (EditItem.Editinstance().IsEditeModel())
             {
                 bool isOnBoard = m_board.TouchBoard(pointerActionInfo, out touchPosition, out worldPosition, out gridIndexX, out gridIndexY, out gridPosition);
-                UnityEngine.Debug.Log("PipeBoard PressedEdite [" + gridIndexX + "," + gridIndexY + "]......res:" + isOnBoard);
+                Debug.Log("PipeBoard PressedEdite [" + gridIndexX + "," + gridIndexY + "]......res:" + isOnBoard);
                 // Touch positions come in board space and are shifted by this board's local offset
                 // so they match the dots' local positions. The same shift is applied in the drag
                 // and release handlers.
@@ -236,7 +110,7 @@ namespace Game.Proj.Game
                 }
             }
         }
-        public void DraggedEdite(global::Game.Base.PointerActionInfo pointerActionInfo)
+        public void DraggedEdite(PointerActionInfo pointerActionInfo)
         {
             if (pointerActionInfo.startedOverUI)
             {
@@ -246,20 +120,20 @@ namespace Game.Proj.Game
             {
                 return;
             }
-            UnityEngine.Vector2 touchPosition = UnityEngine.Vector2.zero;
-            UnityEngine.Vector3 worldPosition = UnityEngine.Vector3.zero;
+            Vector2 touchPosition = Vector2.zero;
+            Vector3 worldPosition = Vector3.zero;
             int gridIndexX = 0;
             int gridIndexY = 0;
-            UnityEngine.Vector2 gridPosition = UnityEngine.Vector2.zero;
+            Vector2 gridPosition = Vector2.zero;
             if (EditItem.Editinstance().IsEditeModel())
             {
                 bool isOnBoard = m_board.TouchBoard(pointerActionInfo, out touchPosition, out worldPosition, out gridIndexX, out gridIndexY, out gridPosition);
-                UnityEngine.Debug.Log("PipeBoard DraggedEdite [" + gridIndexX + "," + gridIndexY + "]......res:" + isOnBoard);
+                Debug.Log("PipeBoard DraggedEdite [" + gridIndexX + "," + gridIndexY + "]......res:" + isOnBoard);
                 touchPosition.x -= transform.localPosition.x;
                 touchPosition.y -= transform.localPosition.y;
                 if (isOnBoard && m_editeSelectGrid)
                 {
-                    UnityEngine.Vector3 position = touchPosition;
+                    Vector3 position = touchPosition;
                     // While being dragged, the dot sits at z -1 rather than the -2 used for placed
                     // dots.
                     position.z = -1f;
@@ -268,7 +142,7 @@ namespace Game.Proj.Game
                 }
             }
         }
-        public void ReleasedEdite(global::Game.Base.PointerActionInfo pointerActionInfo)
+        public void ReleasedEdite(PointerActionInfo pointerActionInfo)
         {
             if (pointerActionInfo.startedOverUI)
             {
@@ -278,19 +152,19 @@ namespace Game.Proj.Game
             {
                 return;
             }
-            UnityEngine.Vector2 touchPosition = UnityEngine.Vector2.zero;
-            UnityEngine.Vector3 worldPosition = UnityEngine.Vector3.zero;
+            Vector2 touchPosition = Vector2.zero;
+            Vector3 worldPosition = Vector3.zero;
             int gridIndexX = 0;
             int gridIndexY = 0;
-            UnityEngine.Vector2 gridPosition = UnityEngine.Vector2.zero;
-            UnityEngine.GameObject selectedGrid = null;
-            UnityEngine.Vector3 originPosition = UnityEngine.Vector3.zero;
+            Vector2 gridPosition = Vector2.zero;
+            GameObject selectedGrid = null;
+            Vector3 originPosition = Vector3.zero;
             if (EditItem.Editinstance().IsEditeModel())
             {
                 bool isOnBoard = m_board.TouchBoard(pointerActionInfo, out touchPosition, out worldPosition, out gridIndexX, out gridIndexY, out gridPosition);
                 touchPosition.x -= transform.localPosition.x;
                 touchPosition.y -= transform.localPosition.y;
-                UnityEngine.Debug.Log("PipeBoard ReleasedEdite [" + gridIndexX + "," + gridIndexY + "]......res:" + isOnBoard);
+                Debug.Log("PipeBoard ReleasedEdite [" + gridIndexX + "," + gridIndexY + "]......res:" + isOnBoard);
                 if (isOnBoard)
                 {
                     // A dot that was dragged is snapped onto the cell under the release point, and
@@ -303,7 +177,7 @@ namespace Game.Proj.Game
                     bool isRightClick = false;
                     // The right mouse button deletes in any tool, and the cast expects a mouse
                     // pointer whenever a mouse is present.
-                    if (UnityEngine.Input.mousePresent && ((global::Game.Base.MouseButtonInfo)pointerActionInfo).mouseButtonId == 1)
+                    if (Input.mousePresent && ((MouseButtonInfo)pointerActionInfo).mouseButtonId == 1)
                     {
                         isRightClick = true;
                     }
@@ -314,7 +188,7 @@ namespace Game.Proj.Game
                     {
                         if (selectedGrid != null)
                         {
-                            UnityEngine.Object.Destroy(selectedGrid);
+                            Object.Destroy(selectedGrid);
                         }
                     }
                     else
@@ -347,19 +221,19 @@ namespace Game.Proj.Game
             string posText = "";
             for (int i = 0; i < transform.childCount; i++)
             {
-                UnityEngine.Transform child = transform.GetChild(i);
+                Transform child = transform.GetChild(i);
                 DotHeader header = child.GetComponent<DotHeader>();
                 if (header)
                 {
                     string typeText;
-                    global::Game.Proj.Manager.Map10210.Mapinstance().m_typeToSimpleMapId.TryGetValue(header.m_gridType, out typeText);
+                    Map10210.Mapinstance().m_typeToSimpleMapId.TryGetValue(header.m_gridType, out typeText);
                     result += typeText;
                     GridInfo gridInfo = child.GetComponent<GridInfo>();
                     if (gridInfo)
                     {
-                        global::Game.Proj.Manager.MapManager.GetInstance().GetPosToStr((int)gridInfo.gridIndex.x, out posText);
+                        MapManager.GetInstance().GetPosToStr((int)gridInfo.gridIndex.x, out posText);
                         result += posText;
-                        global::Game.Proj.Manager.MapManager.GetInstance().GetPosToStr((int)gridInfo.gridIndex.y, out posText);
+                        MapManager.GetInstance().GetPosToStr((int)gridInfo.gridIndex.y, out posText);
                         result += posText;
                     }
                 }
@@ -377,14 +251,14 @@ namespace Game.Proj.Game
             {
                 for (int col = 0; col < m_lineSpritesRow[row].Count; col++)
                 {
-                    result += m_lineSpritesRow[row][col].GetComponent<global::Game.Base.ObjectTag>().objectTag.ToString();
+                    result += m_lineSpritesRow[row][col].GetComponent<ObjectTag>().objectTag.ToString();
                 }
             }
             for (int row = 0; row < m_lineSpritesCol.Count; row++)
             {
                 for (int col = 0; col < m_lineSpritesCol[row].Count; col++)
                 {
-                    result += m_lineSpritesCol[row][col].GetComponent<global::Game.Base.ObjectTag>().objectTag.ToString();
+                    result += m_lineSpritesCol[row][col].GetComponent<ObjectTag>().objectTag.ToString();
                 }
             }
             answerInfo = result;
@@ -397,7 +271,7 @@ namespace Game.Proj.Game
             {
                 return;
             }
-            if (global::Game.Proj.Manager.MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
+            if (MapBoard.instanceMe().m_gameState != GameTranLayerState.eTranWaiteAnswer)
             {
                 return;
             }
@@ -424,12 +298,12 @@ namespace Game.Proj.Game
                         if (colorId == 0)
                         {
                             m_lineSpritesRow[row][col].SetActive(false);
-                            m_lineSpritesRow[row][col].GetComponent<UnityEngine.SpriteRenderer>().color = UnityEngine.Color.white;
+                            m_lineSpritesRow[row][col].GetComponent<SpriteRenderer>().color = Color.white;
                         }
                         if (colorId > 0 && colorId < m_gridVector.Count)
                         {
                             m_lineSpritesRow[row][col].SetActive(true);
-                            m_lineSpritesRow[row][col].GetComponent<UnityEngine.SpriteRenderer>().color = m_gridVector[colorId].GetComponent<UnityEngine.SpriteRenderer>().color;
+                            m_lineSpritesRow[row][col].GetComponent<SpriteRenderer>().color = m_gridVector[colorId].GetComponent<SpriteRenderer>().color;
                         }
                     }
                     index++;
@@ -450,12 +324,12 @@ namespace Game.Proj.Game
                         if (colorId == 0)
                         {
                             m_lineSpritesCol[row][col].SetActive(false);
-                            m_lineSpritesCol[row][col].GetComponent<UnityEngine.SpriteRenderer>().color = UnityEngine.Color.white;
+                            m_lineSpritesCol[row][col].GetComponent<SpriteRenderer>().color = Color.white;
                         }
                         if (colorId > 0 && colorId < m_gridVector.Count)
                         {
                             m_lineSpritesCol[row][col].SetActive(true);
-                            m_lineSpritesCol[row][col].GetComponent<UnityEngine.SpriteRenderer>().color = m_gridVector[colorId].GetComponent<UnityEngine.SpriteRenderer>().color;
+                            m_lineSpritesCol[row][col].GetComponent<SpriteRenderer>().color = m_gridVector[colorId].GetComponent<SpriteRenderer>().color;
                         }
                     }
                     index++;
@@ -464,8 +338,8 @@ namespace Game.Proj.Game
             // The board state check and the hint bookkeeping run only after every line shows the
             // answer colours.
             DotLineDots_checkBoardState(true);
-            global::Game.Proj.Manager.DataManager.GetInstance().doHint();
-            global::Game.Base.EventCenter.Broadcast(609);
+            DataManager.GetInstance().doHint();
+            EventCenter.Broadcast((int)EventDefine.EventRefreshCoin);
         }
     }
 }
