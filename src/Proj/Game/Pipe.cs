@@ -448,15 +448,15 @@ namespace Game.Proj.Game
         /// <summary>
         /// 检查端口0,5
         /// </summary>
-        public int checkPoart(int port)
+        public int CheckRotateFactor(int rotateFactor)
         {
             // This uses the same 1..4 wrap as CheckPort.
-            port %= 4;
-            if(port == 0)
+            rotateFactor %= 4;
+            if(rotateFactor == 0)
             {
-                port = 4;
+                rotateFactor = 4;
             }
-            return (port);
+            return rotateFactor;
         }
     }
 }

@@ -688,16 +688,16 @@ namespace Game.Proj.Game
 
 					rotateFactor = int.Parse (mapInfo.Substring (paramLen, 1));
 					if (rotateFactor == 1) {
-						int outFactor = m_gridInnerInfo [wIndex] [hIndex].checkPoart (1);
+						int outFactor = m_gridInnerInfo [wIndex] [hIndex].CheckRotateFactor (1);
 						m_gridInnerInfo [wIndex] [hIndex].ChangeRotateState (outFactor , true);
 					} else if (rotateFactor == 2) {
-						int outFactor = m_gridInnerInfo [wIndex] [hIndex].checkPoart (2);
+						int outFactor = m_gridInnerInfo [wIndex] [hIndex].CheckRotateFactor (2);
 						m_gridInnerInfo [wIndex] [hIndex].ChangeRotateState (outFactor , true);
 					} else if (rotateFactor == 3) {
-						int outFactor = m_gridInnerInfo [wIndex] [hIndex].checkPoart (3);
+						int outFactor = m_gridInnerInfo [wIndex] [hIndex].CheckRotateFactor (3);
 						m_gridInnerInfo [wIndex] [hIndex].ChangeRotateState (outFactor , true);
 					} else if (rotateFactor == 4) {
-						int outFactor = m_gridInnerInfo [wIndex] [hIndex].checkPoart (4);
+						int outFactor = m_gridInnerInfo [wIndex] [hIndex].CheckRotateFactor (4);
 						m_gridInnerInfo [wIndex] [hIndex].ChangeRotateState (outFactor , true);
 					}				
 					paramLen++;
@@ -720,7 +720,7 @@ namespace Game.Proj.Game
 						if(factor == 0)
 							factor = 4;
 						rotateFactor += factor;
-						int outFactor = m_gridInnerInfo[i][j].checkPoart (1+rotateFactor);
+						int outFactor = m_gridInnerInfo[i][j].CheckRotateFactor (1+rotateFactor);
 						m_gridInnerInfo[i][j].ChangeRotateState (outFactor , true);
 					}
 				}
