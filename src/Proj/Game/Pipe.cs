@@ -156,10 +156,10 @@ namespace Game.Proj.Game
                 }
                 // The port is wrapped into 1..4 first, so 5 reads slot 1. A negative port is
                 // already turned away above, because C# % keeps the sign.
-                int tt = CheckPort(checkport);
-                if(tt > 0 && tt < 5)
+                int port = CheckPort(checkport);
+                if(port > 0 && port < 5)
                 {
-                    return m_portCheck[tt] > 0;
+                    return m_portCheck[port] > 0;
                 }
             }
             else if(type == 3) //Flicker Set
@@ -168,10 +168,10 @@ namespace Game.Proj.Game
                 {
                     return true;
                 }
-                int tt = CheckPort(checkport);
-                if(tt > 0 && tt < 5)
+                int port = CheckPort(checkport);
+                if(port > 0 && port < 5)
                 {
-                    m_portCheck[tt] = 1;
+                    m_portCheck[port] = 1;
                 }
             }
             else if(type == 6) //Are we connect? RETURN
