@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Game.Base;
 using Game.Proj.Manager;
 using UnityEngine;
@@ -23,8 +24,8 @@ namespace Game.Proj.Game
         /// 3:老鼠口
         /// 4:离子口
         /// </summary>
-        public System.Collections.Generic.List<int> m_ports;
-        public System.Collections.Generic.List<int> m_portsConnect;
+        public List<int> m_ports;
+        public List<int> m_portsConnect;
 
         /// <summary>
         /// griddata
@@ -38,7 +39,7 @@ namespace Game.Proj.Game
         /// 连接状态
         /// </summary>
         private bool m_needCheck = false;
-        private System.Collections.Generic.List<int> m_portCheck;
+        private List<int> m_portCheck;
 
         [HideInInspector]
         public int m_curTmpHeader;
@@ -138,7 +139,7 @@ namespace Game.Proj.Game
             {
                 if(m_portCheck == null)
                 {
-                    m_portCheck = new System.Collections.Generic.List<int>();
+                    m_portCheck = new List<int>();
                 }
                 m_portCheck.Clear();
                 // There are five slots so sides 1 to 4 can be indexed directly. Types 2 and 3
@@ -426,7 +427,7 @@ namespace Game.Proj.Game
     /// <summary>
     /// Edit
     /// </summary>
-    public partial class Pipe : UnityEngine.MonoBehaviour
+    public partial class Pipe : MonoBehaviour
     {
         /// <summary>
         /// 旋转管道
