@@ -244,33 +244,33 @@ namespace Game.Proj.Game
 			else if (outPut > 0)
 				iPortMissionIndex = 1;
 
-			int i;
+			int port;
 			while (iPortMissionIndex > 0) {
-				i = Mathf.FloorToInt ((int)(outPut / iPortMissionIndex));
+				port = Mathf.FloorToInt ((int)(outPut / iPortMissionIndex));
 				outPut = outPut % iPortMissionIndex;
 
-				i = m_gridInnerInfo [widthIndex] [heightIndex].CheckPort (i);
+				port = m_gridInnerInfo [widthIndex] [heightIndex].CheckPort (port);
 				// With a tens step of 10 the next step becomes 1, and after the ones digit it
 				// becomes 0, which ends the loop.
 				iPortMissionIndex = Mathf.FloorToInt (iPortMissionIndex / 10);
 
 				// Ports already walked in this pass, or a digit of 0, are skipped, so loops in the
 				// pipe network stop here.
-				if (m_gridInnerInfo [widthIndex] [heightIndex].CheckInfo (2, i) || i == 0) {
+				if (m_gridInnerInfo [widthIndex] [heightIndex].CheckInfo (2, port) || port == 0) {
 					continue;
 				}
 
-				m_gridInnerInfo [widthIndex] [heightIndex].CheckInfo (3, i);
+				m_gridInnerInfo [widthIndex] [heightIndex].CheckInfo (3, port);
 
 				int nextIndexW = 0;
 				int nextIndexH = 0;
 
 				// Ports 1 to 4 are y-1, x-1, y+1 and x+1. The entry port on the neighbour is the
 				// opposite one, so 1 pairs with 3 and 2 with 4.
-				if (i == 1) {
+				if (port == 1) {
 					nextIndexW = widthIndex;
 					nextIndexH = heightIndex - 1;
-					i = 3;
+					port = 3;
 
 					if (nextIndexH < 0) {
 						Debug.Log ("out of board [" + nextIndexW + "," + nextIndexH + "]!");
@@ -279,10 +279,10 @@ namespace Game.Proj.Game
 					}
 
 
-				} else if (i == 2) {
+				} else if (port == 2) {
 					nextIndexW = widthIndex - 1;
 					nextIndexH = heightIndex;
-					i = 4;
+					port = 4;
 
 					if (nextIndexW < 0) {
 						Debug.Log ("out of board [" + nextIndexW + "," + nextIndexH + "]!");
@@ -290,20 +290,20 @@ namespace Game.Proj.Game
 						continue;
 					}
 
-				} else if (i == 3) {
+				} else if (port == 3) {
 					nextIndexW = widthIndex;
 					nextIndexH = heightIndex + 1;
-					i = 1;
+					port = 1;
 
 					if (nextIndexH >= m_board.m_gridCnt.y){
 						Debug.Log ("out of board [" + nextIndexW + "," + nextIndexH + "]!");
 						m_exitNoConnect = true;
 						continue;
 					}
-				} else if (i == 4) {
+				} else if (port == 4) {
 					nextIndexW = widthIndex + 1;
 					nextIndexH = heightIndex;
-					i = 2;
+					port = 2;
 
 					if (nextIndexW >= m_board.m_gridCnt.x) {
 						Debug.Log ("out of board [" + nextIndexW + "," + nextIndexH + "]!");
@@ -315,7 +315,7 @@ namespace Game.Proj.Game
 				if (m_gridInnerInfo [nextIndexW] [nextIndexH] != null) {
 					// Only the last branch's result is kept; earlier failures remain visible
 					// through m_exitNoConnect.
-					isSuccess = CheckGridPath (nextIndexW, nextIndexH, i, ++looplength);
+					isSuccess = CheckGridPath (nextIndexW, nextIndexH, port, ++looplength);
 				} else {
 					m_exitNoConnect = true;
 					Debug.Log ("Next Grid[" + nextIndexW + "," + nextIndexH + "] Not Exit Grid Target!");
