@@ -105,7 +105,7 @@ namespace Game.Proj.Game
             MapBoard.instanceMe().GetGridPrefabe(type, out objectItem);
             if (objectItem)
             {
-                GameObject newObject = Instantiate(objectItem) as GameObject;
+                GameObject newObject = Instantiate(objectItem);
                 newObject.transform.SetParent(transform, false);
                 Vector3 vec3Position;
                 m_board.GridIndexToBoardPosition(col, row, out vec3Position);

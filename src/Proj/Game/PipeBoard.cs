@@ -246,7 +246,7 @@ namespace Game.Proj.Game
 
 			int port;
 			while (iPortMissionIndex > 0) {
-				port = Mathf.FloorToInt ((int)(outPut / iPortMissionIndex));
+				port = Mathf.FloorToInt (outPut / iPortMissionIndex);
 				outPut = outPut % iPortMissionIndex;
 
 				port = m_gridInnerInfo [widthIndex] [heightIndex].CheckPort (port);
@@ -439,7 +439,7 @@ namespace Game.Proj.Game
 			MapBoard.instanceMe().GetGridPrefabe (typeId, out objectItem);
 
 			if (objectItem) {
-				GameObject newObject = Instantiate (objectItem) as GameObject;
+				GameObject newObject = Instantiate (objectItem);
 				newObject.transform.SetParent (transform , false);
 
 				Vector3 vec3Position = Vector3.zero;

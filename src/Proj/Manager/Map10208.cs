@@ -51,7 +51,7 @@ namespace Game.Proj.Manager
 			Debug.Log ("Map10208 loadMap()......");
 			// The edit layer is loaded before the board, so PipeBoard.AddTouch can find the edit
 			// item when it runs.
-			base.LoadEdit((MapHelper)Mapinstance(), "");
+			base.LoadEdit(Mapinstance(), "");
 
 			GameObject boardObj = null;
 			base.LoadBoard ("BoardPipe" , out boardObj);

@@ -89,7 +89,7 @@ namespace Game.Proj.Manager
 
         public override void ResetMap()
         {
-            HRBoard hrBoard = GetComponentInChildren<HRBoard>() as HRBoard;
+            HRBoard hrBoard = GetComponentInChildren<HRBoard>();
             if (hrBoard)
             {
                 hrBoard.ResetMe();
@@ -100,7 +100,7 @@ namespace Game.Proj.Manager
         {
             Debug.Log("Map10209 saveMap()......");
             string mapInfo = "";
-            HRBoard hrBoard = GetComponentInChildren<HRBoard>() as HRBoard;
+            HRBoard hrBoard = GetComponentInChildren<HRBoard>();
             if (hrBoard)
             {
                 hrBoard.GetMapInfo(out mapInfo);
@@ -112,7 +112,7 @@ namespace Game.Proj.Manager
         {
             Debug.Log("Map10209 SaveAnswer()......");
             string answerInfo = "";
-            HRBoard hrBoard = GetComponentInChildren<HRBoard>() as HRBoard;
+            HRBoard hrBoard = GetComponentInChildren<HRBoard>();
             if (hrBoard)
             {
                 // The answer string is read but nothing is done with it here.
@@ -123,7 +123,7 @@ namespace Game.Proj.Manager
         public override void HintAnswer()
         {
             Debug.Log("Map10209 HintAnswer()......");
-            HRBoard hrBoard = GetComponentInChildren<HRBoard>() as HRBoard;
+            HRBoard hrBoard = GetComponentInChildren<HRBoard>();
             if (hrBoard)
             {
                 hrBoard.HintAnswer(false);
