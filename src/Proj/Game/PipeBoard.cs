@@ -668,14 +668,13 @@ namespace Game.Proj.Game
 				return;
 			if (MapBoard.instanceMe().m_gameState == GameTranLayerState.eTranWaiteAnswer){
 				m_isOnHint = true;
-				string mapInfo = answerInfo;
 				int paramLen = 0;
 				int wIndex;
 				int hIndex;
 				int rotateFactor;
 				// Empty cells are skipped before their character is parsed, so the "9"
 				// placeholders are never read as rotations.
-				while (paramLen < mapInfo.Length) {
+				while (paramLen < answerInfo.Length) {
 					// GetAnswerInfo writes a whole column (y count cells) per x, so the y count is
 					// the stride.
 					wIndex = (int)(paramLen / m_board.m_gridCnt.y);
@@ -686,7 +685,7 @@ namespace Game.Proj.Game
 						continue;
 					}
 
-					rotateFactor = int.Parse (mapInfo.Substring (paramLen, 1));
+					rotateFactor = int.Parse (answerInfo.Substring (paramLen, 1));
 					if (rotateFactor == 1) {
 						int outFactor = m_gridInnerInfo [wIndex] [hIndex].CheckRotateFactor (1);
 						m_gridInnerInfo [wIndex] [hIndex].ChangeRotateState (outFactor , true);

@@ -67,9 +67,8 @@ namespace Game.Proj.Manager
         public override void LoadMap()
         {
             Debug.Log("Map10209 loadMap()......");
-            MapHelper mapHelperInstance = Mapinstance();
             // Edit state has to be loaded before the board so the layout lands on a fresh board.
-            LoadEdit(mapHelperInstance, "");
+            LoadEdit(Mapinstance(), "");
             GameObject boardObj;
             LoadBoard("BoardHR", out boardObj);
             XmlElement levelMapInfo = MapManager.GetInstance().GetLevelMapInfo();
