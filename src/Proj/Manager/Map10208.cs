@@ -110,7 +110,7 @@ namespace Game.Proj.Manager
 		/// Reads fixed 4-character records of type, x, y and rotation, so a string whose length is
 		/// not a multiple of 4 leaves a short tail for the parsing to fail on.
 		/// </summary>
-		private void UpZipMap (string mapInfo , PipeBoard boardObj ,int addY){
+		private void UpZipMap (string mapInfo , PipeBoard pipeBoard ,int addY){
 			string param = mapInfo;
 			int paramLen = 4;
 			int type;
@@ -128,7 +128,7 @@ namespace Game.Proj.Manager
 				MapManager.GetInstance().GetStrToPos(param.Substring (2, 1) , out posY);
 				MapManager.GetInstance().GetStrToPos(param.Substring (3, 1) , out rotateFactor);
 
-				boardObj.CreatePipe(type , posX , posY , rotateFactor , false);
+				pipeBoard.CreatePipe(type , posX , posY , rotateFactor , false);
 				Debug.Log ("dfdafdsafdasfsda");
 				param = param.Substring (paramLen, param.Length - paramLen);
 				Debug.Log ("mmmmmmmmmmmmmmmmmmmmmmmmm:" + param);

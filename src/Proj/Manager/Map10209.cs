@@ -134,7 +134,7 @@ namespace Game.Proj.Manager
         /// by GetStrToPos. Example: a string of 9 characters creates 3 blocks. A length that is not
         /// a multiple of 3 makes Substring throw on the last record. addY is not used.
         /// </summary>
-        private void UpZipMap(string mapInfo, HRBoard boardObj, int addY)
+        private void UpZipMap(string mapInfo, HRBoard hrBoard, int addY)
         {
             string tmpInfo = mapInfo;            
             int type;
@@ -145,7 +145,7 @@ namespace Game.Proj.Manager
                 MapManager.GetInstance().GetStrToPos(tmpInfo.Substring(0, 1), out type);
                 MapManager.GetInstance().GetStrToPos(tmpInfo.Substring(1, 1), out col);
                 MapManager.GetInstance().GetStrToPos(tmpInfo.Substring(2, 1), out row);
-                boardObj.CreateHRGrid(type, col, row, false);
+                hrBoard.CreateHRGrid(type, col, row, false);
                 tmpInfo = tmpInfo.Substring(len, tmpInfo.Length - len);
             }
         }
