@@ -52,13 +52,13 @@ namespace Game.Proj.Game
             
             // Listener must be removed in OnDestroy with the same id and handler, or a destroyed
             // game would still get clicks.
-            EventCenter.AddListener<int>(602, OnGridClick);
+            EventCenter.AddListener<int>((int)EventDefine.EventGridClick, OnGridClick);
         }
 
         protected override void OnDestroy()
         {
             base.OnDestroy();
-            EventCenter.RemoveListener<int>(602, OnGridClick);
+            EventCenter.RemoveListener<int>((int)EventDefine.EventGridClick, OnGridClick);
         }
 		
         public void OnGridClick(int index)
@@ -434,7 +434,7 @@ namespace Game.Proj.Game
                 }
                 m_answer.ShowAnswer(tips);
                 DataManager.GetInstance().doHint();
-                EventCenter.Broadcast(609);
+                EventCenter.Broadcast((int)EventDefine.EventRefreshCoin);
             }
         }
 

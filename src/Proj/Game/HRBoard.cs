@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Game.Base;
 using Game.Proj.Manager;
+using Game.Proj.UI;
 
 namespace Game.Proj.Game
 {
@@ -365,7 +366,7 @@ namespace Game.Proj.Game
                 answerInfo = isAll ? answerInfo.Substring(2) : "";
             }
             DataManager.GetInstance().doHint();
-            EventCenter.Broadcast(609);
+            EventCenter.Broadcast((int)EventDefine.EventRefreshCoin);
             CheckBoardState();
         }
     }

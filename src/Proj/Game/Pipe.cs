@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Game.Base;
 using Game.Proj.Manager;
+using Game.Proj.UI;
 using UnityEngine;
 
 namespace Game.Proj.Game
@@ -63,7 +64,7 @@ namespace Game.Proj.Game
             {
                 if(!m_animation.isPlaying)
                 {
-                    EventCenter.Broadcast<GridInfo>(602, m_gridInfo);
+                    EventCenter.Broadcast<GridInfo>((int)EventDefine.EventGridClick, m_gridInfo);
                     // The flag is cleared so one press gives exactly one check.
                     m_needCheck = false;
                 }

@@ -1,5 +1,6 @@
 using Game.Base;
 using Game.Proj.Manager;
+using Game.Proj.UI;
 using UnityEngine;
 
 using System;
@@ -75,14 +76,14 @@ namespace Game.Proj.Game
 		void Start(){
 			// A pipe change (event 602) triggers a full re-check of the board, so each rotation
 			// may end the level.
-			EventCenter.AddListener<GridInfo> (602, OnPipeChange);
+			EventCenter.AddListener<GridInfo> ((int)EventDefine.EventGridClick, OnPipeChange);
 			AddTouch();	
 			m_isStarted = true;
 			ResetMe ();
 		}
 
 		void OnDestroy(){
-			EventCenter.RemoveListener<GridInfo> (602, OnPipeChange);
+			EventCenter.RemoveListener<GridInfo> ((int)EventDefine.EventGridClick, OnPipeChange);
 		}
 
 		/// <summary>
@@ -704,7 +705,7 @@ namespace Game.Proj.Game
 
 				CheckBoardState (true);
 				DataManager.GetInstance ().doHint ();
-				EventCenter.Broadcast (609);
+				EventCenter.Broadcast ((int)EventDefine.EventRefreshCoin);
 			}
 		}
 		public void DoRadomPipe(){
