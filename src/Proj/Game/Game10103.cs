@@ -365,12 +365,12 @@ namespace Game.Proj.Game
                 }
                 if (preSel1 >= 0 && preSel2 >= 0)
                 {
-                    int preDeno_Value=m_levelInfo.sb_num[preSel1 * 2];
-                    int preNumer_Value=m_levelInfo.sb_num[preSel1 * 2 + 1];
-                    int selDeno_Value=m_levelInfo.sb_num[operIndex * 2];
+                    int preNumer_Value=m_levelInfo.sb_num[preSel1 * 2];
+                    int preDeno_Value=m_levelInfo.sb_num[preSel1 * 2 + 1];
+                    int selNumer_Value=m_levelInfo.sb_num[operIndex * 2];
                     // Dividing by a value whose numerator is 0 is refused: selections clear and
                     // the warning shows, with no backup pushed.
-                    if (selDeno_Value == 0&&preSel2==3)
+                    if (selNumer_Value == 0&&preSel2==3)
                     {
                         MergNums_clearNumSel(-1);
                         MergNums_clearfuhao(-1);
@@ -378,24 +378,24 @@ namespace Game.Proj.Game
                         MergNums_showDivZero();
                         return;
                     }
-                    int selNumer_Value=m_levelInfo.sb_num[operIndex * 2 + 1];
+                    int selDeno_Value=m_levelInfo.sb_num[operIndex * 2 + 1];
 
                     // Backup must be pushed before the result overwrites sb_num so undo can
                     // restore this step.
                     MergNums_backSubject();
-                    CalculateSubject(ref preDeno_Value, ref preNumer_Value, 
-                        ref selDeno_Value, ref selNumer_Value, preSel2);
-                    m_levelInfo.sb_num[preSel1 * 2]=preDeno_Value;
-                    m_levelInfo.sb_num[preSel1 * 2 + 1] = preNumer_Value;
-                    m_levelInfo.sb_num[operIndex * 2] = selDeno_Value;
-                    m_levelInfo.sb_num[operIndex * 2 + 1] = selNumer_Value;
-                    m_mathGrids[preSel1].SetNumInfo(preDeno_Value, preNumer_Value);
-                    m_mathGrids[operIndex].SetNumInfo(selDeno_Value, selNumer_Value);
+                    CalculateSubject(ref preNumer_Value, ref preDeno_Value, 
+                        ref selNumer_Value, ref selDeno_Value, preSel2);
+                    m_levelInfo.sb_num[preSel1 * 2]=preNumer_Value;
+                    m_levelInfo.sb_num[preSel1 * 2 + 1] = preDeno_Value;
+                    m_levelInfo.sb_num[operIndex * 2] = selNumer_Value;
+                    m_levelInfo.sb_num[operIndex * 2 + 1] = selDeno_Value;
+                    m_mathGrids[preSel1].SetNumInfo(preNumer_Value, preDeno_Value);
+                    m_mathGrids[operIndex].SetNumInfo(selNumer_Value, selDeno_Value);
                     MergNums_clearNumSel(-1);
                     MergNums_clearfuhao(-1);
 
                     //游戏结束
-                    if (m_backSubject.Count >= m_levelInfo.numA.y *2*(m_levelInfo.numA.y-1) && preDeno_Value == m_levelInfo.numA.x && preNumer_Value == 1)
+                    if (m_backSubject.Count >= m_levelInfo.numA.y *2*(m_levelInfo.numA.y-1) && preNumer_Value == m_levelInfo.numA.x && preDeno_Value == 1)
                     {
                         CheckLevelWin();
                         return;
