@@ -343,34 +343,34 @@ namespace Game.Proj.Game
                     MergNums_clearNumSel(operIndex);
                     return;
                 }
-                int preSel1 = -1;
-                int preSel2 = -1;
+                int preSelNum = -1;
+                int preSelOper = -1;
                 for (int i = 0; i < 5; i++)
                 {
                     if (m_answerBtnState[i] > 0)
                     {
-                        preSel1 = i;
+                        preSelNum = i;
                         break;
                     }
                 }
-                // preSel2 is the operator as 0-3 (slots 5-8); 3 is divide, which CalculateSubject
+                // preSelOper is the operator as 0-3 (slots 5-8); 3 is divide, which CalculateSubject
                 // also uses.
                 for (int i = 0; i < 4; i++)
                 {
                     if (m_answerBtnState[5 + i] > 0)
                     {
-                        preSel2 = i;
+                        preSelOper = i;
                         break;
                     }
                 }
-                if (preSel1 >= 0 && preSel2 >= 0)
+                if (preSelNum >= 0 && preSelOper >= 0)
                 {
-                    int preNumer_Value=m_levelInfo.sb_num[preSel1 * 2];
-                    int preDeno_Value=m_levelInfo.sb_num[preSel1 * 2 + 1];
+                    int preNumer_Value=m_levelInfo.sb_num[preSelNum * 2];
+                    int preDeno_Value=m_levelInfo.sb_num[preSelNum * 2 + 1];
                     int selNumer_Value=m_levelInfo.sb_num[operIndex * 2];
                     // Dividing by a value whose numerator is 0 is refused: selections clear and
                     // the warning shows, with no backup pushed.
-                    if (selNumer_Value == 0&&preSel2==3)
+                    if (selNumer_Value == 0&&preSelOper==3)
                     {
                         MergNums_clearNumSel(-1);
                         MergNums_clearfuhao(-1);
@@ -384,12 +384,12 @@ namespace Game.Proj.Game
                     // restore this step.
                     MergNums_backSubject();
                     CalculateSubject(ref preNumer_Value, ref preDeno_Value, 
-                        ref selNumer_Value, ref selDeno_Value, preSel2);
-                    m_levelInfo.sb_num[preSel1 * 2]=preNumer_Value;
-                    m_levelInfo.sb_num[preSel1 * 2 + 1] = preDeno_Value;
+                        ref selNumer_Value, ref selDeno_Value, preSelOper);
+                    m_levelInfo.sb_num[preSelNum * 2]=preNumer_Value;
+                    m_levelInfo.sb_num[preSelNum * 2 + 1] = preDeno_Value;
                     m_levelInfo.sb_num[operIndex * 2] = selNumer_Value;
                     m_levelInfo.sb_num[operIndex * 2 + 1] = selDeno_Value;
-                    m_mathGrids[preSel1].SetNumInfo(preNumer_Value, preDeno_Value);
+                    m_mathGrids[preSelNum].SetNumInfo(preNumer_Value, preDeno_Value);
                     m_mathGrids[operIndex].SetNumInfo(selNumer_Value, selDeno_Value);
                     MergNums_clearNumSel(-1);
                     MergNums_clearfuhao(-1);
