@@ -624,15 +624,15 @@ namespace Game.Proj.Game
                     v1_1 = 1;
                     return;
                 }
-                int i2;
+                int maxDivisor;
                 // The smaller absolute value is the highest possible common divisor to try.
                 if (Mathf.Abs(v1_0) > Mathf.Abs(v1_1))
                 {
-                    i2 = Mathf.Abs(v1_1);
+                    maxDivisor = Mathf.Abs(v1_1);
                 }
                 else
                 {
-                    i2 = Mathf.Abs(v1_0);
+                    maxDivisor = Mathf.Abs(v1_0);
                 }
                 bool quit = false;
                 int n = 0;
@@ -644,17 +644,17 @@ namespace Game.Proj.Game
                         break;
                     }
                     // Divides out every factor that divides both, e.g. 6/8 at i=2 becomes 3/4.
-                    for (int i = i2; i > 1; i--)
+                    for (int i = maxDivisor; i > 1; i--)
                     {
-                        float f1 = v1_1 * 1f / i;
-                        int f2 = Mathf.FloorToInt(v1_1 * 1f / i);
-                        float f3 = v1_0 * 1f / i;
-                        int f4 = Mathf.FloorToInt(v1_0 * 1f / i);
-                        if (Mathf.Approximately(f1 - f2, 0f) && Mathf.Approximately(f3 - f4, 0f))
+                        float denoQuotient = v1_1 * 1f / i;
+                        int denoFloor = Mathf.FloorToInt(v1_1 * 1f / i);
+                        float numerQuotient = v1_0 * 1f / i;
+                        int numerFloor = Mathf.FloorToInt(v1_0 * 1f / i);
+                        if (Mathf.Approximately(denoQuotient - denoFloor, 0f) && Mathf.Approximately(numerQuotient - numerFloor, 0f))
                         {
-                            v1_1 = f2;
-                            v1_0 = f4;
-                            i2 = v1_0 > v1_1 ? v1_1 : v1_0;
+                            v1_1 = denoFloor;
+                            v1_0 = numerFloor;
+                            maxDivisor = v1_0 > v1_1 ? v1_1 : v1_0;
                         }
                     }
                     quit = true;
