@@ -330,9 +330,9 @@ namespace Game.Proj.Game
                     return;
                 }
                 int selOperCount = m_answerBtnState[7] + m_answerBtnState[8] + m_answerBtnState[5] + m_answerBtnState[6];
-                int selNumNumCount = m_answerBtnState[0] + m_answerBtnState[1] + m_answerBtnState[2] + m_answerBtnState[3] + m_answerBtnState[4];
+                int selNumCount = m_answerBtnState[0] + m_answerBtnState[1] + m_answerBtnState[2] + m_answerBtnState[3] + m_answerBtnState[4];
                 bool bCheckNum = true;
-                if (selOperCount > 0 && selNumNumCount > 0)
+                if (selOperCount > 0 && selNumCount > 0)
                 {
                     bCheckNum = false;
                 }
