@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Game.Base;
 using Game.Proj.Data;
 using Game.Proj.Manager;
@@ -55,7 +56,7 @@ namespace Game.Proj.Game
 			
             if (m_answerBtnState==null)
             {
-                m_answerBtnState=new System.Collections.Generic.List<int>();
+                m_answerBtnState=new List<int>();
             }
             m_answerBtnState.Clear();
             for (int i = 0; i < 9; i++)
