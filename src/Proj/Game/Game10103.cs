@@ -242,7 +242,7 @@ namespace Game.Proj.Game
             m_answerBtnState.Clear();
             for (int i = 0; i < 9; i++)
             {
-                m_answerBtnState.Add(0); ;
+                m_answerBtnState.Add(0);
             }
             if (m_divZero)
             {
