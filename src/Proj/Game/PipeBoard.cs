@@ -3,7 +3,6 @@ using Game.Proj.Manager;
 using Game.Proj.UI;
 using UnityEngine;
 
-using System;
 using System.Collections.Generic;
 
 namespace Game.Proj.Game
@@ -716,7 +715,7 @@ namespace Game.Proj.Game
 						int rotateFactor = 0;
 						// Range(0f,1f) can return 1, which gives factor 4; 0 is also mapped to 4,
 						// so the factor is always between 1 and 4.
-						int factor = Mathf.FloorToInt(UnityEngine.Random.Range(0f,1f)*4f);
+						int factor = Mathf.FloorToInt(Random.Range(0f,1f)*4f);
 						if(factor == 0)
 							factor = 4;
 						rotateFactor += factor;
