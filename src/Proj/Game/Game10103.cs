@@ -418,7 +418,7 @@ namespace Game.Proj.Game
             GameSaveDataManager.DetailData saveGameData = new GameSaveDataManager.DetailData();
             saveGameData.levelId = DataManager.GetInstance().currentLevelIndex;
             GameSaveDataManager.GetInstance().doLevelPassDetail(DataManager.GetInstance().currentGameChapter, saveGameData, true);
-            DelayEnd(106);
+            DelayEnd((int)GameTranLayerState.eTranLevelPass);
             return true;
         }
 
