@@ -236,23 +236,23 @@ namespace Game.Proj.Game
 			// Outlets are packed as decimal digits, one per port. For example, 24 gives port 2 and
 			// then port 4 when read from the highest digit down.
 			bool isSuccess = true;
-			int iPortMissionIndex = 0;
+			int portDigitPlace = 0;
 			if (outPut >= 100)
-				iPortMissionIndex = 100;
+				portDigitPlace = 100;
 			else if (outPut >= 10)
-				iPortMissionIndex = 10;
+				portDigitPlace = 10;
 			else if (outPut > 0)
-				iPortMissionIndex = 1;
+				portDigitPlace = 1;
 
 			int port;
-			while (iPortMissionIndex > 0) {
-				port = Mathf.FloorToInt (outPut / iPortMissionIndex);
-				outPut = outPut % iPortMissionIndex;
+			while (portDigitPlace > 0) {
+				port = Mathf.FloorToInt (outPut / portDigitPlace);
+				outPut = outPut % portDigitPlace;
 
 				port = m_gridInnerInfo [widthIndex] [heightIndex].CheckPort (port);
 				// With a tens step of 10 the next step becomes 1, and after the ones digit it
 				// becomes 0, which ends the loop.
-				iPortMissionIndex = Mathf.FloorToInt (iPortMissionIndex / 10);
+				portDigitPlace = Mathf.FloorToInt (portDigitPlace / 10);
 
 				// Ports already walked in this pass, or a digit of 0, are skipped, so loops in the
 				// pipe network stop here.
