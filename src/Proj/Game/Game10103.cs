@@ -52,13 +52,13 @@ namespace Game.Proj.Game
             
             // Listener must be removed in OnDestroy with the same id and handler, or a destroyed
             // game would still get clicks.
-            EventCenter.AddListener<int>(602, OnGridClick);
+            EventCenter.AddListener<int>((int)EventDefine.EventGridClick, OnGridClick);
         }
 
         protected override void OnDestroy()
         {
             base.OnDestroy();
-            EventCenter.RemoveListener<int>(602, OnGridClick);
+            EventCenter.RemoveListener<int>((int)EventDefine.EventGridClick, OnGridClick);
         }
 		
         public void OnGridClick(int index)
@@ -242,7 +242,7 @@ namespace Game.Proj.Game
             m_answerBtnState.Clear();
             for (int i = 0; i < 9; i++)
             {
-                m_answerBtnState.Add(0); ;
+                m_answerBtnState.Add(0);
             }
             if (m_divZero)
             {
@@ -330,9 +330,9 @@ namespace Game.Proj.Game
                     return;
                 }
                 int selOperCount = m_answerBtnState[7] + m_answerBtnState[8] + m_answerBtnState[5] + m_answerBtnState[6];
-                int selNumNumCount = m_answerBtnState[0] + m_answerBtnState[1] + m_answerBtnState[2] + m_answerBtnState[3] + m_answerBtnState[4];
+                int selNumCount = m_answerBtnState[0] + m_answerBtnState[1] + m_answerBtnState[2] + m_answerBtnState[3] + m_answerBtnState[4];
                 bool bCheckNum = true;
-                if (selOperCount > 0 && selNumNumCount > 0)
+                if (selOperCount > 0 && selNumCount > 0)
                 {
                     bCheckNum = false;
                 }
@@ -343,34 +343,34 @@ namespace Game.Proj.Game
                     MergNums_clearNumSel(operIndex);
                     return;
                 }
-                int preSel1 = -1;
-                int preSel2 = -1;
+                int preSelNum = -1;
+                int preSelOper = -1;
                 for (int i = 0; i < 5; i++)
                 {
                     if (m_answerBtnState[i] > 0)
                     {
-                        preSel1 = i;
+                        preSelNum = i;
                         break;
                     }
                 }
-                // preSel2 is the operator as 0-3 (slots 5-8); 3 is divide, which CalculateSubject
+                // preSelOper is the operator as 0-3 (slots 5-8); 3 is divide, which CalculateSubject
                 // also uses.
                 for (int i = 0; i < 4; i++)
                 {
                     if (m_answerBtnState[5 + i] > 0)
                     {
-                        preSel2 = i;
+                        preSelOper = i;
                         break;
                     }
                 }
-                if (preSel1 >= 0 && preSel2 >= 0)
+                if (preSelNum >= 0 && preSelOper >= 0)
                 {
-                    int preDeno_Value=m_levelInfo.sb_num[preSel1 * 2];
-                    int preNumer_Value=m_levelInfo.sb_num[preSel1 * 2 + 1];
-                    int selDeno_Value=m_levelInfo.sb_num[operIndex * 2];
+                    int preNumer_Value=m_levelInfo.sb_num[preSelNum * 2];
+                    int preDeno_Value=m_levelInfo.sb_num[preSelNum * 2 + 1];
+                    int selNumer_Value=m_levelInfo.sb_num[operIndex * 2];
                     // Dividing by a value whose numerator is 0 is refused: selections clear and
                     // the warning shows, with no backup pushed.
-                    if (selDeno_Value == 0&&preSel2==3)
+                    if (selNumer_Value == 0&&preSelOper==3)
                     {
                         MergNums_clearNumSel(-1);
                         MergNums_clearfuhao(-1);
@@ -378,24 +378,24 @@ namespace Game.Proj.Game
                         MergNums_showDivZero();
                         return;
                     }
-                    int selNumer_Value=m_levelInfo.sb_num[operIndex * 2 + 1];
+                    int selDeno_Value=m_levelInfo.sb_num[operIndex * 2 + 1];
 
                     // Backup must be pushed before the result overwrites sb_num so undo can
                     // restore this step.
                     MergNums_backSubject();
-                    CalculateSubject(ref preDeno_Value, ref preNumer_Value, 
-                        ref selDeno_Value, ref selNumer_Value, preSel2);
-                    m_levelInfo.sb_num[preSel1 * 2]=preDeno_Value;
-                    m_levelInfo.sb_num[preSel1 * 2 + 1] = preNumer_Value;
-                    m_levelInfo.sb_num[operIndex * 2] = selDeno_Value;
-                    m_levelInfo.sb_num[operIndex * 2 + 1] = selNumer_Value;
-                    m_mathGrids[preSel1].SetNumInfo(preDeno_Value, preNumer_Value);
-                    m_mathGrids[operIndex].SetNumInfo(selDeno_Value, selNumer_Value);
+                    CalculateSubject(ref preNumer_Value, ref preDeno_Value, 
+                        ref selNumer_Value, ref selDeno_Value, preSelOper);
+                    m_levelInfo.sb_num[preSelNum * 2]=preNumer_Value;
+                    m_levelInfo.sb_num[preSelNum * 2 + 1] = preDeno_Value;
+                    m_levelInfo.sb_num[operIndex * 2] = selNumer_Value;
+                    m_levelInfo.sb_num[operIndex * 2 + 1] = selDeno_Value;
+                    m_mathGrids[preSelNum].SetNumInfo(preNumer_Value, preDeno_Value);
+                    m_mathGrids[operIndex].SetNumInfo(selNumer_Value, selDeno_Value);
                     MergNums_clearNumSel(-1);
                     MergNums_clearfuhao(-1);
 
                     //游戏结束
-                    if (m_backSubject.Count >= m_levelInfo.numA.y *2*(m_levelInfo.numA.y-1) && preDeno_Value == m_levelInfo.numA.x && preNumer_Value == 1)
+                    if (m_backSubject.Count >= m_levelInfo.numA.y *2*(m_levelInfo.numA.y-1) && preNumer_Value == m_levelInfo.numA.x && preDeno_Value == 1)
                     {
                         CheckLevelWin();
                         return;
@@ -418,7 +418,7 @@ namespace Game.Proj.Game
             GameSaveDataManager.DetailData saveGameData = new GameSaveDataManager.DetailData();
             saveGameData.levelId = DataManager.GetInstance().currentLevelIndex;
             GameSaveDataManager.GetInstance().doLevelPassDetail(DataManager.GetInstance().currentGameChapter, saveGameData, true);
-            DelayEnd(106);
+            DelayEnd((int)GameTranLayerState.eTranLevelPass);
             return true;
         }
 
@@ -434,7 +434,7 @@ namespace Game.Proj.Game
                 }
                 m_answer.ShowAnswer(tips);
                 DataManager.GetInstance().doHint();
-                EventCenter.Broadcast(609);
+                EventCenter.Broadcast((int)EventDefine.EventRefreshCoin);
             }
         }
 
@@ -624,15 +624,15 @@ namespace Game.Proj.Game
                     v1_1 = 1;
                     return;
                 }
-                int i2;
+                int maxDivisor;
                 // The smaller absolute value is the highest possible common divisor to try.
                 if (Mathf.Abs(v1_0) > Mathf.Abs(v1_1))
                 {
-                    i2 = Mathf.Abs(v1_1);
+                    maxDivisor = Mathf.Abs(v1_1);
                 }
                 else
                 {
-                    i2 = Mathf.Abs(v1_0);
+                    maxDivisor = Mathf.Abs(v1_0);
                 }
                 bool quit = false;
                 int n = 0;
@@ -644,17 +644,17 @@ namespace Game.Proj.Game
                         break;
                     }
                     // Divides out every factor that divides both, e.g. 6/8 at i=2 becomes 3/4.
-                    for (int i = i2; i > 1; i--)
+                    for (int i = maxDivisor; i > 1; i--)
                     {
-                        float f1 = v1_1 * 1f / i;
-                        int f2 = Mathf.FloorToInt(v1_1 * 1f / i);
-                        float f3 = v1_0 * 1f / i;
-                        int f4 = Mathf.FloorToInt(v1_0 * 1f / i);
-                        if (Mathf.Approximately(f1 - f2, 0f) && Mathf.Approximately(f3 - f4, 0f))
+                        float denoQuotient = v1_1 * 1f / i;
+                        int denoFloor = Mathf.FloorToInt(v1_1 * 1f / i);
+                        float numerQuotient = v1_0 * 1f / i;
+                        int numerFloor = Mathf.FloorToInt(v1_0 * 1f / i);
+                        if (Mathf.Approximately(denoQuotient - denoFloor, 0f) && Mathf.Approximately(numerQuotient - numerFloor, 0f))
                         {
-                            v1_1 = f2;
-                            v1_0 = f4;
-                            i2 = v1_0 > v1_1 ? v1_1 : v1_0;
+                            v1_1 = denoFloor;
+                            v1_0 = numerFloor;
+                            maxDivisor = v1_0 > v1_1 ? v1_1 : v1_0;
                         }
                     }
                     quit = true;

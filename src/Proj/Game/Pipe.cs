@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using Game.Base;
 using Game.Proj.Manager;
+using Game.Proj.UI;
 using UnityEngine;
 
 namespace Game.Proj.Game
@@ -23,8 +25,8 @@ namespace Game.Proj.Game
         /// 3:老鼠口
         /// 4:离子口
         /// </summary>
-        public System.Collections.Generic.List<int> m_ports;
-        public System.Collections.Generic.List<int> m_portsConnect;
+        public List<int> m_ports;
+        public List<int> m_portsConnect;
 
         /// <summary>
         /// griddata
@@ -38,7 +40,7 @@ namespace Game.Proj.Game
         /// 连接状态
         /// </summary>
         private bool m_needCheck = false;
-        private System.Collections.Generic.List<int> m_portCheck;
+        private List<int> m_portCheck;
 
         [HideInInspector]
         public int m_curTmpHeader;
@@ -62,7 +64,7 @@ namespace Game.Proj.Game
             {
                 if(!m_animation.isPlaying)
                 {
-                    EventCenter.Broadcast<GridInfo>(602, m_gridInfo);
+                    EventCenter.Broadcast<GridInfo>((int)EventDefine.EventGridClick, m_gridInfo);
                     // The flag is cleared so one press gives exactly one check.
                     m_needCheck = false;
                 }
@@ -138,7 +140,7 @@ namespace Game.Proj.Game
             {
                 if(m_portCheck == null)
                 {
-                    m_portCheck = new System.Collections.Generic.List<int>();
+                    m_portCheck = new List<int>();
                 }
                 m_portCheck.Clear();
                 // There are five slots so sides 1 to 4 can be indexed directly. Types 2 and 3
@@ -156,10 +158,10 @@ namespace Game.Proj.Game
                 }
                 // The port is wrapped into 1..4 first, so 5 reads slot 1. A negative port is
                 // already turned away above, because C# % keeps the sign.
-                int tt = CheckPort(checkport);
-                if(tt > 0 && tt < 5)
+                int port = CheckPort(checkport);
+                if(port > 0 && port < 5)
                 {
-                    return m_portCheck[tt] > 0;
+                    return m_portCheck[port] > 0;
                 }
             }
             else if(type == 3) //Flicker Set
@@ -168,10 +170,10 @@ namespace Game.Proj.Game
                 {
                     return true;
                 }
-                int tt = CheckPort(checkport);
-                if(tt > 0 && tt < 5)
+                int port = CheckPort(checkport);
+                if(port > 0 && port < 5)
                 {
-                    m_portCheck[tt] = 1;
+                    m_portCheck[port] = 1;
                 }
             }
             else if(type == 6) //Are we connect? RETURN
@@ -426,7 +428,7 @@ namespace Game.Proj.Game
     /// <summary>
     /// Edit
     /// </summary>
-    public partial class Pipe : UnityEngine.MonoBehaviour
+    public partial class Pipe : MonoBehaviour
     {
         /// <summary>
         /// 旋转管道
@@ -448,15 +450,15 @@ namespace Game.Proj.Game
         /// <summary>
         /// 检查端口0,5
         /// </summary>
-        public int checkPoart(int port)
+        public int CheckRotateFactor(int rotateFactor)
         {
             // This uses the same 1..4 wrap as CheckPort.
-            port %= 4;
-            if(port == 0)
+            rotateFactor %= 4;
+            if(rotateFactor == 0)
             {
-                port = 4;
+                rotateFactor = 4;
             }
-            return (port);
+            return rotateFactor;
         }
     }
 }

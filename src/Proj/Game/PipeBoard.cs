@@ -1,8 +1,8 @@
 using Game.Base;
 using Game.Proj.Manager;
+using Game.Proj.UI;
 using UnityEngine;
 
-using System;
 using System.Collections.Generic;
 
 namespace Game.Proj.Game
@@ -75,14 +75,14 @@ namespace Game.Proj.Game
 		void Start(){
 			// A pipe change (event 602) triggers a full re-check of the board, so each rotation
 			// may end the level.
-			EventCenter.AddListener<GridInfo> (602, OnPipeChange);
+			EventCenter.AddListener<GridInfo> ((int)EventDefine.EventGridClick, OnPipeChange);
 			AddTouch();	
 			m_isStarted = true;
 			ResetMe ();
 		}
 
 		void OnDestroy(){
-			EventCenter.RemoveListener<GridInfo> (602, OnPipeChange);
+			EventCenter.RemoveListener<GridInfo> ((int)EventDefine.EventGridClick, OnPipeChange);
 		}
 
 		/// <summary>
@@ -236,41 +236,41 @@ namespace Game.Proj.Game
 			// Outlets are packed as decimal digits, one per port. For example, 24 gives port 2 and
 			// then port 4 when read from the highest digit down.
 			bool isSuccess = true;
-			int iPortMissionIndex = 0;
+			int portDigitPlace = 0;
 			if (outPut >= 100)
-				iPortMissionIndex = 100;
+				portDigitPlace = 100;
 			else if (outPut >= 10)
-				iPortMissionIndex = 10;
+				portDigitPlace = 10;
 			else if (outPut > 0)
-				iPortMissionIndex = 1;
+				portDigitPlace = 1;
 
-			int i;
-			while (iPortMissionIndex > 0) {
-				i = Mathf.FloorToInt ((int)(outPut / iPortMissionIndex));
-				outPut = outPut % iPortMissionIndex;
+			int port;
+			while (portDigitPlace > 0) {
+				port = Mathf.FloorToInt (outPut / portDigitPlace);
+				outPut = outPut % portDigitPlace;
 
-				i = m_gridInnerInfo [widthIndex] [heightIndex].CheckPort (i);
+				port = m_gridInnerInfo [widthIndex] [heightIndex].CheckPort (port);
 				// With a tens step of 10 the next step becomes 1, and after the ones digit it
 				// becomes 0, which ends the loop.
-				iPortMissionIndex = Mathf.FloorToInt (iPortMissionIndex / 10);
+				portDigitPlace = Mathf.FloorToInt (portDigitPlace / 10);
 
 				// Ports already walked in this pass, or a digit of 0, are skipped, so loops in the
 				// pipe network stop here.
-				if (m_gridInnerInfo [widthIndex] [heightIndex].CheckInfo (2, i) || i == 0) {
+				if (m_gridInnerInfo [widthIndex] [heightIndex].CheckInfo (2, port) || port == 0) {
 					continue;
 				}
 
-				m_gridInnerInfo [widthIndex] [heightIndex].CheckInfo (3, i);
+				m_gridInnerInfo [widthIndex] [heightIndex].CheckInfo (3, port);
 
 				int nextIndexW = 0;
 				int nextIndexH = 0;
 
 				// Ports 1 to 4 are y-1, x-1, y+1 and x+1. The entry port on the neighbour is the
 				// opposite one, so 1 pairs with 3 and 2 with 4.
-				if (i == 1) {
+				if (port == 1) {
 					nextIndexW = widthIndex;
 					nextIndexH = heightIndex - 1;
-					i = 3;
+					port = 3;
 
 					if (nextIndexH < 0) {
 						Debug.Log ("out of board [" + nextIndexW + "," + nextIndexH + "]!");
@@ -279,10 +279,10 @@ namespace Game.Proj.Game
 					}
 
 
-				} else if (i == 2) {
+				} else if (port == 2) {
 					nextIndexW = widthIndex - 1;
 					nextIndexH = heightIndex;
-					i = 4;
+					port = 4;
 
 					if (nextIndexW < 0) {
 						Debug.Log ("out of board [" + nextIndexW + "," + nextIndexH + "]!");
@@ -290,20 +290,20 @@ namespace Game.Proj.Game
 						continue;
 					}
 
-				} else if (i == 3) {
+				} else if (port == 3) {
 					nextIndexW = widthIndex;
 					nextIndexH = heightIndex + 1;
-					i = 1;
+					port = 1;
 
 					if (nextIndexH >= m_board.m_gridCnt.y){
 						Debug.Log ("out of board [" + nextIndexW + "," + nextIndexH + "]!");
 						m_exitNoConnect = true;
 						continue;
 					}
-				} else if (i == 4) {
+				} else if (port == 4) {
 					nextIndexW = widthIndex + 1;
 					nextIndexH = heightIndex;
-					i = 2;
+					port = 2;
 
 					if (nextIndexW >= m_board.m_gridCnt.x) {
 						Debug.Log ("out of board [" + nextIndexW + "," + nextIndexH + "]!");
@@ -315,7 +315,7 @@ namespace Game.Proj.Game
 				if (m_gridInnerInfo [nextIndexW] [nextIndexH] != null) {
 					// Only the last branch's result is kept; earlier failures remain visible
 					// through m_exitNoConnect.
-					isSuccess = CheckGridPath (nextIndexW, nextIndexH, i, ++looplength);
+					isSuccess = CheckGridPath (nextIndexW, nextIndexH, port, ++looplength);
 				} else {
 					m_exitNoConnect = true;
 					Debug.Log ("Next Grid[" + nextIndexW + "," + nextIndexH + "] Not Exit Grid Target!");
@@ -439,7 +439,7 @@ namespace Game.Proj.Game
 			MapBoard.instanceMe().GetGridPrefabe (typeId, out objectItem);
 
 			if (objectItem) {
-				GameObject newObject = Instantiate (objectItem) as GameObject;
+				GameObject newObject = Instantiate (objectItem);
 				newObject.transform.SetParent (transform , false);
 
 				Vector3 vec3Position = Vector3.zero;
@@ -668,14 +668,13 @@ namespace Game.Proj.Game
 				return;
 			if (MapBoard.instanceMe().m_gameState == GameTranLayerState.eTranWaiteAnswer){
 				m_isOnHint = true;
-				string mapInfo = answerInfo;
 				int paramLen = 0;
 				int wIndex;
 				int hIndex;
 				int rotateFactor;
 				// Empty cells are skipped before their character is parsed, so the "9"
 				// placeholders are never read as rotations.
-				while (paramLen < mapInfo.Length) {
+				while (paramLen < answerInfo.Length) {
 					// GetAnswerInfo writes a whole column (y count cells) per x, so the y count is
 					// the stride.
 					wIndex = (int)(paramLen / m_board.m_gridCnt.y);
@@ -686,18 +685,18 @@ namespace Game.Proj.Game
 						continue;
 					}
 
-					rotateFactor = int.Parse (mapInfo.Substring (paramLen, 1));
+					rotateFactor = int.Parse (answerInfo.Substring (paramLen, 1));
 					if (rotateFactor == 1) {
-						int outFactor = m_gridInnerInfo [wIndex] [hIndex].checkPoart (1);
+						int outFactor = m_gridInnerInfo [wIndex] [hIndex].CheckRotateFactor (1);
 						m_gridInnerInfo [wIndex] [hIndex].ChangeRotateState (outFactor , true);
 					} else if (rotateFactor == 2) {
-						int outFactor = m_gridInnerInfo [wIndex] [hIndex].checkPoart (2);
+						int outFactor = m_gridInnerInfo [wIndex] [hIndex].CheckRotateFactor (2);
 						m_gridInnerInfo [wIndex] [hIndex].ChangeRotateState (outFactor , true);
 					} else if (rotateFactor == 3) {
-						int outFactor = m_gridInnerInfo [wIndex] [hIndex].checkPoart (3);
+						int outFactor = m_gridInnerInfo [wIndex] [hIndex].CheckRotateFactor (3);
 						m_gridInnerInfo [wIndex] [hIndex].ChangeRotateState (outFactor , true);
 					} else if (rotateFactor == 4) {
-						int outFactor = m_gridInnerInfo [wIndex] [hIndex].checkPoart (4);
+						int outFactor = m_gridInnerInfo [wIndex] [hIndex].CheckRotateFactor (4);
 						m_gridInnerInfo [wIndex] [hIndex].ChangeRotateState (outFactor , true);
 					}				
 					paramLen++;
@@ -705,7 +704,7 @@ namespace Game.Proj.Game
 
 				CheckBoardState (true);
 				DataManager.GetInstance ().doHint ();
-				EventCenter.Broadcast (609);
+				EventCenter.Broadcast ((int)EventDefine.EventRefreshCoin);
 			}
 		}
 		public void DoRadomPipe(){
@@ -716,11 +715,11 @@ namespace Game.Proj.Game
 						int rotateFactor = 0;
 						// Range(0f,1f) can return 1, which gives factor 4; 0 is also mapped to 4,
 						// so the factor is always between 1 and 4.
-						int factor = Mathf.FloorToInt(UnityEngine.Random.Range(0f,1f)*4f);
+						int factor = Mathf.FloorToInt(Random.Range(0f,1f)*4f);
 						if(factor == 0)
 							factor = 4;
 						rotateFactor += factor;
-						int outFactor = m_gridInnerInfo[i][j].checkPoart (1+rotateFactor);
+						int outFactor = m_gridInnerInfo[i][j].CheckRotateFactor (1+rotateFactor);
 						m_gridInnerInfo[i][j].ChangeRotateState (outFactor , true);
 					}
 				}

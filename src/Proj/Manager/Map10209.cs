@@ -67,9 +67,8 @@ namespace Game.Proj.Manager
         public override void LoadMap()
         {
             Debug.Log("Map10209 loadMap()......");
-            MapHelper mapHelperInstance = Mapinstance();
             // Edit state has to be loaded before the board so the layout lands on a fresh board.
-            LoadEdit(mapHelperInstance, "");
+            LoadEdit(Mapinstance(), "");
             GameObject boardObj;
             LoadBoard("BoardHR", out boardObj);
             XmlElement levelMapInfo = MapManager.GetInstance().GetLevelMapInfo();
@@ -89,7 +88,7 @@ namespace Game.Proj.Manager
 
         public override void ResetMap()
         {
-            HRBoard hrBoard = GetComponentInChildren<HRBoard>() as HRBoard;
+            HRBoard hrBoard = GetComponentInChildren<HRBoard>();
             if (hrBoard)
             {
                 hrBoard.ResetMe();
@@ -100,7 +99,7 @@ namespace Game.Proj.Manager
         {
             Debug.Log("Map10209 saveMap()......");
             string mapInfo = "";
-            HRBoard hrBoard = GetComponentInChildren<HRBoard>() as HRBoard;
+            HRBoard hrBoard = GetComponentInChildren<HRBoard>();
             if (hrBoard)
             {
                 hrBoard.GetMapInfo(out mapInfo);
@@ -112,7 +111,7 @@ namespace Game.Proj.Manager
         {
             Debug.Log("Map10209 SaveAnswer()......");
             string answerInfo = "";
-            HRBoard hrBoard = GetComponentInChildren<HRBoard>() as HRBoard;
+            HRBoard hrBoard = GetComponentInChildren<HRBoard>();
             if (hrBoard)
             {
                 // The answer string is read but nothing is done with it here.
@@ -123,7 +122,7 @@ namespace Game.Proj.Manager
         public override void HintAnswer()
         {
             Debug.Log("Map10209 HintAnswer()......");
-            HRBoard hrBoard = GetComponentInChildren<HRBoard>() as HRBoard;
+            HRBoard hrBoard = GetComponentInChildren<HRBoard>();
             if (hrBoard)
             {
                 hrBoard.HintAnswer(false);
@@ -135,7 +134,7 @@ namespace Game.Proj.Manager
         /// by GetStrToPos. Example: a string of 9 characters creates 3 blocks. A length that is not
         /// a multiple of 3 makes Substring throw on the last record. addY is not used.
         /// </summary>
-        private void UpZipMap(string mapInfo, HRBoard boardObj, int addY)
+        private void UpZipMap(string mapInfo, HRBoard hrBoard, int addY)
         {
             string tmpInfo = mapInfo;            
             int type;
@@ -146,7 +145,7 @@ namespace Game.Proj.Manager
                 MapManager.GetInstance().GetStrToPos(tmpInfo.Substring(0, 1), out type);
                 MapManager.GetInstance().GetStrToPos(tmpInfo.Substring(1, 1), out col);
                 MapManager.GetInstance().GetStrToPos(tmpInfo.Substring(2, 1), out row);
-                boardObj.CreateHRGrid(type, col, row, false);
+                hrBoard.CreateHRGrid(type, col, row, false);
                 tmpInfo = tmpInfo.Substring(len, tmpInfo.Length - len);
             }
         }
